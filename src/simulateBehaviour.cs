@@ -1,0 +1,24 @@
+using UnityEngine;
+
+
+
+/// <summary>
+/// Start and Update are empty, so attaching this component does nothing yet.
+/// </summary>
+public class simulateBehaviour : MonoBehaviour {
+
+
+	// Use this for initialization
+	void Start () {
+
+
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+
+
+	}
+}
