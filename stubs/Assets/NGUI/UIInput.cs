@@ -1,0 +1,31 @@
+// Stand-in for the NGUI kit's UIInput: a text field holding what was typed; selecting it gives it the
+// input focus (UICamera.selectedObject).
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+	public string value = string.Empty;
+
+	// The kit's older name for value.
+	public string text
+	{
+		get { return value; }
+		set { this.value = value; }
+	}
+
+	public bool isSelected
+	{
+		get { return UICamera.selectedObject == gameObject; }
+		set
+		{
+			if (value)
+			{
+				UICamera.selectedObject = gameObject;
+			}
+			else if (isSelected)
+			{
+				UICamera.selectedObject = null;
+			}
+		}
+	}
+}
