@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class BBLightEditor : NodeEditor
 {
-	public enum LightType {Servo = 0, Eyes = 1, Meccabrain = 2, None = 3};
+	public enum LightType {Servo = 0, Servos = Servo, Eyes = 1, Meccabrain = 2, None = 3};
 	public LightType lightType = LightType.Eyes;
     
     [SerializeField]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Radical = RadicalLibrary.Radical;
 
 public class BlockingTest : MonoBehaviour
 {

@@ -206,7 +206,7 @@ public class DropMe : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
             else if (DragMe.m_DraggingIcon.GetComponent<DragDrop>())
             {
                 DragDrop arrowItem = DragMe.m_DraggingIcon.GetComponent<DragDrop>();
-                Arrow theArrow = arrowItem.arrow;
+                ArrowHelper theArrow = arrowItem.arrow;
                 BehaviorNode theBeh = GetComponent<BehaviorNode>();
 				// An arrow can only connect to a plain node, not one inside a combo or an else
 				// slot.
@@ -257,10 +257,10 @@ public class DropMe : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
             {
                 // Replace property with parent's property since empty node doesn't have one
                 myNode = emptyNode.parentNode;
-                // An empty combo refuses a MelvevikTrigger, whether dragged by tag or from a node.
+                // An empty combo refuses a MeccabrainTrigger, whether dragged by tag or from a node.
                 if (emptyNode.parentNode.firstNode == null && emptyNode.parentNode.secondNode == null) {
-                    if (dragMe.m_Tag == "MelvevikTrigger" ||
-                        (dragMe.myFatherObj != null && dragMe.myFatherObj.GetComponent<TriggerMelveVik>() != null)) {
+                    if (dragMe.m_Tag == "MeccabrainTrigger" ||
+                        (dragMe.myFatherObj != null && dragMe.myFatherObj.GetComponent<TriggerMeccaBrain>() != null)) {
                         m_isConflicted = true;
                     }
                 } else {
@@ -274,7 +274,7 @@ public class DropMe : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
             {
                 m_isConflicted = !BehaviorNode.CanCombine(myNode, dragMe);
                 // Combos and voice-trigger pairs are never marked as conflicts here.
-                if (myNode.NodeType == BehaviorNodeTypes.BehaviorNodeType.Combo)
+                if (myNode.NodeType == BehaviorNodeTypes.BehaviorNodeType.ComboNode)
                 {
                     m_isConflicted = false;
                 }

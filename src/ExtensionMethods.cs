@@ -25,4 +25,32 @@ public static class ExtensionMethods
         // A recursive search failed.
         return null;
     }
+
+    public static float GetWidth(this RectTransform target)
+    {
+        return target.rect.width;
+    }
+
+    public static float GetHeight(this RectTransform target)
+    {
+        return target.rect.height;
+    }
+
+    public static void SetWidth(this RectTransform target, float width)
+    {
+        target.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
+    }
+
+    public static void SetHeight(this RectTransform target, float height)
+    {
+        target.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
+    }
+
+    /// <summary>
+    /// Parents the transform under a GameObject's transform, as Transform.SetParent does.
+    /// </summary>
+    public static void SetParent(this Transform target, GameObject parent, bool worldPositionStays = true)
+    {
+        target.SetParent(parent.transform, worldPositionStays);
+    }
 }

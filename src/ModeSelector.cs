@@ -452,7 +452,7 @@ public class ModeSelector : ModalDialog {
 
 		// On these models any button holding PELROLIX is disabled; other models leave
 		// interactable as it was.
-		if((PageManagerSingleton.Instance.currentPelrolix.model == PelrolixConfig.MODEL.G15 || PageManagerSingleton.Instance.currentPelrolix.model == PelrolixConfig.MODEL.G16DRONE)){
+		if((PageManagerSingleton.Instance.currentPelrolix.model == PelrolixConfig.MODEL.OTHER || PageManagerSingleton.Instance.currentPelrolix.model == PelrolixConfig.MODEL.G16DRONE)){
 
 			if(mode1.mode == MODE.PELROLIX){
 

@@ -45,7 +45,7 @@ public class ServoArcSlider : MonoBehaviour {
 
     public void InitFill(LogicOp logOp,int sliderValue)
     {
-        if (logOp != LogicOp.TRUE)
+        if (logOp != LogicOp.higher)
             angleFill.ToggleOperatorFill();
         angleFill.UpdateFillValue(NormalizedFill());
     }

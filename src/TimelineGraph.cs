@@ -98,6 +98,43 @@ public class TimelineGraph : Selectable {
         DrawLine(module, slot);
     }
 
+    /// <summary>
+    /// Replaces every stored point with those of the given frames (a cleared or newly loaded
+    /// animation) and rebuilds the lines; a module and slot with no points is left without a line.
+    /// </summary>
+    public void RestoreDataPoints(KeyFrame[] keyframes)
+    {
+        Array.Clear(this.dataPoints, 0, this.dataPoints.Length);
+
+        int totalFrames = Math.Min(keyframes.Length, this.dataPoints.GetLength(0));
+        for (var frame = 0; frame < totalFrames; frame++)
+        {
+            KeyFrame keyFrame = keyframes[frame];
+            if (keyFrame == null)
+                continue;
+
+            for (var module = 0; module < keyFrame.frameEvents.Length; module++)
+            {
+                for (var slot = 0; slot < keyFrame.frameEvents[module].Length; slot++)
+                {
+                    FrameEvent evt = keyFrame.frameEvents[module][slot];
+                    if (evt != null)
+                        this.dataPoints[frame, module, slot] = evt.GetDataPoint();
+                }
+            }
+        }
+
+        for (var module = 0; module < lines.GetLength(0); module++)
+        {
+            for (var slot = 0; slot < lines.GetLength(1); slot++)
+            {
+                if (lines[module, slot] != null)
+                    VectorLine.Destroy(ref lines[module, slot]);
+                DrawLine(module, slot);
+            }
+        }
+    }
+
     private void DrawLine(int module, int slot)
     {
         // While inactive, the point is still stored but not drawn. It shows only after the next

@@ -3223,7 +3223,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         bn.comboParent = null;
         checkConection cc = bn.GetComponent<checkConection>();
         for (int i = 0; i < cc.conPoints.Length; i++) {
-            cc.EnableArrow(i);
+            cc.EnableArrow(i, true);
         }
         bn.GetComponent<DragMe>().enabled = true;
         DetermineNodeOrphan(bn);
