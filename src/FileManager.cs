@@ -440,6 +440,8 @@ public class FileManager : PanelWrapper
             // Entries are numbered from 1, e.g. a count of 3 gives "1", "2" and "3".
             button.ForceFileName(i + 1 + "");
             button.FilePath = (i + 1) + "";
+            button.UpdateLIMName(i + 1, BLE);
+            BLE.getLIMInfo((byte)(i + 1));
             createdFileButtons.Add(button);
         }
     }
