@@ -132,7 +132,7 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		internal Component AddComponent(Type type)
+		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{

@@ -1,0 +1,157 @@
+// The typed commands that stand in for the user's touches (tap, hold, drag, type, slide, wait, show,
+// robot, mic, quit), run against the objects of the scene.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class Commands
+{
+	public bool quit;
+	public TextWriter output = Console.Out;
+
+	public void Run(string line)
+	{
+		string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#"))
+			return;
+		try
+		{
+			switch (words[0])
+			{
+				case "tap": Tap(Find(words[1])); break;
+				case "hold": Expect(EventSystem.Hold(Find(words[1]), Number(words[2])), words[1]); break;
+				case "drag": Expect(EventSystem.Drag(Find(words[1]), Find(words[2])), words[1]); break;
+				case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
+				case "slide": Find(words[1]).GetComponent<Slider>().value = Number(words[2]); Player.Frame(); break;
+				case "wait": Player.Run(Number(words[1])); break;
+				case "show": Show(words.Length > 1 ? Find(words[1]).transform : null); break;
+				case "mic": Microphone.Hear(words[1]); break;
+				case "robot": Robot(words.Skip(1).ToArray()); break;
+				case "quit": quit = true; break;
+				default: output.WriteLine("unknown command: " + words[0]); break;
+			}
+		}
+		catch (CommandException e)
+		{
+			output.WriteLine(e.Message);
+		}
+		catch (IndexOutOfRangeException)
+		{
+			output.WriteLine("missing argument: " + line);
+		}
+	}
+
+	class CommandException : Exception
+	{
+		public CommandException(string message) : base(message) { }
+	}
+
+	static float Number(string text)
+	{
+		return float.Parse(text, CultureInfo.InvariantCulture);
+	}
+
+	void Expect(bool handled, string path)
+	{
+		if (!handled)
+			output.WriteLine("nothing answered on " + path);
+	}
+
+	// A tap goes through the event system; objects of the account kit answer its OnClick message instead.
+	void Tap(GameObject target)
+	{
+		if (EventSystem.Tap(target))
+			return;
+		if (target.GetComponentsInChildren<MonoBehaviour>().Any(c => c.gameObject == target && c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null))
+		{
+			target.SendMessage("OnClick", null);
+			Player.Frame();
+		}
+		else
+			output.WriteLine("nothing answered on " + target.name);
+	}
+
+	void Type(GameObject target, string text)
+	{
+		var field = target.GetComponent<InputField>();
+		if (field != null)
+			field.text = text;
+		else
+			target.GetComponent<UIInput>().value = text;
+		Player.Frame();
+	}
+
+	void Robot(string[] words)
+	{
+		output.WriteLine("robot: not here yet");
+	}
+
+	// PATH is a hierarchy path from a root object, as Transform.Find takes it, or a unique object name.
+	public static GameObject Find(string path)
+	{
+		path = path.Trim('/');
+		var active = Player.Roots.Where(r => r.activeInHierarchy).ToList();
+		int slash = path.IndexOf('/');
+		if (slash > 0)
+		{
+			var root = active.FirstOrDefault(r => r.name == path.Substring(0, slash));
+			var found = root == null ? null : root.transform.Find(path.Substring(slash + 1));
+			if (found == null || !found.gameObject.activeInHierarchy)
+				throw new CommandException("not shown: " + path);
+			return found.gameObject;
+		}
+		var named = active.SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == path).ToList();
+		if (named.Count == 0)
+			throw new CommandException("not shown: " + path);
+		if (named.Count > 1)
+			throw new CommandException(named.Count + " objects are named " + path + "; give a path");
+		return named[0].gameObject;
+	}
+
+	// Prints the active hierarchy with the texts and values it shows: the screen.
+	public void Show(Transform from)
+	{
+		var roots = from != null ? new[] { from } : Player.Roots.Where(r => r.activeSelf).Select(r => r.transform).ToArray();
+		var text = new StringBuilder();
+		foreach (var root in roots)
+			Show(root, 0, text);
+		output.Write(text.ToString());
+	}
+
+	static void Show(Transform t, int depth, StringBuilder text)
+	{
+		text.Append(' ', depth * 2).Append(t.name).Append(Values(t.gameObject)).Append('\n');
+		for (int i = 0; i < t.childCount; i++)
+		{
+			if (t.GetChild(i).gameObject.activeSelf)
+				Show(t.GetChild(i), depth + 1, text);
+		}
+	}
+
+	static string Values(GameObject go)
+	{
+		var parts = new List<string>();
+		var label = go.GetComponent<Text>();
+		if (label != null && !string.IsNullOrEmpty(label.text)) parts.Add("\"" + label.text + "\"");
+		var ngui = go.GetComponent<UILabel>();
+		if (ngui != null && !string.IsNullOrEmpty(ngui.text)) parts.Add("\"" + ngui.text + "\"");
+		var input = go.GetComponent<InputField>();
+		if (input != null) parts.Add("input \"" + input.text + "\"");
+		var nguiInput = go.GetComponent<UIInput>();
+		if (nguiInput != null) parts.Add("input \"" + nguiInput.value + "\"");
+		var slider = go.GetComponent<Slider>();
+		if (slider != null) parts.Add("slider " + slider.value.ToString(CultureInfo.InvariantCulture));
+		var toggle = go.GetComponent<Toggle>();
+		if (toggle != null) parts.Add(toggle.isOn ? "on" : "off");
+		var selectable = go.GetComponent<Selectable>();
+		if (selectable != null && !selectable.IsInteractable()) parts.Add("disabled");
+		return parts.Count == 0 ? "" : "  " + string.Join("  ", parts);
+	}
+}

@@ -1,0 +1,189 @@
+// Builds the objects that the app's main scene holds, as a scene load does: every object and its
+// references first, then Awake and OnEnable, then the first frame. Each page is built by its own
+// method (host/Scene*.cs) with only the references its code reads.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class MainScene
+{
+	public static GameObject root;
+	public static PageManagerSingleton pages;
+	public static BluetoothLE ble;
+	public static ScriptControl largeSC, smallSC;
+	public static ErrorManager errors;
+	public static TutorialManager tutorial;
+	public static TimelineManager timeline;
+
+	public static void Build()
+	{
+		Player.BeginLoad();
+		Add(null, "Main Camera", typeof(Camera)).GetComponent<Camera>().tag = "MainCamera";
+		Add(null, "EventSystem", typeof(EventSystem));
+		Add(null, "TempLightForPelrolix", typeof(Light));
+		Add(null, "SwrvePrefab", typeof(SwrveComponent));
+		Add(null, "NorroZoManager", typeof(NorroZoManager));
+		Add(null, "SpectrumMicrophone", typeof(SpectrumMicrophone));
+		Add(null, "WordDetection", typeof(WordDetection));
+		Audio();
+		root = Add(null, "Root", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(ScaleReference));
+		pages = root.AddComponent<PageManagerSingleton>();
+		pages.tallConfig = (TextAsset)Resources.Load("Configs/tall", typeof(TextAsset));
+		pages.shortConfig = (TextAsset)Resources.Load("Configs/short", typeof(TextAsset));
+		pages.tallConfigG16 = pages.tallConfig;
+		pages.shortConfigG16 = pages.shortConfig;
+		pages.blockingPanel = Add(null, "BlockingPanel", typeof(Image));
+		pages.blockingPanel.SetActive(false);
+		Add(root, "BlockingPanel", typeof(Image)).SetActive(false);
+		Managers();
+		Pages();
+		Set(tutorial, "m_scan", pages.scanningPage);
+		Account();
+		Player.EndLoad();
+		Player.Frame();
+	}
+
+	// Adds an object with the given components; under a parent it is a UI object.
+	public static GameObject Add(GameObject parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		if (parent != null)
+		{
+			go.AddComponent<RectTransform>();
+			go.transform.SetParent(parent.transform, false);
+		}
+		foreach (var type in components)
+			go.AddComponent(type);
+		return go;
+	}
+
+	public static T Add<T>(GameObject parent, string name, params Type[] more) where T : Component
+	{
+		var go = Add(parent, name, more);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	static void Audio()
+	{
+		var sfx = Add<sfxManager>(null, "Audio");
+		sfx.defaultButton = Add<AudioSource>(sfx.gameObject, "button");
+		sfx.defaultCancel = Add<AudioSource>(sfx.gameObject, "cancel");
+		sfx.defaultError = Add<AudioSource>(sfx.gameObject, "error");
+		sfx.defaultSuccess = Add<AudioSource>(sfx.gameObject, "success");
+		sfx.soundList = new AudioSource[15];
+		for (int i = 0; i < sfx.soundList.Length; i++)
+			sfx.soundList[i] = Add<AudioSource>(sfx.gameObject, "sound" + i);
+		sfx.gameObject.AddComponent<StartUp>();
+		sfx.gameObject.AddComponent<AudioSetting>();
+		sfx.gameObject.AddComponent<MakePersistent>();
+	}
+}
+
+public static partial class MainScene
+{
+	// Sets a field the engine would fill from the scene file, private ones included.
+	public static void Set(object target, string field, object value)
+	{
+		var type = target.GetType();
+		System.Reflection.FieldInfo info = null;
+		for (; info == null && type != null; type = type.BaseType)
+			info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+		info.SetValue(target, value);
+	}
+
+	public static Button Button(GameObject parent, string name, string label = null)
+	{
+		var button = Add<Button>(parent, name, typeof(Image));
+		if (label != null)
+			Add<Text>(button.gameObject, "Text").text = label;
+		return button;
+	}
+
+	static void Managers()
+	{
+		Add(null, "FileHelper", typeof(FileHelper));
+		Add(null, "ControllerData", typeof(ControllerData));
+		var helpers = Add(null, "HelpersController", typeof(Canvas));
+		Add(helpers, "Helpers");
+		var help = helpers.AddComponent<ControllerFunctions>();
+		foreach (var name in new[] { "ButtonLeft", "ButtonRight", "ButtonClose", "ButtonMore" })
+			Set(help, name, Button(helpers, name));
+		Set(help, "BackgroundHelp", Add<Image>(helpers, "BackgroundHelp"));
+		ble = Add<BluetoothLE>(null, "BluetoothLE");
+		largeSC = Add<ScriptControl>(ble.gameObject, "LargeScriptControl");
+		smallSC = Add<ScriptControl>(ble.gameObject, "SmallScriptControl");
+		largeSC.BLE = smallSC.BLE = ble;
+		Set(Add<FirmwareManager>(null, "FirmwareManager"), "m_ble", ble);
+		Add<Text>(root, "MeccaName");
+		errors = Add<ErrorManager>(null, "ErrorManager");
+		Tutorial();
+	}
+
+	static void Tutorial()
+	{
+		tutorial = Add<TutorialManager>(null, "TutorialManager");
+		var sequencer = Add<SimpleSequencer>(tutorial.gameObject, "Sequencer");
+		sequencer.playOnStart = false;
+		tutorial.m_sequencer = sequencer;
+		tutorial.m_coach = Add(root, "Coach");
+		tutorial.m_coach.SetActive(false);
+		Set(tutorial, "m_uiRoot", root.transform);
+		Set(tutorial, "m_uiList", new Transform[0]);
+		Set(tutorial, "m_blockPanelPrefab", pages.blockingPanel);
+		var blank = Add<Image>(root, "BlankBlocking");
+		blank.gameObject.SetActive(false);
+		Set(tutorial, "m_blankBlocking", blank.gameObject);
+		Set(tutorial, "m_blankBlockingImage", blank);
+		foreach (var name in new[] { "m_drawerBlocker", "m_arrow", "m_curvedArrow", "m_outlineCircle", "m_outlineSquare", "endTutorial", "m_dronePrefab" })
+		{
+			var part = Add(root, name.Replace("m_", ""), typeof(Image));
+			part.SetActive(false);
+			Set(tutorial, name, part);
+		}
+		Set(tutorial, "m_effectObject", Add<ParticleSystem>(root, "Effect"));
+	}
+
+	static void Pages()
+	{
+		pages.grayScreen = Add<PanelWrapper>(root, "GrayScreen", typeof(CanvasGroup));
+		pages.helpPage = Add<PanelWrapper>(root, "HelpPage", typeof(CanvasGroup));
+		pages.settingsPage = Add<PanelWrapper>(root, "SettingsPage", typeof(CanvasGroup));
+		Set(pages, "scanBackgroundScreen", Add(root, "ScanBackground"));
+		ModeButtons();
+		pages.animBuilder = AnimationPage();
+		pages.scanningPage = ScanPage();
+		pages.loadPage = LoadPage();
+		pages.mocapPage = Add<MocapPage>(root, "MocapPage", typeof(CanvasGroup));
+		pages.behaviorPage = BehaviorPage();
+		DebugPage();
+		var splash = Add<SplashScreen>(root, "SplashPage", typeof(CanvasGroup));
+		pages.splashPage = splash;
+		Set(splash, "smLogoVideo", Add<MediaPlayerCtrl>(splash.gameObject, "LogoVideo"));
+	}
+
+	// The bottom drawer with the page buttons.
+	static void ModeButtons()
+	{
+		var drawer = Add<DrawerManager>(root, "BottomMenu", typeof(CanvasGroup), typeof(Animator));
+		pages.bottomMenu = drawer;
+		drawer.drawerToggle = Button(drawer.gameObject, "DrawerToggle");
+		var buttons = Add<ModeSelectButtons>(drawer.gameObject, "ModeButtons", typeof(CanvasGroup));
+		buttons.helpButton = Button(buttons.gameObject, "HelpButton", "Help");
+		buttons.scanButton = Button(buttons.gameObject, "ScanTab", "Connect");
+		buttons.animateButton = Button(buttons.gameObject, "AnimateTab", "Animate");
+		buttons.loadButton = Button(buttons.gameObject, "LoadTab", "Load");
+		buttons.behaviorButton = Button(buttons.gameObject, "BehaviorTab", "Behaviors");
+		buttons.BLE = ble;
+		drawer.modeSelect = buttons;
+		pages.modeButtons = buttons;
+	}
+
+	static void Account()
+	{
+		var ui = Add<NorroZoUIManager>(null, "UIManager", typeof(UIPanel));
+		ui.nextPage = PageManagerSingleton.PAGE.SCAN;
+		Set(pages.splashPage, "smUIManager", ui);
+	}
+}
