@@ -9,6 +9,7 @@ public static partial class MainScene
 		var page = Add<AnimationBuilderPage>(root, "AnimBuilder", typeof(CanvasGroup));
 		timeline = Add<TimelineManager>(page.gameObject, "Timeline");
 		timeline.SC = largeSC;
+		timeline.slider = Add<Slider>(timeline.gameObject, "TimelineSlider");
 		page.timeline = timeline;
 		return page;
 	}

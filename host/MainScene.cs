@@ -39,7 +39,7 @@ public static partial class MainScene
 		Add(root, "BlockingPanel", typeof(Image)).SetActive(false);
 		Managers();
 		Pages();
-		Set(tutorial, "m_scan", pages.scanningPage);
+		Tutorial();
 		Account();
 		Player.EndLoad();
 		Player.Frame();
@@ -118,7 +118,6 @@ public static partial class MainScene
 		Set(Add<FirmwareManager>(null, "FirmwareManager"), "m_ble", ble);
 		Add<Text>(root, "MeccaName");
 		errors = Add<ErrorManager>(null, "ErrorManager");
-		Tutorial();
 	}
 
 	static void Tutorial()
@@ -130,7 +129,6 @@ public static partial class MainScene
 		tutorial.m_coach = Add(root, "Coach");
 		tutorial.m_coach.SetActive(false);
 		Set(tutorial, "m_uiRoot", root.transform);
-		Set(tutorial, "m_uiList", new Transform[0]);
 		Set(tutorial, "m_blockPanelPrefab", pages.blockingPanel);
 		var blank = Add<Image>(root, "BlankBlocking");
 		blank.gameObject.SetActive(false);
@@ -143,6 +141,14 @@ public static partial class MainScene
 			Set(tutorial, name, part);
 		}
 		Set(tutorial, "m_effectObject", Add<ParticleSystem>(root, "Effect"));
+		Set(tutorial, "m_scan", pages.scanningPage);
+		Set(tutorial, "m_bottomMenu", pages.bottomMenu);
+		// The pieces of the screen the tutorial points at, by their place in its list.
+		var pointers = new Transform[22];
+		for (int i = 0; i < pointers.Length; i++)
+			pointers[i] = Add(root, "TutorialPointer" + i).transform;
+		pointers[4] = timeline.slider.transform;
+		Set(tutorial, "m_uiList", pointers);
 	}
 
 	static void Pages()
@@ -169,6 +175,7 @@ public static partial class MainScene
 		var drawer = Add<DrawerManager>(root, "BottomMenu", typeof(CanvasGroup), typeof(Animator));
 		pages.bottomMenu = drawer;
 		drawer.drawerToggle = Button(drawer.gameObject, "DrawerToggle");
+		drawer.closingBlock = Add(drawer.gameObject, "ClosingBlock");
 		var buttons = Add<ModeSelectButtons>(drawer.gameObject, "ModeButtons", typeof(CanvasGroup));
 		buttons.helpButton = Button(buttons.gameObject, "HelpButton", "Help");
 		buttons.scanButton = Button(buttons.gameObject, "ScanTab", "Connect");

@@ -12,23 +12,34 @@ public sealed class App : IDisposable
 	readonly StringWriter screen = new StringWriter();
 	readonly TextWriter console = Console.Out;
 
-	public App(string server = null)
+	// A returning user has completed the tutorial; firstRun starts on a phone that never ran the app.
+	public App(string server = null, bool firstRun = false)
 	{
 		Environment.SetEnvironmentVariable("ROBOTICS_DATA", data);
 		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
 		Console.SetOut(screen);
 		commands.output = screen;
 		Player.Reset();
+		if (!firstRun)
+			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
 		MainScene.Build();
 	}
 
 	// Runs the commands and returns what the program printed meanwhile.
 	public string Do(params string[] lines)
 	{
-		screen.GetStringBuilder().Clear();
+		Printed();
 		foreach (var line in lines)
 			commands.Run(line);
-		return screen.ToString();
+		return Printed();
+	}
+
+	// What the program printed since the last call.
+	public string Printed()
+	{
+		string text = screen.ToString();
+		screen.GetStringBuilder().Clear();
+		return text;
 	}
 
 	public bool Quit { get { return commands.quit; } }

@@ -176,7 +176,9 @@ namespace UnityEngine
 
 		public static void LogException(Exception exception)
 		{
-			Console.Out.WriteLine("Exception: " + exception);
+			string trace = exception.StackTrace ?? "";
+			int end = trace.IndexOf('\n');
+			Console.Out.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + (end < 0 ? trace : trace.Substring(0, end)).Trim());
 		}
 	}
 

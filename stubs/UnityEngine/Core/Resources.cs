@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -108,7 +109,8 @@ namespace UnityEngine
 		{
 			s_Builders = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
 			s_ScannedAssemblies = assemblies.Length;
-			foreach (Assembly a in assemblies)
+			// Only assemblies built against this one can hold prefab builders.
+			foreach (Assembly a in assemblies.Where(a => a.GetReferencedAssemblies().Any(n => n.Name == "UnityEngine")))
 			{
 				Type[] types;
 				try
