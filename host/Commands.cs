@@ -88,9 +88,31 @@ public class Commands
 		Player.Frame();
 	}
 
+	// Acts on the robot stand-in as a person holding the robot would.
 	void Robot(string[] words)
 	{
-		output.WriteLine("robot: not here yet");
+		words = string.Join(" ", words).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		string act = words.Length > 0 ? words[0] : "help";
+		bool done = true;
+		switch (act)
+		{
+			case "press": done = SimulatedRobot.PressButton(words[1]); break;
+			case "release": done = SimulatedRobot.ReleaseButton(words[1]); break;
+			case "servo": done = SimulatedRobot.MoveServo((int)Number(words[1]), (int)Number(words[2])); break;
+			case "log":
+				output.WriteLine("connected: " + (SimulatedRobot.ConnectedRobot ?? "none"));
+				foreach (var heard in SimulatedRobot.Received)
+					output.WriteLine("  " + heard);
+				break;
+			default:
+				output.WriteLine("robot press|release blue|red|green|yellow: a brain button\n" +
+					"robot servo N POSITION: move servo N (1..) by hand to 24..232\n" +
+					"robot log: the connected robot and the commands it received");
+				break;
+		}
+		if (!done)
+			output.WriteLine("robot: no robot connected, or no such button or servo");
+		Player.Frame();
 	}
 
 	// PATH is a hierarchy path from a root object, as Transform.Find takes it, or a unique object name.
@@ -107,12 +129,16 @@ public class Commands
 				throw new CommandException("not shown: " + path);
 			return found.gameObject;
 		}
+		// NAME#N: the N-th of the shown objects with that name, in the order show lists them.
+		int nth = 0, hash = path.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+			path = path.Substring(0, hash);
 		var named = active.SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == path).ToList();
-		if (named.Count == 0)
+		if (named.Count == 0 || nth > named.Count)
 			throw new CommandException("not shown: " + path);
-		if (named.Count > 1)
-			throw new CommandException(named.Count + " objects are named " + path + "; give a path");
-		return named[0].gameObject;
+		if (named.Count > 1 && nth == 0)
+			throw new CommandException(named.Count + " objects are named " + path + "; give a path or " + path + "#N");
+		return named[Math.Max(nth, 1) - 1].gameObject;
 	}
 
 	// Prints the active hierarchy with the texts and values it shows: the screen.

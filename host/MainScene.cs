@@ -72,7 +72,7 @@ public static partial class MainScene
 		sfx.defaultCancel = Add<AudioSource>(sfx.gameObject, "cancel");
 		sfx.defaultError = Add<AudioSource>(sfx.gameObject, "error");
 		sfx.defaultSuccess = Add<AudioSource>(sfx.gameObject, "success");
-		sfx.soundList = new AudioSource[15];
+		sfx.soundList = new AudioSource[18];
 		for (int i = 0; i < sfx.soundList.Length; i++)
 			sfx.soundList[i] = Add<AudioSource>(sfx.gameObject, "sound" + i);
 		sfx.gameObject.AddComponent<StartUp>();
@@ -126,6 +126,7 @@ public static partial class MainScene
 		var sequencer = Add<SimpleSequencer>(tutorial.gameObject, "Sequencer");
 		sequencer.playOnStart = false;
 		tutorial.m_sequencer = sequencer;
+		tutorial.sequencerList = new[] { sequencer, ((ScanManager)pages.scanningPage).sequencer };
 		tutorial.m_coach = Add(root, "Coach");
 		tutorial.m_coach.SetActive(false);
 		Set(tutorial, "m_uiRoot", root.transform);
@@ -184,6 +185,7 @@ public static partial class MainScene
 		buttons.behaviorButton = Button(buttons.gameObject, "BehaviorTab", "Behaviors");
 		buttons.BLE = ble;
 		drawer.modeSelect = buttons;
+		buttons.parent = drawer;
 		pages.modeButtons = buttons;
 	}
 

@@ -20,6 +20,9 @@ public sealed class App : IDisposable
 		Console.SetOut(screen);
 		commands.output = screen;
 		Player.Reset();
+		SimulatedRobot.Reset();
+		// The app keeps its save folder in a static from its first start; a new start here is a new process.
+		FileHelper.savePath = null;
 		if (!firstRun)
 			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
 		MainScene.Build();

@@ -309,9 +309,9 @@ namespace UnityEngine.EventSystems
 			}
 			for (Transform t = data.pointerEnter != null ? data.pointerEnter.transform : null; t != null && t != common; t = t.parent)
 				Execute<IPointerExitHandler>(t.gameObject, data, (h, d) => h.OnPointerExit(d));
+			data.pointerEnter = enter;
 			for (Transform t = enter != null ? enter.transform : null; t != null && t != common; t = t.parent)
 				Execute<IPointerEnterHandler>(t.gameObject, data, (h, d) => h.OnPointerEnter(d));
-			data.pointerEnter = enter;
 		}
 
 		// A UI object's screen point is its world x,y; another object's is where the main camera sees it.
