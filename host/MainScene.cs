@@ -177,6 +177,7 @@ public static partial class MainScene
 		pages.bottomMenu = drawer;
 		drawer.drawerToggle = Button(drawer.gameObject, "DrawerToggle");
 		drawer.closingBlock = Add(drawer.gameObject, "ClosingBlock");
+		drawer.drawerBlock = Add(drawer.gameObject, "DrawerBlock");
 		var buttons = Add<ModeSelectButtons>(drawer.gameObject, "ModeButtons", typeof(CanvasGroup));
 		buttons.helpButton = Button(buttons.gameObject, "HelpButton", "Help");
 		buttons.scanButton = Button(buttons.gameObject, "ScanTab", "Connect");
