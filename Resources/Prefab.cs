@@ -1,0 +1,52 @@
+// Helpers for the prefab builders under Resources/: a child UI object with components, a (private)
+// serialized field set by name, a button and a text, as the engine's prefab files would hold them.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Prefab
+{
+	// A UI object (RectTransform) with the given components, under the parent when there is one.
+	public static GameObject Add(GameObject parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.AddComponent<RectTransform>();
+		if (parent != null)
+			go.transform.SetParent(parent.transform, false);
+		foreach (var type in components)
+			go.AddComponent(type);
+		return go;
+	}
+
+	public static T Add<T>(GameObject parent, string name, params Type[] more) where T : Component
+	{
+		var go = Add(parent, name, more);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	// Sets a field the prefab file would hold, private ones included.
+	public static void Set(object target, string field, object value)
+	{
+		FieldInfo info = null;
+		for (var type = target.GetType(); info == null && type != null; type = type.BaseType)
+			info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		info.SetValue(target, value);
+	}
+
+	// A button calling target.method on click (a persistent listener, copied with the prefab).
+	public static Button Button(GameObject parent, string name, UnityEngine.Object target = null, string method = null)
+	{
+		var button = Add<Button>(parent, name, typeof(Image));
+		if (target != null)
+			button.onClick.AddPersistentListener(target, method);
+		return button;
+	}
+
+	public static Text Text(GameObject parent, string name, string text = "")
+	{
+		var label = Add<Text>(parent, name);
+		label.text = text;
+		return label;
+	}
+}
