@@ -1,6 +1,7 @@
 // The animation builder page and its timeline, with the references their code reads.
 using UnityEngine;
 using UnityEngine.UI;
+using static Prefab;
 
 public static partial class MainScene
 {

@@ -4,6 +4,7 @@
 // page's behaviours tab opens for a saved behaviour.
 using UnityEngine;
 using UnityEngine.UI;
+using static Prefab;
 
 public static partial class MainScene
 {

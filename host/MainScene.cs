@@ -1,11 +1,12 @@
 // Builds the objects that the app's main scene holds, as a scene load does: every object and its
 // references first, then Awake and OnEnable, then the first frame. Each page is built by its own
-// method (host/Scene*.cs) with only the references its code reads.
+// method (host/*Scene.cs) with only the references its code reads, with the helpers of Resources/Prefab.cs.
 using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static Prefab;
 
 public static partial class MainScene
 {
@@ -45,26 +46,6 @@ public static partial class MainScene
 		Player.Frame();
 	}
 
-	// Adds an object with the given components; under a parent it is a UI object.
-	public static GameObject Add(GameObject parent, string name, params Type[] components)
-	{
-		var go = new GameObject(name);
-		if (parent != null)
-		{
-			go.AddComponent<RectTransform>();
-			go.transform.SetParent(parent.transform, false);
-		}
-		foreach (var type in components)
-			go.AddComponent(type);
-		return go;
-	}
-
-	public static T Add<T>(GameObject parent, string name, params Type[] more) where T : Component
-	{
-		var go = Add(parent, name, more);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
 	static void Audio()
 	{
 		var sfx = Add<sfxManager>(null, "Audio");
@@ -83,16 +64,6 @@ public static partial class MainScene
 
 public static partial class MainScene
 {
-	// Sets a field the engine would fill from the scene file, private ones included.
-	public static void Set(object target, string field, object value)
-	{
-		var type = target.GetType();
-		System.Reflection.FieldInfo info = null;
-		for (; info == null && type != null; type = type.BaseType)
-			info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-		info.SetValue(target, value);
-	}
-
 	public static Button Button(GameObject parent, string name, string label = null)
 	{
 		var button = Add<Button>(parent, name, typeof(Image));

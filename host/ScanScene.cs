@@ -1,6 +1,7 @@
 // The scan page, the load page and the debug console, with the references their code reads.
 using UnityEngine;
 using UnityEngine.UI;
+using static Prefab;
 
 public static partial class MainScene
 {
