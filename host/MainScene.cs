@@ -29,7 +29,7 @@ public static partial class MainScene
 		Add(null, "SpectrumMicrophone", typeof(SpectrumMicrophone));
 		Add(null, "WordDetection", typeof(WordDetection));
 		Audio();
-		root = Add(null, "Root", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(ScaleReference));
+		root = Add(null, "Root", typeof(Canvas), typeof(CanvasGroup), typeof(ScaleReference));
 		pages = root.AddComponent<PageManagerSingleton>();
 		pages.tallConfig = (TextAsset)Resources.Load("Configs/tall", typeof(TextAsset));
 		pages.shortConfig = (TextAsset)Resources.Load("Configs/short", typeof(TextAsset));
@@ -149,6 +149,7 @@ public static partial class MainScene
 		drawer.drawerToggle = Button(drawer.gameObject, "DrawerToggle");
 		drawer.closingBlock = Add(drawer.gameObject, "ClosingBlock");
 		drawer.drawerBlock = Add(drawer.gameObject, "DrawerBlock");
+		drawer.animator = drawer.GetComponent<Animator>();
 		var buttons = Add<ModeSelectButtons>(drawer.gameObject, "ModeButtons", typeof(CanvasGroup));
 		buttons.helpButton = Button(buttons.gameObject, "HelpButton", "Help");
 		buttons.scanButton = Button(buttons.gameObject, "ScanTab", "Connect");
