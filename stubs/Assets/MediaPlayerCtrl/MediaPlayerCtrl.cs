@@ -1,4 +1,4 @@
-// Stand-in for the MediaPlayerCtrl video player kit: plays no picture; once clipTime seconds of the
+// Stand-in for the MediaPlayerCtrl video player kit: plays no picture; once ClipTime seconds of the
 // engine's clock have passed since it was enabled, the clip has ended and OnEnd is called.
 using UnityEngine;
 
@@ -6,8 +6,9 @@ public class MediaPlayerCtrl : MonoBehaviour
 {
 	public delegate void VideoEnd();
 
+	const float ClipTime = 2f;
+
 	public VideoEnd OnEnd;
-	public float clipTime = 2f;
 
 	float m_startTime;
 	bool m_ended;
@@ -20,7 +21,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 
 	void Update()
 	{
-		if (!m_ended && Time.time - m_startTime >= clipTime)
+		if (!m_ended && Time.time - m_startTime >= ClipTime)
 		{
 			m_ended = true;
 			if (OnEnd != null)

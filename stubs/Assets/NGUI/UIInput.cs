@@ -10,7 +10,6 @@ public class UIInput : MonoBehaviour
 	public string text
 	{
 		get { return value; }
-		set { this.value = value; }
 	}
 
 	public bool isSelected

@@ -1,4 +1,4 @@
-// Stand-in for the Swrve analytics SDK: records and prints each event it is given and sends nothing.
+// Stand-in for the Swrve analytics SDK: prints each event it is given and sends nothing.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -7,7 +7,6 @@ using Swrve.Messaging;
 public class SwrveSDK
 {
 	public ISwrveMessageListener GlobalMessageListener;
-	public readonly List<string> Events = new List<string>();
 
 	public bool NamedEvent(string name, Dictionary<string, string> payload = null)
 	{
@@ -26,7 +25,6 @@ public class SwrveSDK
 
 	bool Record(string text)
 	{
-		Events.Add(text);
 		Debug.Log("[analytics] " + text);
 		return true;
 	}

@@ -7,8 +7,6 @@ namespace Vectrosity
 {
 	public class VectorLine
 	{
-		static Camera s_camera3D;
-
 		public List<Vector3> points3;
 		public Color color = Color.white;
 		public bool active = true;
@@ -20,7 +18,6 @@ namespace Vectrosity
 
 		public static void SetCamera3D(Camera camera)
 		{
-			s_camera3D = camera;
 		}
 
 		public void Draw()

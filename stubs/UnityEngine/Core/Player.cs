@@ -11,9 +11,9 @@ namespace UnityEngine
 	public static class Player
 	{
 		// The fixed step of the simulated clock.
-		public static float frameTime = 1f / 30f;
+		internal static float frameTime = 1f / 30f;
 		// Set by Application.Quit.
-		public static bool quitRequested;
+		internal static bool quitRequested;
 
 		internal const double Eps = 1e-5;
 		internal static double s_Time, s_RealTime;

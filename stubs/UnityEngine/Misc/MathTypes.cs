@@ -83,7 +83,6 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
 		internal const float Deg2Rad = PI / 180f;
-		internal const float Rad2Deg = 180f / PI;
 
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
@@ -143,11 +142,9 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		internal float x { get => m_XMin; set => m_XMin = value; }
-		internal float y { get => m_YMin; set => m_YMin = value; }
-		public float width { get => m_Width; set => m_Width = value; }
-		public float height { get => m_Height; set => m_Height = value; }
-		public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
+		public float width => m_Width;
+		public float height => m_Height;
+		public Vector2 size => new Vector2(m_Width, m_Height);
 
 		// Setting min keeps max where it was, and the other way round, as in the engine.
 		public Vector2 min
@@ -171,9 +168,6 @@ namespace UnityEngine
 				m_Height = value.y - m_YMin;
 			}
 		}
-
-		internal bool Contains(Vector2 point) =>
-			point.x >= min.x && point.x < max.x && point.y >= min.y && point.y < max.y;
 
 		public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates) => new Vector2(
 			Mathf.Lerp(rectangle.min.x, rectangle.max.x, normalizedRectCoordinates.x),

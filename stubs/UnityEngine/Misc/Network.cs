@@ -38,14 +38,9 @@ namespace UnityEngine
 		volatile bool m_Done;
 		string m_Text = "";
 		string m_Error;
-		byte[] m_Bytes = new byte[0];
 
-		public WWW(string url) : this(url, null)
-		{
-		}
-
-		// POST with the form's fields when a form is given, else GET.
-		public WWW(string url, WWWForm form)
+		// A GET of the URL.
+		public WWW(string url)
 		{
 			string server = Environment.GetEnvironmentVariable("ROBOTICS_SERVER_URL");
 			if (string.IsNullOrEmpty(server) || !Uri.TryCreate(url, UriKind.Absolute, out Uri target))
@@ -54,15 +49,7 @@ namespace UnityEngine
 				m_Done = true;
 				return;
 			}
-			HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post,
-				server.TrimEnd('/') + target.PathAndQuery);
-			if (form != null)
-			{
-				request.Content = new ByteArrayContent(form.data);
-				foreach (KeyValuePair<string, string> h in form.headers)
-					if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value))
-						request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-			}
+			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, server.TrimEnd('/') + target.PathAndQuery);
 			Task.Run(() => Send(request));
 		}
 
@@ -72,8 +59,7 @@ namespace UnityEngine
 			{
 				using (HttpResponseMessage response = await s_Client.SendAsync(request))
 				{
-					m_Bytes = await response.Content.ReadAsByteArrayAsync();
-					m_Text = Encoding.UTF8.GetString(m_Bytes);
+					m_Text = Encoding.UTF8.GetString(await response.Content.ReadAsByteArrayAsync());
 					if (!response.IsSuccessStatusCode)
 						m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
@@ -84,9 +70,6 @@ namespace UnityEngine
 			}
 			m_Done = true;
 		}
-
-		internal bool isDone => m_Done;
-		internal byte[] bytes => m_Bytes;
 
 		public string text => m_Done ? m_Text : "";
 		public string error => m_Done ? m_Error : null;

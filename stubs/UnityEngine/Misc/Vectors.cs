@@ -156,8 +156,6 @@ namespace UnityEngine
 		public static Quaternion Euler(float x, float y, float z) =>
 			AngleAxis(y, Vector3.up) * AngleAxis(x, new Vector3(1f, 0f, 0f)) * AngleAxis(z, Vector3.forward);
 
-		internal static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
 		{
 			Vector3 a = fromDirection.normalized;
@@ -174,43 +172,10 @@ namespace UnityEngine
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
 
-		internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
 		internal static Quaternion Normalize(Quaternion q)
 		{
 			float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
 			return m < 1e-6f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-
-		// Angles in [0, 360), as the engine reports them.
-		internal Vector3 eulerAngles
-		{
-			get
-			{
-				float sinX = 2f * (w * x - y * z);
-				float ex, ey, ez;
-				if (Math.Abs(sinX) > 0.9999f)
-				{
-					ex = (float)Math.CopySign(Math.PI / 2, sinX);
-					ey = (float)Math.Atan2(2f * (w * y - x * z), 1f - 2f * (y * y + z * z));
-					ez = 0f;
-				}
-				else
-				{
-					ex = (float)Math.Asin(sinX);
-					ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-					ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-				}
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-		}
-
-		static float Wrap(float a)
-		{
-			a %= 360f;
-			if (a < 0f)
-				a += 360f;
-			return a >= 359.9999f ? 0f : a;
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

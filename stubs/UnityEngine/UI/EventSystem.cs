@@ -56,11 +56,11 @@ namespace UnityEngine.EventSystems
 		{
 		}
 
-		public Vector2 position { get; set; }
+		public Vector2 position { get; internal set; }
 
-		public GameObject pointerEnter { get; set; }
+		public GameObject pointerEnter { get; internal set; }
 
-		public GameObject pointerDrag { get; set; }
+		public GameObject pointerDrag { get; internal set; }
 
 		public Camera pressEventCamera
 		{
@@ -148,7 +148,6 @@ namespace UnityEngine.EventSystems
 		public List<Entry> triggers
 		{
 			get { return m_Delegates ?? (m_Delegates = new List<Entry>()); }
-			set { m_Delegates = value; }
 		}
 
 		private void Execute(EventTriggerType id, BaseEventData eventData)

@@ -42,7 +42,6 @@ namespace UnityEngine.UI
 					return m_Material;
 				return s_DefaultMaterial ?? (s_DefaultMaterial = new Material(Shader.Find("UI/Default")));
 			}
-			set { m_Material = value; }
 		}
 
 		public virtual Texture mainTexture
@@ -97,7 +96,6 @@ namespace UnityEngine.UI
 		public Texture texture
 		{
 			get { return m_Texture; }
-			set { m_Texture = value; }
 		}
 	}
 
@@ -184,13 +182,11 @@ namespace UnityEngine.UI
 		public Vector2 spacing
 		{
 			get { return m_Spacing; }
-			set { m_Spacing = value; }
 		}
 
 		public int constraintCount
 		{
 			get { return m_ConstraintCount; }
-			set { m_ConstraintCount = Mathf.Max(1, value); }
 		}
 	}
 

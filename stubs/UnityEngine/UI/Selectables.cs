@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 {
 	public struct SpriteState
 	{
-		public Sprite pressedSprite { get; set; }
+		public Sprite pressedSprite { get; }
 	}
 
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
@@ -33,7 +33,6 @@ namespace UnityEngine.UI
 		public SpriteState spriteState
 		{
 			get { return m_SpriteState; }
-			set { m_SpriteState = value; }
 		}
 
 		public bool interactable
@@ -45,7 +44,6 @@ namespace UnityEngine.UI
 		public Image image
 		{
 			get { return m_TargetGraphic as Image; }
-			set { m_TargetGraphic = value; }
 		}
 
 		protected override void Awake()
@@ -119,7 +117,6 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick
 		{
 			get { return m_OnClick; }
-			set { m_OnClick = value; }
 		}
 
 		void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
@@ -132,25 +129,12 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable, IPointerClickHandler
 	{
-		[Serializable]
-		public class ToggleEvent : UnityEvent<bool>
-		{
-		}
-
 		[SerializeField] private bool m_IsOn;
-
-		public ToggleEvent onValueChanged = new ToggleEvent();
 
 		public bool isOn
 		{
 			get { return m_IsOn; }
-			set
-			{
-				if (m_IsOn == value)
-					return;
-				m_IsOn = value;
-				onValueChanged.Invoke(m_IsOn);
-			}
+			set { m_IsOn = value; }
 		}
 
 		void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
@@ -219,7 +203,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		// Clamped to the range, rounded when whole numbers; onValueChanged fires only on a change.
@@ -276,7 +259,6 @@ namespace UnityEngine.UI
 		[SerializeField] private string m_Text = string.Empty;
 		[SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[NonSerialized] private OnValidateInput m_OnValidateInput;
-		[NonSerialized] private bool m_SelectAll;
 
 		// As in the engine, a new text goes through onValidateInput character by character when one is set.
 		public string text
@@ -309,14 +291,12 @@ namespace UnityEngine.UI
 		public OnChangeEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		// The older name of onValueChanged: the same event.
 		public OnChangeEvent onValueChange
 		{
 			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		public OnValidateInput onValidateInput
@@ -325,32 +305,9 @@ namespace UnityEngine.UI
 			set { m_OnValidateInput = value; }
 		}
 
-		// Focuses the field; its whole text is selected, so the first key typed replaces it.
+		// Focuses the field for the keyboard; nothing types here, so this changes nothing held here.
 		public void ActivateInputField()
 		{
-			m_SelectAll = true;
-		}
-
-		// For the start program: the user focuses the field and types these characters on the keyboard.
-		// Each goes through onValidateInput (a refused one, answered with '\0', is dropped), the first
-		// accepted one replaces the selected text, and onValueChanged fires for each. False, typing
-		// nothing, when the field is not active or not interactable.
-		public bool TypeText(string typed)
-		{
-			if (!IsActive() || !IsInteractable())
-				return false;
-			ActivateInputField();
-			foreach (char c in typed)
-			{
-				char accepted = m_OnValidateInput != null ? m_OnValidateInput(m_Text, m_SelectAll ? 0 : m_Text.Length, c) : c;
-				if (accepted == 0)
-					continue;
-				m_Text = (m_SelectAll ? string.Empty : m_Text) + accepted;
-				m_SelectAll = false;
-				m_OnValueChanged.Invoke(m_Text);
-			}
-			m_SelectAll = false;
-			return true;
 		}
 	}
 }
