@@ -28,6 +28,20 @@ public sealed class App : IDisposable
 		MainScene.Build();
 	}
 
+	// The firmware decision the app keeps from an earlier online connection of these robots.
+	public static void CheckedOnline(params string[] serials)
+	{
+		PlayerPrefs.SetString("fAppVersion", CurrentBundleVersion.version);
+		PlayerPrefs.SetInt("fAppMessage", 300);
+		foreach (var serial in serials)
+		{
+			PlayerPrefs.SetString(serial + "fRobotType", "G15 Tall");
+			PlayerPrefs.SetString(serial + "fFirmwareVersion", "V2.7");
+			PlayerPrefs.SetString(serial + "fLanguage", "en_us");
+			PlayerPrefs.SetInt(serial + "fFirmwareMessage", 300);
+		}
+	}
+
 	// Runs the commands and returns what the program printed meanwhile.
 	public string Do(params string[] lines)
 	{

@@ -6,20 +6,6 @@ using Xunit;
 
 public class RobotTests
 {
-	// The firmware decision the app keeps from an earlier online connection of these robots.
-	static void CheckedOnline(params string[] serials)
-	{
-		PlayerPrefs.SetString("fAppVersion", CurrentBundleVersion.version);
-		PlayerPrefs.SetInt("fAppMessage", 300);
-		foreach (var serial in serials)
-		{
-			PlayerPrefs.SetString(serial + "fRobotType", "G15 Tall");
-			PlayerPrefs.SetString(serial + "fFirmwareVersion", "V2.7");
-			PlayerPrefs.SetString(serial + "fLanguage", "en_us");
-			PlayerPrefs.SetInt(serial + "fFirmwareMessage", 300);
-		}
-	}
-
 	// Scans from the scan page and taps the n-th robot found (the stand-in's order).
 	static string Connect(App app, int robot)
 	{
@@ -36,7 +22,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("TALL-15");
+			App.CheckedOnline("TALL-15");
 			string list = app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "show MeccaList");
 			Assert.Equal(7, list.Split('\n').Count(l => l.Contains("Label  \"Pelrolix ")));
 			string status = app.Do("tap MeccaSelector(Clone)#2", "wait 2", "show StatusGroup");
@@ -58,7 +44,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("TALL-15");
+			App.CheckedOnline("TALL-15");
 			Connect(app, 2);
 			string files = app.Do("tap LoadTab", "wait 1", "tap LimTab", "wait 1", "show Files");
 			Assert.Contains("Label  \"Wave\"", files);
@@ -78,7 +64,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("TALL-15");
+			App.CheckedOnline("TALL-15");
 			Connect(app, 2);
 			app.Do("tap DebugButton");
 			app.Do(Keys("01"));
@@ -95,7 +81,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("TALL-15");
+			App.CheckedOnline("TALL-15");
 			Connect(app, 2);
 			app.Do("tap DebugButton", "tap RecordOff");
 			app.Do(Keys("1C 01 00 00 01"));
@@ -112,7 +98,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("TALL-15");
+			App.CheckedOnline("TALL-15");
 			Connect(app, 2);
 			Assert.Contains("[robot] play preset 2 'Celebrate'", app.Do("tap DebugButton", "tap PresetCelebrate"));
 			string recorded = app.Do("tap RecordLim", "robot servo 2 60", "wait 6");
@@ -126,7 +112,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("TALL-15");
+			App.CheckedOnline("TALL-15");
 			Connect(app, 2);
 			app.Do("tap LoadTab", "wait 1", "tap LimTab", "wait 1");
 			string refused = app.Do("tap FileButton(Clone)#1", "type LimName Dance", "tap RenameLim", "show Root/AlertDialog(Clone)");
@@ -140,7 +126,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("NOARM-15");
+			App.CheckedOnline("NOARM-15");
 			Connect(app, 7);
 			Assert.Equal(SimulatedRobot.MISMATCH_ROBOT, SimulatedRobot.ConnectedRobot);
 			string error = app.Do("show ModuleError");
@@ -157,7 +143,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			CheckedOnline("NOARM-15");
+			App.CheckedOnline("NOARM-15");
 			Connect(app, 7);
 			string rescan = app.Do("tap Rescan", "wait 3", "show MeccaList");
 			Assert.Contains("[robot] Pelrolix NOARM-15: link down", rescan);

@@ -1,0 +1,186 @@
+// The behaviour builder from the start: build a behaviour (J10) and save, load, start anew and delete
+// it (J12), driven as a user would, then the rules the builder enforces.
+using System.IO;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+public class BehaviorTests
+{
+	const string Area = "Root/BehaviorPage/Workspace/BuildWindow/BuildArea/";
+
+	// A returning user connects a robot from the scan page, opens the behaviour builder from the
+	// drawer and closes the builder's help.
+	static App OpenBuilder()
+	{
+		var app = new App();
+		App.CheckedOnline("TALL-15");
+		app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#2", "wait 2",
+			"tap BehaviorTab", "wait 1", "tap ButtonClose", "wait 1");
+		return app;
+	}
+
+	static BehaviorNode StartsWith()
+	{
+		return buildBehavior.BuildAreaObjects[0].GetComponent<checkConection>().objectConnected;
+	}
+
+	static T Top<T>(string name) where T : Component
+	{
+		return Commands.Find(Area + name).GetComponent<T>();
+	}
+
+	[Fact]
+	public void J10_BuildsABehaviourOfEditedNodesCombinedJoinedWithAnElseAndDeletes()
+	{
+		using (var app = OpenBuilder())
+		{
+			// A timer of 2:01 and, dropped on it, a button trigger: the two combine (IF ... OR ...).
+			app.Do("drag TimerIcon BuildArea", "tap Minutes", "tap Value2", "wait 1", "tap TimerDone",
+				"drag ButtonTriggerIcon Timer(Clone)", "tap PictureStar", "tap ColorRed", "tap ButtonDone", "tap Logic");
+			// A text output, joined from the combination by dragging its arrow's head onto it.
+			app.Do("tap ModeSwitch", "drag OutputTextIcon BuildArea", "type DisplayText Hello", "tap TextDone",
+				"drag " + Area + "ComboNode(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) OutputText(Clone)");
+			// A button trigger with a second one dropped on it: the second is its else branch.
+			app.Do("tap ModeSwitch", "drag ButtonTriggerIcon BuildArea", "tap ButtonDone",
+				"drag ButtonTriggerIcon " + Area + "ButtonTrigger(Clone)", "tap PictureHeart", "tap ButtonDone", "wait 1");
+
+			var combo = (ComboNode)StartsWith();
+			Assert.Equal(ComboNode.LogicOperator.OR, combo.logic);
+			Assert.Equal(121, combo.firstNode.GetComponent<CreateTimerEditor>().TimerSeconds);
+			var button = combo.secondNode.GetComponent<TriggerButton>();
+			Assert.Equal("Star", button.buttonName);
+			Assert.Equal(Color.red, button.buttonColor);
+			var text = combo.GetComponent<checkConection>().objectConnected.GetComponent<TextNode>();
+			Assert.Equal("Hello", text.text);
+			var trigger = Top<TriggerButton>("ButtonTrigger(Clone)");
+			Assert.Same(trigger, text.GetComponent<checkConection>().objectConnected);
+			Assert.Equal("Heart", trigger.elseNode.linkedNode.GetComponent<TriggerButton>().buttonName);
+			Assert.Equal(4, buildBehavior.BuildAreaObjects.Count);
+
+			// Held, the nodes wiggle with their delete buttons: deleting the text cuts it out.
+			app.Do("hold " + Area + "OutputText(Clone) 3", "tap " + Area + "OutputText(Clone)/ButtonXClose", "wait 1");
+			Assert.Null(combo.GetComponent<checkConection>().objectConnected);
+			Assert.True(trigger.isOrphan);
+			Assert.Equal(3, buildBehavior.BuildAreaObjects.Count);
+			app.Do("tap BuildWindow");
+			Assert.False(buildBehavior.DELETING);
+		}
+	}
+
+	[Fact]
+	public void CombinationsTheRulesRefuseLeaveTheNodesApart()
+	{
+		using (var app = OpenBuilder())
+		{
+			app.Do("drag TimerIcon BuildArea", "tap TimerDone", "drag CounterIcon Timer(Clone)", "wait 1");
+			Assert.Null(Top<BehaviorNode>("Timer(Clone)").comboParent);
+			Assert.Equal(2, buildBehavior.BuildAreaObjects.Count);
+			app.Do("drag ButtonTriggerIcon Timer(Clone)", "tap ButtonDone", "drag CounterIcon ComboNode(Clone)", "wait 1");
+			Assert.Equal(BehaviorNodeTypes.BehaviorNodeType.ButtonTrigger, Top<ComboNode>("ComboNode(Clone)").secondNode.NodeType);
+			Assert.Equal(2, buildBehavior.BuildAreaObjects.Count);
+			Assert.False(BehaviorNode.CanCombine(BehaviorNodeTypes.BehaviorNodeType.Anim, BehaviorNodeTypes.BehaviorNodeType.OutputServo));
+			Assert.False(BehaviorNode.CanCombine(BehaviorNodeTypes.BehaviorNodeType.VoiceTrigger, BehaviorNodeTypes.BehaviorNodeType.FileAudio));
+			Assert.True(BehaviorNode.CanCombine(BehaviorNodeTypes.BehaviorNodeType.Timer, BehaviorNodeTypes.BehaviorNodeType.OutputText));
+		}
+	}
+
+	[Fact]
+	public void AnElseSlotTakesOnlyATriggerAndAnOutputHasNone()
+	{
+		using (var app = OpenBuilder())
+		{
+			// The button's else arrow, dragged onto the text, opens its else slot.
+			app.Do("drag ButtonTriggerIcon BuildArea", "tap ButtonDone", "tap ModeSwitch", "drag OutputTextIcon BuildArea", "tap TextDone",
+				"drag " + Area + "ButtonTrigger(Clone)/ConnectionPoints/Right/ArrowHead(Clone) OutputText(Clone)", "wait 1");
+			var trigger = Top<TriggerButton>("ButtonTrigger(Clone)");
+			Assert.Same(Top<TextNode>("OutputText(Clone)"), trigger.GetComponent<checkConection>().elseConnected);
+			app.Do("drag OutputTextIcon ElseNode(Clone)", "wait 1");
+			Assert.Null(trigger.elseNode.linkedNode);
+			app.Do("tap ModeSwitch", "drag TimerIcon ElseNode(Clone)", "tap TimerDone", "wait 1");
+			Assert.Equal(BehaviorNodeTypes.BehaviorNodeType.Timer, trigger.elseNode.linkedNode.NodeType);
+			Assert.Null(Top<TextNode>("OutputText(Clone)").elseNode);
+		}
+	}
+
+	[Fact]
+	public void J12_SavesLoadsStartsAnewAndDeletesABehaviour()
+	{
+		using (var app = OpenBuilder())
+		{
+			app.Do("drag TimerIcon BuildArea", "tap TimerDone", "drag ButtonTriggerIcon Timer(Clone)", "tap ButtonDone", "tap Logic",
+				"tap ModeSwitch", "drag OutputTextIcon BuildArea", "type DisplayText Hi", "tap TextDone",
+				"drag " + Area + "ComboNode(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) OutputText(Clone)");
+			string built = buildBehavior.instance.JsonExport().ToJson();
+			app.Do("tap FileMenuButton", "tap SaveBehavior", "type FileName dance", "tap SaveFile", "wait 1");
+			string file = Path.Combine(FileHelper.savePath, "dance.bbfile");
+			Assert.Equal(built, File.ReadAllText(file));
+
+			app.Do("tap FileMenuButton", "tap NewBehavior", "wait 1");
+			Assert.Single(buildBehavior.BuildAreaObjects);
+			Assert.Null(StartsWith());
+
+			string list = app.Do("tap FileMenuButton", "tap LoadBehavior", "wait 1", "show Files");
+			Assert.Contains("Label  \"dance\"", list);
+			app.Do("tap FileButton(Clone)", "tap EditBehavior", "wait 1");
+			Assert.Equal(built, buildBehavior.instance.JsonExport().ToJson());
+			Assert.Equal("Hi", StartsWith().GetComponent<checkConection>().objectConnected.GetComponent<TextNode>().text);
+
+			app.Do("tap FileMenuButton", "tap LoadBehavior", "wait 1", "tap FileButton(Clone)", "tap DeleteBehavior", "tap AlertOK", "wait 1");
+			Assert.False(File.Exists(file));
+		}
+	}
+
+	[Fact]
+	public void AFileNameLeftEmptyCannotBeSavedAndAnExistingOneAsksFirst()
+	{
+		using (var app = OpenBuilder())
+		{
+			app.Do("drag TimerIcon BuildArea", "tap TimerDone");
+			string dialog = app.Do("tap FileMenuButton", "tap SaveBehavior", "tap SaveFile", "wait 1", "show FileNameDialog");
+			Assert.Contains("SaveFile  disabled", dialog);
+			Assert.Empty(Directory.GetFiles(FileHelper.savePath, "*.bbfile"));
+			app.Do("type FileName dance", "tap SaveFile", "wait 1");
+			app.Do("tap " + Area + "Timer(Clone)", "tap Minutes", "tap Value1", "wait 1", "tap TimerDone");
+			string asked = app.Do("tap FileMenuButton", "tap SaveBehavior", "type FileName dance", "tap SaveFile", "wait 1", "show AlertDialog(Clone)");
+			Assert.Contains("AlertOK", asked);
+			Assert.Contains("\"TimerSeconds\":1}", File.ReadAllText(Path.Combine(FileHelper.savePath, "dance.bbfile")));
+			app.Do("tap AlertOK", "wait 1");
+			Assert.Contains("\"TimerSeconds\":61}", File.ReadAllText(Path.Combine(FileHelper.savePath, "dance.bbfile")));
+		}
+	}
+
+	[Fact]
+	public void EachNodesPopUpOpensOnItsDropAndItsEditsReachTheNode()
+	{
+		using (var app = OpenBuilder())
+		{
+			app.Do("drag TimeOfDayIcon BuildArea", "tap Hours", "tap Value3", "wait 1", "tap Rule", "tap Value1", "wait 1",
+				"tap AmPm", "tap Value1", "wait 1", "tap TimeOfDayDone");
+			var time = Top<CreateTimeOfDayEditor>("TimeOfDay(Clone)");
+			Assert.Equal(4, time.timerHour);
+			Assert.True(time.isPM);
+			Assert.Equal(CreateTimeOfDayEditor.Compare.greaterThan, time.compareType);
+
+			app.Do("drag CounterIcon BuildArea", "tap Tens", "tap Value4", "wait 1", "tap Ones", "tap Value2", "wait 1", "tap CounterDone");
+			Assert.Equal(42, Top<CreateCounter>("Counter(Clone)").CounterMax);
+
+			app.Do("drag ServoIcon BuildArea", "slide AngleSlider -30", "tap Operator", "tap ServoCheckDone");
+			var check = Top<TriggerServo>("ServoTrigger(Clone)").inputs[0];
+			Assert.Equal(-30, check.angle);
+			Assert.Equal(LogicOp.less, check.operation);
+
+			app.Do("tap ModeSwitch", "drag OutputServoIcon BuildArea", "slide AngleSlider 45", "tap SpeedStep", "tap ServoDone");
+			var servo = Top<OutputServo>("OutputServo(Clone)");
+			Assert.Equal(45, servo.angle);
+			Assert.Equal(70, servo.speed);
+
+			app.Do("drag OutputMotorIcon BuildArea", "slide MotorRightDirection 1", "slide MotorLeftDirection -1", "tap Seconds", "tap Value5", "wait 1", "tap MotorDone");
+			var motors = Top<OutputMotor>("OutputMotor(Clone)").Motors;
+			Assert.Equal(RollerComponent.DIRECTION.FORWARD, motors[0].Direction);
+			Assert.Equal(RollerComponent.DIRECTION.BACKWARD, motors[1].Direction);
+			Assert.Equal(5, motors[0].durationInSeconds);
+			Assert.Null(buildBehavior.activeEditorPanel);
+		}
+	}
+}
