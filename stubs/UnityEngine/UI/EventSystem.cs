@@ -279,7 +279,7 @@ namespace UnityEngine.EventSystems
 			data.pointerPress = null;
 			data.rawPointerPress = null;
 			if (data.pointerDrag != null && data.dragging)
-				Execute<IEndDragHandler>(data.pointerDrag, data, (h, d) => h.OnEndDrag(d));
+				handled |= Execute<IEndDragHandler>(data.pointerDrag, data, (h, d) => h.OnEndDrag(d));
 			data.dragging = false;
 			data.pointerDrag = null;
 			// A lifted finger leaves what it was over, as the engine simulates on touch devices.
