@@ -80,7 +80,6 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Console.Out.WriteLine("[quit]");
-			Player.quitRequested = true;
 		}
 	}
 
@@ -153,7 +152,8 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			File.WriteAllText(s_File ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Current));
+			Store store = Current;
+			File.WriteAllText(s_File, JsonSerializer.Serialize(store));
 		}
 	}
 
@@ -161,17 +161,22 @@ namespace UnityEngine
 	{
 		public static void Log(object message)
 		{
-			Console.Out.WriteLine(message == null ? "Null" : message.ToString());
+			Console.Out.WriteLine(Text(message));
 		}
 
 		public static void LogWarning(object message)
 		{
-			Console.Out.WriteLine("Warning: " + (message == null ? "Null" : message.ToString()));
+			Console.Out.WriteLine("Warning: " + Text(message));
 		}
 
 		public static void LogError(object message)
 		{
-			Console.Out.WriteLine("Error: " + (message == null ? "Null" : message.ToString()));
+			Console.Out.WriteLine("Error: " + Text(message));
+		}
+
+		static string Text(object message)
+		{
+			return message == null ? "Null" : message.ToString();
 		}
 
 		public static void LogException(Exception exception)
@@ -211,7 +216,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
+					if (Object.IsSerialized(f))
 					{
 						JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
 						p.Get = f.GetValue;

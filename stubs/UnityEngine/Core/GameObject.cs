@@ -310,7 +310,7 @@ namespace UnityEngine
 			string path = name.TrimStart('/');
 			int slash = path.IndexOf('/');
 			string first = slash < 0 ? path : path.Substring(0, slash);
-			foreach (GameObject go in Player.ActiveObjects())
+			foreach (GameObject go in Player.ActiveObjects<GameObject>())
 			{
 				if (go.m_Name != first || (rootOnly && go.m_Transform.m_Parent != null))
 				{
@@ -331,7 +331,7 @@ namespace UnityEngine
 
 		public static GameObject FindWithTag(string tag)
 		{
-			foreach (GameObject go in Player.ActiveObjects())
+			foreach (GameObject go in Player.ActiveObjects<GameObject>())
 			{
 				if (go.m_Tag == tag)
 				{
@@ -356,19 +356,11 @@ namespace UnityEngine
 			CollectBehaviours(list);
 			foreach (MonoBehaviour b in list)
 			{
-				if (b.m_EnableSent)
-				{
-					b.m_EnableSent = false;
-					Player.Send(b, "OnDisable");
-				}
+				Player.Disable(b);
 			}
 			foreach (MonoBehaviour b in list)
 			{
-				Player.StopCoroutines(b);
-				if (b.m_Awoken && !b.m_Destroyed)
-				{
-					Player.Send(b, "OnDestroy");
-				}
+				Player.Destroying(b);
 			}
 			if (m_Transform.m_Parent != null)
 			{
@@ -396,16 +388,8 @@ namespace UnityEngine
 		{
 			if (c is MonoBehaviour mb)
 			{
-				if (mb.m_EnableSent)
-				{
-					mb.m_EnableSent = false;
-					Player.Send(mb, "OnDisable");
-				}
-				Player.StopCoroutines(mb);
-				if (mb.m_Awoken && !mb.m_Destroyed)
-				{
-					Player.Send(mb, "OnDestroy");
-				}
+				Player.Disable(mb);
+				Player.Destroying(mb);
 				Player.Forget(mb);
 			}
 			m_Components.Remove(c);

@@ -90,13 +90,8 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t)
 		{
-			if (IsNull(obj))
+			if (IsNull(obj) || RefuseTransform(obj))
 			{
-				return;
-			}
-			if (obj is Transform)
-			{
-				Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
 				return;
 			}
 			Player.s_PendingDestroys.Add(new KeyValuePair<Object, double>(obj, Player.s_Time + t));
@@ -109,7 +104,7 @@ namespace UnityEngine
 
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
 		{
-			if (IsNull(obj))
+			if (IsNull(obj) || RefuseTransform(obj))
 			{
 				return;
 			}
@@ -119,17 +114,23 @@ namespace UnityEngine
 			}
 			else if (obj is Component c)
 			{
-				if (c is Transform)
-				{
-					Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-					return;
-				}
 				c.m_GameObject.DestroyComponent(c);
 			}
 			else
 			{
 				obj.m_Destroyed = true;
 			}
+		}
+
+		// A transform goes only with its GameObject: true, with the engine's error logged, for one.
+		static bool RefuseTransform(Object obj)
+		{
+			if (obj is Transform)
+			{
+				Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+				return true;
+			}
+			return false;
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -141,12 +142,7 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			List<T> found = new List<T>();
-			foreach (GameObject root in Player.s_Roots.ToArray())
-			{
-				root.Collect(found, false);
-			}
-			return found.ToArray();
+			return Player.ActiveObjects<T>().ToArray();
 		}
 
 		// ---- Instantiate ----
@@ -190,9 +186,7 @@ namespace UnityEngine
 			}
 			if (root.IsInScene && !Player.s_Loading)
 			{
-				List<MonoBehaviour> list = new List<MonoBehaviour>();
-				root.CollectBehaviours(list);
-				Player.Activate(list);
+				root.Refresh();
 			}
 			return map[original];
 		}
@@ -240,19 +234,18 @@ namespace UnityEngine
 			}
 		}
 
-		// The engine copies the serialized fields: public or [SerializeField], not [NonSerialized], not
-		// static, not readonly. The engine's own components (this assembly) copy all their state.
-		static bool IsSerialized(FieldInfo f)
+		// The fields the engine serializes (Instantiate copies them, JsonUtility writes them): public or
+		// [SerializeField], not [NonSerialized], not readonly.
+		internal static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute), false))
-			{
-				return false;
-			}
-			if (f.DeclaringType.Assembly == typeof(Object).Assembly)
-			{
-				return true;
-			}
-			return !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+			return !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false);
+		}
+
+		// Instantiate copies the serialized fields; the engine's own components (this assembly) copy all their
+		// state but the [NonSerialized].
+		static bool IsCopied(FieldInfo f)
+		{
+			return f.DeclaringType.Assembly == typeof(Object).Assembly ? !f.IsDefined(typeof(NonSerializedAttribute), false) : IsSerialized(f);
 		}
 
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
@@ -261,7 +254,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (IsSerialized(f) && TryCopy(f.GetValue(src), f.FieldType, map, depth, out object v))
+					if (IsCopied(f) && TryCopy(f.GetValue(src), f.FieldType, map, depth, out object v))
 					{
 						f.SetValue(dst, v);
 					}
@@ -345,18 +338,18 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			if (value == null ? IsPlainSerializable(type) : IsPlainSerializable(value.GetType()) && type.IsAssignableFrom(value.GetType()))
+			if (value == null)
 			{
-				if (value == null)
-				{
-					return true;
-				}
-				object copy = NewInstance(value.GetType());
-				CopyFields(value, copy, map, depth + 1);
-				result = copy;
-				return true;
+				return IsPlainSerializable(type);
 			}
-			return false;
+			if (!IsPlainSerializable(value.GetType()))
+			{
+				return false;
+			}
+			object copy = NewInstance(value.GetType());
+			CopyFields(value, copy, map, depth + 1);
+			result = copy;
+			return true;
 		}
 	}
 }

@@ -11,17 +11,16 @@ namespace UnityEngine
 	public static class Player
 	{
 		// The fixed step of the simulated clock.
-		internal static float frameTime = 1f / 30f;
-		// Set by Application.Quit.
-		internal static bool quitRequested;
-
+		internal const float FrameTime = 1f / 30f;
 		internal const double Eps = 1e-5;
 		internal static double s_Time, s_RealTime;
-		internal static float s_DeltaTime = 1f / 30f;
+		internal static float s_DeltaTime = FrameTime;
 		internal static float s_TimeScale = 1f;
 		internal static int s_FrameCount;
 		internal static bool s_InFrame;
-		internal static int s_Phase;
+		// Whether the frame has reached its end-of-frame coroutines (a WaitForEndOfFrame yielded before then
+		// resumes in this frame).
+		internal static bool s_EndOfFrame;
 		internal static bool s_Loading;
 		internal static int s_BuildingPrefab;
 		internal static readonly List<GameObject> s_Roots = new List<GameObject>();
@@ -52,8 +51,8 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			s_InFrame = true;
-			s_DeltaTime = frameTime * s_TimeScale;
-			s_Phase = 0;
+			s_DeltaTime = FrameTime * s_TimeScale;
+			s_EndOfFrame = false;
 			for (int pass = 0; pass < 10; pass++)
 			{
 				bool any = false;
@@ -75,7 +74,6 @@ namespace UnityEngine
 				}
 			}
 			SendAll("Update");
-			s_Phase = 1;
 			foreach (InvokeEntry inv in s_Invokes.ToArray())
 			{
 				for (int guard = 0; guard < 100 && !inv.m_Cancelled && s_Time >= inv.m_Due - Eps; guard++)
@@ -92,7 +90,6 @@ namespace UnityEngine
 					Call(inv.m_Owner, inv.m_Method, null);
 				}
 			}
-			s_Phase = 2;
 			foreach (Coroutine c in s_Coroutines.ToArray())
 			{
 				if (!c.m_Done && c.m_Frame <= s_FrameCount && (c.m_Kind == 0 || (c.m_Kind == 1 && s_Time >= c.m_Until - Eps) || (c.m_Kind == 3 && !c.m_Wait.keepWaiting)))
@@ -100,9 +97,8 @@ namespace UnityEngine
 					Step(c);
 				}
 			}
-			s_Phase = 3;
 			SendAll("LateUpdate");
-			s_Phase = 4;
+			s_EndOfFrame = true;
 			foreach (Coroutine c in s_Coroutines.ToArray())
 			{
 				if (!c.m_Done && c.m_Kind == 2 && c.m_Frame <= s_FrameCount)
@@ -110,9 +106,9 @@ namespace UnityEngine
 					Step(c);
 				}
 			}
-			s_Phase = 5;
-			List<KeyValuePair<Object, double>> due = s_PendingDestroys.FindAll(p => p.Value <= s_Time + Eps);
-			s_PendingDestroys.RemoveAll(p => p.Value <= s_Time + Eps);
+			Predicate<KeyValuePair<Object, double>> isDue = p => p.Value <= s_Time + Eps;
+			List<KeyValuePair<Object, double>> due = s_PendingDestroys.FindAll(isDue);
+			s_PendingDestroys.RemoveAll(isDue);
 			foreach (KeyValuePair<Object, double> p in due)
 			{
 				Object.DestroyImmediate(p.Key);
@@ -121,7 +117,7 @@ namespace UnityEngine
 			s_InFrame = false;
 			s_FrameCount++;
 			s_Time += s_DeltaTime;
-			s_RealTime += frameTime;
+			s_RealTime += FrameTime;
 		}
 
 		// Frames until that much simulated (unscaled) time has passed; at least one.
@@ -153,8 +149,7 @@ namespace UnityEngine
 			s_Time = s_RealTime = 0;
 			s_FrameCount = 0;
 			s_TimeScale = 1f;
-			s_DeltaTime = frameTime;
-			quitRequested = false;
+			s_DeltaTime = FrameTime;
 			Microphone.Reset();
 			Input.NextFrame();
 		}
@@ -178,10 +173,9 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in list)
 			{
-				if (b.m_EnableSent && !ShouldEnable(b))
+				if (!ShouldEnable(b))
 				{
-					b.m_EnableSent = false;
-					Send(b, "OnDisable");
+					Disable(b);
 				}
 				if (!b.m_Destroyed && !b.m_GameObject.activeInHierarchy)
 				{
@@ -207,6 +201,26 @@ namespace UnityEngine
 					b.m_EnableSent = true;
 					Send(b, "OnEnable");
 				}
+			}
+		}
+
+		// OnDisable, if OnEnable was the last sent.
+		internal static void Disable(MonoBehaviour b)
+		{
+			if (b.m_EnableSent)
+			{
+				b.m_EnableSent = false;
+				Send(b, "OnDisable");
+			}
+		}
+
+		// Before a behaviour goes: its coroutines stop, then OnDestroy if it was awoken.
+		internal static void Destroying(MonoBehaviour b)
+		{
+			StopCoroutines(b);
+			if (b.m_Awoken && !b.m_Destroyed)
+			{
+				Send(b, "OnDestroy");
 			}
 		}
 
@@ -339,7 +353,7 @@ namespace UnityEngine
 			else if (y is WaitForEndOfFrame)
 			{
 				c.m_Kind = 2;
-				if (s_InFrame && s_Phase < 4)
+				if (s_InFrame && !s_EndOfFrame)
 				{
 					c.m_Frame = s_FrameCount;
 				}
@@ -424,10 +438,10 @@ namespace UnityEngine
 			s_Behaviours.Remove(b);
 		}
 
-		// The scene's active objects, depth first from the roots in order.
-		internal static List<GameObject> ActiveObjects()
+		// What is a T among the scene's active objects and their components, depth first from the roots in order.
+		internal static List<T> ActiveObjects<T>()
 		{
-			List<GameObject> list = new List<GameObject>();
+			List<T> list = new List<T>();
 			foreach (GameObject root in s_Roots.ToArray())
 			{
 				root.Collect(list, false);

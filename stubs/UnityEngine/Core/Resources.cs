@@ -77,7 +77,7 @@ namespace UnityEngine
 
 		static GameObject LoadPrefab(string path)
 		{
-			path = path.Replace('\\', '/').Trim('/');
+			path = Normalize(path);
 			if (s_Prefabs.TryGetValue(path, out GameObject cached) && cached != null)
 			{
 				return cached;
@@ -131,18 +131,24 @@ namespace UnityEngine
 					{
 						foreach (PrefabAttribute p in m.GetCustomAttributes<PrefabAttribute>(false))
 						{
-							s_Builders[p.m_Path.Replace('\\', '/').Trim('/')] = m;
+							s_Builders[Normalize(p.m_Path)] = m;
 						}
 					}
 				}
 			}
 		}
 
+		// Forward slashes, none at either end.
+		static string Normalize(string path)
+		{
+			return path.Replace('\\', '/').Trim('/');
+		}
+
 		// The file under Resources/ for a path without extension (any extension), matched ignoring case.
 		static string FindFile(string path)
 		{
 			string dir = Path.Combine(AppContext.BaseDirectory, "Resources");
-			string[] parts = path.Replace('\\', '/').Trim('/').Split('/');
+			string[] parts = Normalize(path).Split('/');
 			for (int i = 0; i < parts.Length && dir != null; i++)
 			{
 				if (!Directory.Exists(dir))

@@ -75,26 +75,12 @@ namespace UnityEngine
 			}
 			if (worldPositionStays)
 			{
-				m_LocalRotation = parent == null ? rot : parent.WorldRot().Inverse() * rot;
+				SetWorldRot(rot);
 				Vector3 ps = parent == null ? new Vector3(1f, 1f, 1f) : parent.LossyScale();
 				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 				position = pos;
 			}
 			m_GameObject.Refresh();
-		}
-
-		List<Transform> Siblings()
-		{
-			if (m_Parent != null)
-			{
-				return m_Parent.m_Children;
-			}
-			List<Transform> roots = new List<Transform>();
-			foreach (GameObject go in Player.s_Roots)
-			{
-				roots.Add(go.m_Transform);
-			}
-			return roots;
 		}
 
 		public int childCount
@@ -109,7 +95,7 @@ namespace UnityEngine
 
 		public int GetSiblingIndex()
 		{
-			return Math.Max(0, Siblings().IndexOf(this));
+			return Math.Max(0, m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Player.s_Roots.IndexOf(m_GameObject));
 		}
 
 		public void SetSiblingIndex(int index)

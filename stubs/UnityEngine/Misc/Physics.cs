@@ -7,7 +7,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		// Half the view height in world units, the engine's default.
-		internal float orthographicSize = 5f;
+		const float OrthographicSize = 5f;
 
 		public float depth { get; set; }
 
@@ -33,7 +33,7 @@ namespace UnityEngine
 			}
 		}
 
-		float PixelsPerUnit => Screen.height / (2f * orthographicSize);
+		float PixelsPerUnit => Screen.height / (2f * OrthographicSize);
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
@@ -131,17 +131,14 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		internal Vector3 center = Vector3.zero;
-
 		public Vector3 size { get; set; } = Vector3.one;
 
-		// Slab test against the box, taken as axis-aligned in world space.
+		// Slab test against the box, centred on the transform and taken as axis-aligned in world space.
 		internal override bool Intersect(Ray ray, out float distance)
 		{
 			distance = 0f;
-			Vector3 scale = WorldScale();
-			Vector3 c = transform.position + Vector3.Scale(center, scale);
-			Vector3 s = Vector3.Scale(size, scale);
+			Vector3 c = transform.position;
+			Vector3 s = Vector3.Scale(size, WorldScale());
 			float[] o = { ray.origin.x, ray.origin.y, ray.origin.z };
 			float[] d = { ray.direction.x, ray.direction.y, ray.direction.z };
 			float[] lo = { c.x - Math.Abs(s.x) / 2f, c.y - Math.Abs(s.y) / 2f, c.z - Math.Abs(s.z) / 2f };
@@ -172,14 +169,11 @@ namespace UnityEngine
 		Impulse = 1
 	}
 
-	// Holds the forces it is given; nothing moves.
+	// Nothing is simulated, so forces move nothing.
 	public class Rigidbody : Component
 	{
-		internal Vector3 accumulatedForce;
-
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
 		{
-			accumulatedForce += force;
 		}
 	}
 }

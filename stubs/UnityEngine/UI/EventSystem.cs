@@ -45,11 +45,7 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		internal GameObject pointerPress;
-		internal GameObject rawPointerPress;
-		internal bool eligibleForClick;
 		internal bool dragging;
-		internal Vector2 pressPosition;
-		internal Vector2 delta;
 		internal Camera camera;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -198,7 +194,8 @@ namespace UnityEngine.EventSystems
 		}
 
 		// Touches 'from', moves over a few frames to 'to' and lifts there: down, begin drag, drag, drop
-		// (on the first drop handler up from 'to'), end drag. True when a drop handler got the drop.
+		// (on the first drop handler up from 'to'), end drag. True when a drop handler got the drop or an
+		// end-drag handler the drag's end.
 		public static bool Drag(GameObject from, GameObject to)
 		{
 			if (!IsHit(from) || to == null || !to.activeInHierarchy)
@@ -223,16 +220,12 @@ namespace UnityEngine.EventSystems
 			Input.Press(point);
 			PointerEventData data = new PointerEventData(null);
 			data.position = point;
-			data.pressPosition = point;
-			data.camera = target.transform is RectTransform ? null : Camera.main;
-			data.eligibleForClick = true;
-			data.delta = Vector2.zero;
+			data.camera = EventCamera(target);
 			PointerEnterAndExit(data, target);
 			GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
 			if (pressed == null)
 				pressed = GetEventHandler<IPointerClickHandler>(target);
 			data.pointerPress = pressed;
-			data.rawPointerPress = target;
 			data.pointerDrag = GetEventHandler<IDragHandler>(target);
 			if (target.GetComponent<Collider>() != null)
 				target.Message("OnMouseDown", null, false);
@@ -240,10 +233,10 @@ namespace UnityEngine.EventSystems
 		}
 
 		// One frame's move of the finger; the first move begins the drag (the engine's threshold is
-		// taken as passed, since objects built in code may share a screen point).
+		// taken as passed, since objects built in code may share a screen point), and a press that is
+		// not the dragged object's is released and can no longer click.
 		private static void Move(PointerEventData data, GameObject over, Vector2 point)
 		{
-			data.delta = point - data.position;
 			data.position = point;
 			Input.Move(point);
 			PointerEnterAndExit(data, over);
@@ -257,9 +250,7 @@ namespace UnityEngine.EventSystems
 			if (data.pointerPress != data.pointerDrag)
 			{
 				Execute<IPointerUpHandler>(data.pointerPress, data, (h, d) => h.OnPointerUp(d));
-				data.eligibleForClick = false;
 				data.pointerPress = null;
-				data.rawPointerPress = null;
 			}
 			Execute<IDragHandler>(data.pointerDrag, data, (h, d) => h.OnDrag(d));
 		}
@@ -271,13 +262,11 @@ namespace UnityEngine.EventSystems
 			bool handled = false;
 			Execute<IPointerUpHandler>(data.pointerPress, data, (h, d) => h.OnPointerUp(d));
 			GameObject clickHandler = GetEventHandler<IPointerClickHandler>(over);
-			if (data.pointerPress != null && data.pointerPress == clickHandler && data.eligibleForClick)
+			if (data.pointerPress != null && data.pointerPress == clickHandler)
 				handled = Execute<IPointerClickHandler>(data.pointerPress, data, (h, d) => h.OnPointerClick(d));
 			else if (data.pointerDrag != null && data.dragging)
 				handled = ExecuteHierarchy<IDropHandler>(over, data, (h, d) => h.OnDrop(d)) != null;
-			data.eligibleForClick = false;
 			data.pointerPress = null;
-			data.rawPointerPress = null;
 			if (data.pointerDrag != null && data.dragging)
 				handled |= Execute<IEndDragHandler>(data.pointerDrag, data, (h, d) => h.OnEndDrag(d));
 			data.dragging = false;
@@ -313,11 +302,17 @@ namespace UnityEngine.EventSystems
 				Execute<IPointerEnterHandler>(t.gameObject, data, (h, d) => h.OnPointerEnter(d));
 		}
 
-		// A UI object's screen point is its world x,y; another object's is where the main camera sees it.
+		// A UI object is seen by no camera (its world x,y is its screen point); another object by the
+		// main camera.
+		private static Camera EventCamera(GameObject target)
+		{
+			return target.transform is RectTransform ? null : Camera.main;
+		}
+
 		private static Vector2 ScreenPoint(GameObject target)
 		{
 			Vector3 position = target.transform.position;
-			Camera camera = target.transform is RectTransform ? null : Camera.main;
+			Camera camera = EventCamera(target);
 			if (camera != null)
 				position = camera.WorldToScreenPoint(position);
 			return new Vector2(position.x, position.y);
@@ -328,7 +323,7 @@ namespace UnityEngine.EventSystems
 			if (target == null || !target.activeInHierarchy)
 				return false;
 			Vector2 point = ScreenPoint(target);
-			Camera camera = target.transform is RectTransform ? null : Camera.main;
+			Camera camera = EventCamera(target);
 			for (Transform t = target.transform; t != null; t = t.parent)
 			{
 				foreach (ICanvasRaycastFilter filter in Handlers<ICanvasRaycastFilter>(t.gameObject))

@@ -6,8 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace UnityEngine.Events
 {

@@ -1,6 +1,6 @@
 // Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUIStyle, GUISkin), GUIText,
-// Font, TextAnchor and RectOffset. Nothing is drawn and no immediate-mode control is ever pressed, so
-// buttons answer false and sliders keep their value; styles and offsets hold their values.
+// Font, TextAnchor and RectOffset. Nothing is drawn or laid out and no immediate-mode control is ever pressed,
+// so buttons answer false and sliders keep their value; styles hold their values, offsets are not kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,17 +15,8 @@ namespace UnityEngine
 
 	public class RectOffset
 	{
-		internal int left;
-		internal int right;
-		internal int top;
-		internal int bottom;
-
 		public RectOffset(int left, int right, int top, int bottom)
 		{
-			this.left = left;
-			this.right = right;
-			this.top = top;
-			this.bottom = bottom;
 		}
 	}
 

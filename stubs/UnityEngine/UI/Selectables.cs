@@ -2,6 +2,7 @@
 // Scrollbar and InputField. They keep the engine's rules for interactability, values and events; drawing
 // their states (tints, sprites, carets) is a renderer's and is not done.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -161,37 +162,19 @@ namespace UnityEngine.UI
 		public float minValue
 		{
 			get { return m_MinValue; }
-			set
-			{
-				if (m_MinValue == value)
-					return;
-				m_MinValue = value;
-				Set(m_Value);
-			}
+			set { SetAndRevalidate(ref m_MinValue, value); }
 		}
 
 		public float maxValue
 		{
 			get { return m_MaxValue; }
-			set
-			{
-				if (m_MaxValue == value)
-					return;
-				m_MaxValue = value;
-				Set(m_Value);
-			}
+			set { SetAndRevalidate(ref m_MaxValue, value); }
 		}
 
 		public bool wholeNumbers
 		{
 			get { return m_WholeNumbers; }
-			set
-			{
-				if (m_WholeNumbers == value)
-					return;
-				m_WholeNumbers = value;
-				Set(m_Value);
-			}
+			set { SetAndRevalidate(ref m_WholeNumbers, value); }
 		}
 
 		public float value
@@ -203,6 +186,15 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
+		}
+
+		// For the range and rounding settings: a change puts the value through Set again.
+		private void SetAndRevalidate<T>(ref T field, T newValue)
+		{
+			if (EqualityComparer<T>.Default.Equals(field, newValue))
+				return;
+			field = newValue;
+			Set(m_Value);
 		}
 
 		// Clamped to the range, rounded when whole numbers; onValueChanged fires only on a change.
