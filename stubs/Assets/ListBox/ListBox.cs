@@ -10,7 +10,6 @@ public class ListBox : MonoBehaviour
 	string[] m_texts = new string[0];
 	string[] m_values = new string[0];
 	int m_selected = -1;
-	string m_title = string.Empty;
 
 	// The shown texts; set directly, each text is also its value.
 	public string[] optionStrings
@@ -45,9 +44,9 @@ public class ListBox : MonoBehaviour
 		m_values = System.Array.ConvertAll(values, v => v.ToString());
 	}
 
+	// The title is only drawn, so it is not kept.
 	public void SetTitle(string title)
 	{
-		m_title = title;
 	}
 
 	public int GetSelectedIndex()

@@ -22,22 +22,21 @@ public static class LevelSerializer
 	public static void LoadNow(byte[] data, bool dontDeleteExistingItems, bool showLoadingGUI)
 	{
 		IsDeserializing = true;
-		List<GameObject> loaded = (List<GameObject>)UnitySerializer.JSONDeserialize(Encoding.UTF8.GetString(data));
-		List<string> ids = loaded.Select(go => go.GetComponent<UniqueIdentifier>()).Where(u => u != null).Select(u => u.Id).ToList();
+		List<GameObject> loaded = UnitySerializer.JSONDeserialize(Encoding.UTF8.GetString(data));
+		List<UniqueIdentifier> restored = loaded.Select(go => go.GetComponent<UniqueIdentifier>()).Where(u => u != null).ToList();
 		if (!dontDeleteExistingItems)
 		{
 			foreach (UniqueIdentifier old in Object.FindObjectsOfType<UniqueIdentifier>())
 			{
-				if (ids.Contains(old.Id) && !loaded.Contains(old.gameObject))
+				if (restored.Any(u => u.Id == old.Id) && !loaded.Contains(old.gameObject))
 				{
 					Object.Destroy(old.gameObject);
 				}
 			}
 		}
-		UniqueIdentifier first = loaded.Select(go => go.GetComponent<UniqueIdentifier>()).FirstOrDefault(u => u != null);
-		if (first != null)
+		if (restored.Count > 0)
 		{
-			first.StartCoroutine(EndAfterFrame());
+			restored[0].StartCoroutine(EndAfterFrame());
 		}
 		else
 		{

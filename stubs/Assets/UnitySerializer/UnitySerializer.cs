@@ -1,8 +1,8 @@
-// Stand-in for the UnitySerializer kit's UnitySerializer: turns an object into JSON (or its UTF-8 bytes)
-// and back. GameObjects (one, or a list of them) are written as trees: name, tag, active state, transform,
-// and each component with its serialized fields (public or [SerializeField]/[SerializeThis], as the
-// engine serializes them); references to objects inside the trees are kept, others come back null.
-// Any other object is written field by field in the same way.
+// Stand-in for the UnitySerializer kit's UnitySerializer: turns a list of GameObjects into JSON (or its
+// UTF-8 bytes) and back. Each object is written as a tree: name, tag, active state, transform, and each
+// component with its serialized fields (public or [SerializeField]/[SerializeThis], as the engine
+// serializes them; a field holding a plain object is written field by field in the same way); references
+// to objects inside the trees are kept, others come back null.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,69 +19,42 @@ namespace Serialization
 {
 	public static class UnitySerializer
 	{
-		public static byte[] Serialize(object item)
+		public static byte[] Serialize(List<GameObject> trees)
 		{
-			return Encoding.UTF8.GetBytes(JSONSerialize(item));
+			return Encoding.UTF8.GetBytes(JSONSerialize(trees));
 		}
 
-		public static string JSONSerialize(object item)
+		public static string JSONSerialize(List<GameObject> trees)
 		{
 			Context ctx = new Context();
-			JsonObject root = new JsonObject { ["type"] = item.GetType().AssemblyQualifiedName };
-			List<GameObject> trees = Trees(item);
-			if (trees == null)
-			{
-				root["value"] = JsonSerializer.SerializeToNode(item, item.GetType(), ctx.Options);
-				return root.ToJsonString();
-			}
 			foreach (GameObject go in trees)
 			{
 				ctx.Number(go);
 			}
-			root["objects"] = new JsonArray(trees.Select(ctx.Write).ToArray());
-			return root.ToJsonString();
+			return new JsonObject { ["objects"] = new JsonArray(trees.Select(ctx.Write).ToArray()) }.ToJsonString();
 		}
 
 		// An empty text gives null.
-		public static object JSONDeserialize(string data)
+		public static List<GameObject> JSONDeserialize(string data)
 		{
 			if (string.IsNullOrEmpty(data))
 			{
 				return null;
 			}
-			JsonObject root = JsonNode.Parse(data).AsObject();
-			Type type = Type.GetType((string)root["type"]);
 			Context ctx = new Context();
-			if (root["value"] != null)
-			{
-				return root["value"].Deserialize(type, ctx.Options);
-			}
 			bool wasDeserializing = LevelSerializer.IsDeserializing;
 			LevelSerializer.IsDeserializing = true;
 			try
 			{
-				JsonArray nodes = root["objects"].AsArray();
+				JsonArray nodes = JsonNode.Parse(data)["objects"].AsArray();
 				List<GameObject> trees = nodes.Select(n => ctx.Create(n.AsObject(), null)).ToList();
 				ctx.Fill();
-				if (type == typeof(GameObject))
-				{
-					return trees[0];
-				}
 				return trees;
 			}
 			finally
 			{
 				LevelSerializer.IsDeserializing = wasDeserializing;
 			}
-		}
-
-		static List<GameObject> Trees(object item)
-		{
-			if (item is GameObject go)
-			{
-				return new List<GameObject> { go };
-			}
-			return item is IEnumerable<GameObject> list ? list.ToList() : null;
 		}
 
 		// The fields the engine would serialize, base classes' first.
