@@ -31,8 +31,8 @@ public class BBServoLightEditor : MonoBehaviour
                 Button servoButton = Instantiate(servoTemplate);
                 servoButton.transform.SetParent(servoTemplate.transform.parent, false);
                 servoButton.gameObject.name = "Servo " + label;
-                servoButton.GetComponentInChildren<Text>().text = label;
                 servoButton.gameObject.SetActive(true);
+                servoButton.GetComponentInChildren<Text>().text = label;
 
                 string servoLabel = label;
                 servoButton.onClick.AddListener(() => selectedLabel = servoLabel);

@@ -58,7 +58,7 @@ public class BehaviorBuilderPage : PanelWrapper
         AnimationBuilderObj.SetActive (true);
         // The animation builder starts in SLIDERS when the simulator is in use and in PELROLIX
         // otherwise.
-        if (AnimationBuilderPage.instance.timeline.SC.BLE.robotType == (int)BLEAPP_ROBOT_TYPE.ROBOT_TYPE_SIMULATOR) {
+        if (AnimationBuilderPage.instance.timeline.SC.BLE.robotType == BLEAPP_ROBOT_TYPE.ROBOT_TYPE_SIMULATOR) {
             AnimationBuilderPage.instance.ActivateMode (ModeSelector.MODE.SLIDERS);
         }
         else {

@@ -18,9 +18,9 @@ public enum TYPE
 /// Robot type of the link itself: with no robot connected and no practice robot chosen the app works
 /// on its own on-screen robot.
 /// </summary>
-public enum BLEAPP_ROBOT_TYPE
+public static class BLEAPP_ROBOT_TYPE
 {
-	ROBOT_TYPE_SIMULATOR = -1
+	public const int ROBOT_TYPE_SIMULATOR = -1;
 }
 
 /// <summary>
@@ -169,7 +169,7 @@ public class BluetoothLE : MonoBehaviour
 
 	public static BluetoothLE instance;
 
-	public int robotType = (int)BLEAPP_ROBOT_TYPE.ROBOT_TYPE_SIMULATOR;
+	public int robotType = BLEAPP_ROBOT_TYPE.ROBOT_TYPE_SIMULATOR;
 	public byte[] config = new byte[CONFIG_SIZE];
 	public byte[] status = new byte[STATUS_SIZE];
 	public bool config0flag;
@@ -316,7 +316,7 @@ public class BluetoothLE : MonoBehaviour
 		m_connectData = false;
 		m_configCheckPending = false;
 		config0flag = false;
-		robotType = (int)BLEAPP_ROBOT_TYPE.ROBOT_TYPE_SIMULATOR;
+		robotType = BLEAPP_ROBOT_TYPE.ROBOT_TYPE_SIMULATOR;
 		m_batteryLevel = -1.0f;
 		Array.Clear(status, 0, status.Length);
 		meccaBlueButton = meccaGreenButton = meccaRedButton = meccaYellowButton = false;

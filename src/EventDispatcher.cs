@@ -2,7 +2,8 @@ using System;
 
 /// <summary>
 /// A list of listeners called in the order they were added. FireEvent calls the listeners held when
-/// it starts, so a listener may remove itself (or clear the list) while the event fires.
+/// it starts, so with the generic dispatchers a listener may remove itself (or clear the list)
+/// while the event fires.
 /// </summary>
 public class EventDispatcher
 {
@@ -11,16 +12,6 @@ public class EventDispatcher
 	public void AddListener(Action listener)
 	{
 		m_listeners += listener;
-	}
-
-	public void RemoveListener(Action listener)
-	{
-		m_listeners -= listener;
-	}
-
-	public void ClearListeners()
-	{
-		m_listeners = null;
 	}
 
 	public void FireEvent()

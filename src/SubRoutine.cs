@@ -1124,7 +1124,7 @@ public class SubRoutine : MonoBehaviour
 
 
         }
-        else if (AnimationBuilderPage.instance.model == PelrolixConfig.MODEL.G16DRONE)
+        else if (AnimationBuilderPage.instance.model == PelrolixConfig.MODEL.OTHER)
         {
             m_bb.timeLine.SC.setPCBLEDs(blue, red, green, yellow);
         }

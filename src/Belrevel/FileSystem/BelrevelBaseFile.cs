@@ -53,7 +53,7 @@ namespace Belrevel.FileSystem
 		/// <summary>
 		/// Writes a byte array at offset; the file ends where the written bytes end.
 		/// </summary>
-		virtual public void Write(object input, int offset = 0)
+		virtual public void Write(object input, int offset)
 		{
 			byte[] bytes = (byte[])input;
 
