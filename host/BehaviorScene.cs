@@ -63,7 +63,7 @@ public static partial class MainScene
 		Set(window, "m_offlineStopButton", Button(offline, "Stop", "Stop"));
 		Set(window, "m_nodeBlockPanels", new GameObject[0]);
 		var tooltip = Add(work, "Tooltip");
-		Add<Text>(tooltip, "Text").text = "Drag the start arrow's head onto a block to connect it";
+		Prefab.Text(tooltip, "Text", "Drag the start arrow's head onto a block to connect it");
 		tooltip.SetActive(false);
 		Set(window, "tooltip", tooltip);
 		var warning = Add<ComboWarningText>(work, "ComboWarning");
@@ -95,7 +95,7 @@ public static partial class MainScene
 		foreach (var section in new[] { "BehaviorBuilder", "DecisionMenu", "TimeTriggerMenu", "OutputMenu" })
 		{
 			var helpPage = Add(helpPages, section + "Help");
-			Add<Text>(helpPage, "Text").text = section;
+			Prefab.Text(helpPage, "Text", section);
 			Set(help, section == "OutputMenu" ? "objectsOutputMenuHelp" : "objectsFor" + section + "Help", new[] { helpPage });
 		}
 		Set(help, "behaviorPanel", work);
@@ -143,8 +143,6 @@ public static partial class MainScene
 	static void BehaviorDialog()
 	{
 		var load = (FileManager)pages.loadPage;
-		if (load.selectedBehaviorDialog != null)
-			return;
 		var dialog = Add<BehaviorSelectedDialog>(load.gameObject, "BehaviorDialog", typeof(CanvasGroup));
 		dialog.label = Add<Text>(dialog.gameObject, "Title");
 		dialog.playButton = Button(dialog.gameObject, "PlayBehavior", "Play");

@@ -60,15 +60,13 @@ public static partial class MainScene
 		sfx.gameObject.AddComponent<AudioSetting>();
 		sfx.gameObject.AddComponent<MakePersistent>();
 	}
-}
 
-public static partial class MainScene
-{
+	// A button with its label, as Text child "Text".
 	public static Button Button(GameObject parent, string name, string label = null)
 	{
-		var button = Add<Button>(parent, name, typeof(Image));
+		var button = Prefab.Button(parent, name);
 		if (label != null)
-			Add<Text>(button.gameObject, "Text").text = label;
+			Prefab.Text(button.gameObject, "Text", label);
 		return button;
 	}
 

@@ -19,8 +19,7 @@ public static partial class MainScene
 		scan.scanButton.button = scan.scanButton.GetComponent<Button>();
 		scan.connectButton = Button(page, "ConnectButton").gameObject.AddComponent<ConnectButton>();
 		scan.connectButton.button = scan.connectButton.GetComponent<Button>();
-		scan.connectButton.connectLabel = Add<Text>(scan.connectButton.gameObject, "ConnectLabel");
-		scan.connectButton.connectLabel.text = "Connect";
+		scan.connectButton.connectLabel = Prefab.Text(scan.connectButton.gameObject, "ConnectLabel", "Connect");
 		scan.connectButton.meccaLabel = Add<Text>(scan.connectButton.gameObject, "RobotLabel");
 		scan.connectButton.gameObject.SetActive(false);
 		scan.disconnectButton = Hidden(page, "DisconnectButton");
@@ -54,7 +53,7 @@ public static partial class MainScene
 
 		// The module error (ErrorManager): its rescan button starts the scan again.
 		var error = Add(root, "ModuleError", typeof(Image));
-		Add<Text>(error, "Message").text = "The robot's modules don't match its type. Check the cables and modules.";
+		Prefab.Text(error, "Message", "The robot's modules don't match its type. Check the cables and modules.");
 		var rescan = Button(error, "Rescan", "Scan again");
 		rescan.onClick.AddPersistentListener(scan, "RestartScan");
 		error.SetActive(false);
@@ -171,7 +170,7 @@ public static partial class MainScene
 		load.savedBehaviors = Tab(footer, "BehaviorsTab", "Behaviors");
 		load.alertDialog = Alert(page);
 
-		var file = Button(Hidden(page, "Templates"), "FileButton", null);
+		var file = Button(Hidden(page, "Templates"), "FileButton");
 		file.gameObject.AddComponent<CanvasGroup>();
 		var fileButton = file.gameObject.AddComponent<FileButton>();
 		fileButton.button = file;

@@ -150,18 +150,23 @@ public static class BBPopUps
 		return speed;
 	}
 
-	// The servo picker (BBServoDisplay, on the editor itself: one button per servo of the robot,
-	// copied from the template), and for an output the angle (ServoArcSlider) and the speed.
+	// The servo picker (BBServoDisplay, on the editor itself): one button per servo of the robot,
+	// copied from the template.
+	static void ServoPicker(GameObject editor)
+	{
+		var template = Prefab.Button(Prefab.Add(editor, "Servos"), "ServoTemplate");
+		Prefab.Text(template.gameObject, "Label");
+		template.gameObject.SetActive(false);
+		Prefab.Set(editor.GetComponent<BBServoDisplay>(), "servoTemplate", template);
+	}
+
+	// An output's servo picker, angle (ServoArcSlider) and speed.
 	[Prefab("BB_PopUps/OutputServoEditor")]
 	static GameObject OutputServoEditor()
 	{
 		var editor = Prefab.Add<OutputServoEditor>(null, "OutputServoEditor", typeof(BBServoDisplay));
 		var go = editor.gameObject;
-		var servos = Prefab.Add(go, "Servos");
-		var template = Prefab.Button(servos, "ServoTemplate");
-		Prefab.Text(template.gameObject, "Label");
-		template.gameObject.SetActive(false);
-		Prefab.Set(go.GetComponent<BBServoDisplay>(), "servoTemplate", template);
+		ServoPicker(go);
 		editor.angleUI = Angle(go);
 		Prefab.Set(editor, "speedToggle", Speed(go));
 		editor.quitButton = Prefab.Button(go, "ServoDone");
@@ -174,11 +179,7 @@ public static class BBPopUps
 	{
 		var dialog = Prefab.Add<ServoInputDialog>(null, "ServoInputDialog", typeof(BBServoDisplay));
 		var go = dialog.gameObject;
-		var servos = Prefab.Add(go, "Servos");
-		var template = Prefab.Button(servos, "ServoTemplate");
-		Prefab.Text(template.gameObject, "Label");
-		template.gameObject.SetActive(false);
-		Prefab.Set(go.GetComponent<BBServoDisplay>(), "servoTemplate", template);
+		ServoPicker(go);
 		var angle = Angle(go);
 		Prefab.Set(angle, "angleFill", Prefab.Add<BBServoAngleFill>(angle.gameObject, "Fill"));
 		Prefab.Set(dialog, "arcSlider", angle);
