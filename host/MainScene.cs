@@ -96,6 +96,8 @@ public static partial class MainScene
 		sequencer.playOnStart = false;
 		tutorial.m_sequencer = sequencer;
 		tutorial.sequencerList = new[] { sequencer, ((ScanManager)pages.scanningPage).sequencer };
+		// The voice-over object: the sequencer plays the tutorial's lines on its AudioSource.
+		tutorial.audioChecker = Add<DisableDuringAudio>(tutorial.gameObject, "VoiceOver", typeof(AudioSource));
 		tutorial.m_coach = Add(root, "Coach");
 		tutorial.m_coach.SetActive(false);
 		Set(tutorial, "m_uiRoot", root.transform);

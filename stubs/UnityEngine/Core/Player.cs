@@ -1,6 +1,6 @@
 // Stand-in for the engine player's frame loop (Player: what the start program drives), the messages sent by
-// name (found by reflection, cached per type), coroutines, Invoke, the simulated clock (Time) and the
-// yield instructions (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation).
+// name (found by reflection, cached per type), coroutines, Invoke, the clock (Time: a fixed step a frame,
+// keeping pace with the wall clock) and the yield instructions (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +14,9 @@ namespace UnityEngine
 		internal const float FrameTime = 1f / 30f;
 		internal const double Eps = 1e-5;
 		internal static double s_Time, s_RealTime;
+		// The wall clock the frames keep pace with: a frame ends no sooner than one step after the last.
+		static readonly System.Diagnostics.Stopwatch s_Wall = System.Diagnostics.Stopwatch.StartNew();
+		static double s_WallDue;
 		internal static float s_DeltaTime = FrameTime;
 		internal static float s_TimeScale = 1f;
 		internal static int s_FrameCount;
@@ -118,6 +121,18 @@ namespace UnityEngine
 			s_FrameCount++;
 			s_Time += s_DeltaTime;
 			s_RealTime += FrameTime;
+			KeepPace();
+		}
+
+		// Sleeps where the loop runs ahead of the wall clock; after an idle spell it starts afresh.
+		static void KeepPace()
+		{
+			double now = s_Wall.Elapsed.TotalSeconds;
+			s_WallDue = Math.Max(s_WallDue + FrameTime, now - FrameTime);
+			if (s_WallDue > now)
+			{
+				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(s_WallDue - now));
+			}
 		}
 
 		// Frames until that much simulated (unscaled) time has passed; at least one.
