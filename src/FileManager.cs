@@ -66,8 +66,7 @@ public class FileManager : PanelWrapper
 
     private MODE m_mode;
     /// <summary>
-    /// Every button ever created is appended here and SetMode never clears it, so name lookups also
-    /// see buttons from earlier modes that were destroyed.
+    /// The buttons of the current list; SetMode clears it with the list.
     /// </summary>
     private List<FileButton> createdFileButtons = new List<FileButton>();
 
@@ -173,9 +172,11 @@ public class FileManager : PanelWrapper
         BackToAnimBehaviorPanel.SetActive(false);
         savedAnimation.gameObject.SetActive(true);
         limAnimation.gameObject.SetActive(true);
+        presetAnimation.gameObject.SetActive(true);
         savedBehaviors.gameObject.SetActive(true);
         savedAnimation.interactable = true;
         limAnimation.interactable = true;
+        presetAnimation.interactable = true;
         savedBehaviors.interactable = true;
         // Every mode change clears and rebuilds the list, so this also refreshes the saved files.
         SetMode(MODE.SAVED);
@@ -387,6 +388,7 @@ public class FileManager : PanelWrapper
     void SetMode(MODE m)
     {
         foreach (Transform t in layoutParent) { Destroy(t.gameObject); }
+        createdFileButtons.Clear();
         savedAnimation.Selected(false);
         limAnimation.Selected(false);
         presetAnimation.Selected(false);
@@ -405,7 +407,7 @@ public class FileManager : PanelWrapper
                 break;
             case MODE.PRESET:
                 presetAnimation.Selected(true);
-                // Only the tab is highlighted; no entries are listed for presets.
+                PopulatePresets();
                 break;
         case MODE.SOUND:
             PopulateLayout(FileHelper.savePath, "*.sound", FileButton.TYPE.SOUND);
@@ -442,8 +444,10 @@ public class FileManager : PanelWrapper
             button.FilePath = (i + 1) + "";
             button.UpdateLIMName(i + 1, BLE);
             BLE.getLIMInfo((byte)(i + 1));
-            createdFileButtons.Add(button);
         }
+        FileButton record = CreateFileButton();
+        record.type = FileButton.TYPE.LIM;
+        record.FilePath = "+";
     }
 
     void PopulatePresets()

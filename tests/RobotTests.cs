@@ -1,5 +1,5 @@
-// The robot link from the start: scan, connect and disconnect (J3), the motions stored on the robot
-// (J14) and the debug console (J18), driven as a user would, then the rules they rest on.
+// The robot link from the start: scan, connect and disconnect (J3), the motions and presets stored on
+// the robot (J14) and the debug console (J18), driven as a user would, then the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -40,22 +40,31 @@ public class RobotTests
 	}
 
 	[Fact]
-	public void J14_StoredMotionsListPlayRenameDelete()
+	public void J14_StoredMotionsAndPresetsListPlayRecordRenameDelete()
 	{
 		using (var app = new App())
 		{
 			App.CheckedOnline("TALL-15");
 			Connect(app, 2);
-			string files = app.Do("tap LoadTab", "wait 1", "tap LimTab", "wait 1", "show Files");
+			string presets = app.Do("tap LoadTab", "wait 1", "tap PresetTab", "wait 1", "show Files");
+			Assert.Contains("Label  \"4\"", presets);
+			Assert.Contains("[robot] play preset 2 'Celebrate'", app.Do("tap FileButton(Clone)#2", "wait 1"));
+			string files = app.Do("tap LimTab", "wait 1", "show Files");
 			Assert.Contains("Label  \"Wave\"", files);
 			Assert.Contains("Label  \"Dance\"", files);
 			Assert.Contains("Label  \"Bow\"", files);
 			Assert.Contains("[robot] play LIM 2 'Dance' (6 s)", app.Do("tap FileButton(Clone)#2", "tap PlayLim", "wait 1"));
-			string renamed = app.Do("tap FileButton(Clone)#1", "type LimName Hi", "tap RenameLim", "wait 1", "show Files");
-			Assert.Contains("[robot] rename LIM 1 'Wave' to 'Hi'", renamed);
+			string recorded = app.Do("tap FileButton(Clone)#4", "robot servo 2 60", "wait 6", "tap SavedTab", "tap LimTab", "wait 1", "show Files");
+			Assert.Contains("[robot] recorded LIM 4 'LIM 4' (5 s)", recorded);
+			Assert.Contains("Label  \"+\"", recorded);
+			string renamed = app.Do("tap FileButton(Clone)#4", "type LimName Hi", "tap RenameLim", "wait 1", "show Files");
+			Assert.Contains("[robot] rename LIM 4 'LIM 4' to 'Hi'", renamed);
 			Assert.Contains("Label  \"Hi\"", renamed);
-			Assert.Contains("[robot] delete LIM 3 'Bow'", app.Do("tap FileButton(Clone)#3", "tap DeleteLim", "tap AlertOK", "wait 2"));
-			Assert.DoesNotContain("Bow", app.Do("show Files"));
+			string deleted = app.Do("tap FileButton(Clone)#1", "tap DeleteLim", "tap AlertOK", "tap FileButton(Clone)#4", "tap DeleteLim", "tap AlertOK", "wait 2");
+			Assert.Contains("[robot] delete LIM 1 'Wave'", deleted);
+			Assert.Contains("[robot] delete LIM 4 'Hi'", deleted);
+			Assert.DoesNotContain("Wave", app.Do("show Files"));
+			Assert.Contains("[robot] play LIM 3 'Bow' (3 s)", app.Do("tap FileButton(Clone)#2", "tap PlayLim", "wait 1"));
 		}
 	}
 
@@ -108,7 +117,7 @@ public class RobotTests
 	}
 
 	[Fact]
-	public void RenameIsRefusedForANameAnotherMotionHas()
+	public void RenameIsRefusedForANameAnotherListedMotionHas()
 	{
 		using (var app = new App())
 		{
@@ -118,6 +127,9 @@ public class RobotTests
 			string refused = app.Do("tap FileButton(Clone)#1", "type LimName Dance", "tap RenameLim", "show Root/AlertDialog(Clone)");
 			Assert.Contains("A file with that name already exists.", refused);
 			Assert.DoesNotContain(SimulatedRobot.Received, r => r.StartsWith("rename"));
+			// Once 'Bow' is deleted and the list shown again, its name is free.
+			app.Do("tap AlertOK", "tap CancelLim", "tap FileButton(Clone)#3", "tap DeleteLim", "tap AlertOK", "wait 2", "tap SavedTab", "tap LimTab", "wait 1");
+			Assert.Contains("[robot] rename LIM 1 'Wave' to 'Bow'", app.Do("tap FileButton(Clone)#1", "type LimName Bow", "tap RenameLim", "wait 1"));
 		}
 	}
 
