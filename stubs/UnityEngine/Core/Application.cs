@@ -46,11 +46,13 @@ namespace UnityEngine
 			}
 		}
 
+		// The phone's language, from the setting ROBOTICS_LOCALE (e.g. "fr-FR") or else the machine's culture.
 		public static SystemLanguage systemLanguage
 		{
 			get
 			{
-				switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+				string locale = Environment.GetEnvironmentVariable("ROBOTICS_LOCALE");
+				switch (string.IsNullOrEmpty(locale) ? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName : locale.Split('-', '_')[0].ToLowerInvariant())
 				{
 					case "da": return SystemLanguage.Danish;
 					case "nl": return SystemLanguage.Dutch;
