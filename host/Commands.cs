@@ -81,8 +81,14 @@ public class Commands
 	void Type(GameObject target, string text)
 	{
 		var field = target.GetComponent<InputField>();
+		var list = target.GetComponent<ListBox>();
 		if (field != null)
+		{
 			field.text = text;
+			field.DeactivateInputField();
+		}
+		else if (list != null)
+			list.SetValue(text);
 		else
 			target.GetComponent<UIInput>().value = text;
 		Player.Frame();
@@ -172,6 +178,8 @@ public class Commands
 		if (input != null) parts.Add("input \"" + input.text + "\"");
 		var nguiInput = go.GetComponent<UIInput>();
 		if (nguiInput != null) parts.Add("input \"" + nguiInput.value + "\"");
+		var list = go.GetComponent<ListBox>();
+		if (list != null) parts.Add("list [" + string.Join(", ", list.optionStrings) + "]" + (list.valueString != null ? " \"" + list.valueString + "\"" : ""));
 		var slider = go.GetComponent<Slider>();
 		if (slider != null) parts.Add("slider " + slider.value.ToString(CultureInfo.InvariantCulture));
 		var toggle = go.GetComponent<Toggle>();

@@ -162,12 +162,13 @@ public class ActionObj : MonoBehaviour
 
     public void StartAction()
     {
-        if (parameters == null || controlScript == null)
+        // A setSound block holds a string in place of parameters.
+        if ((parameters == null && actionName != "setSound") || controlScript == null)
         {
             EndAction();
             return;
         }
-        if (parameters.Length == 0)
+        if (parameters != null && parameters.Length == 0)
         {
             EndAction();
             return;

@@ -153,6 +153,8 @@ public class LoopObj : MonoBehaviour
 
     public void AttachList(VSLObject objIn)
     {
+        // A block just loaded from a file has not started yet.
+        GetMainScript();
         attachedObj = objIn;
         // Detaching the chain from its group keeps it from also running as a separate group.
         VSLManager manRef = baseObj.vslMng;

@@ -28,9 +28,8 @@ public class StartPoint : MonoBehaviour
     {
         string[] preString;
         preString = dataIn.Split(',');
-        // The first field is matched against the GameObject name, while Save writes the type name,
-        // so the label loads only when these agree.
-        if (gameObject.name == preString[0])
+        // The first field is the type name, as Save writes it.
+        if (GetType().Name == preString[0])
         {
             setLabel(preString[1]);
         }

@@ -384,6 +384,7 @@ public class VSLObject : MonoBehaviour {
 	public string GenerateSaveData(string dataIn) {
 		StartPoint startComp = null;
 		ActionObj actionComp = null;
+		ElseObj elseComp = null;
 		IfElseObj ifElseComp = null;
 		LoopObj loopComp = null;
 		WaitObj waitComp = null;
@@ -398,6 +399,9 @@ public class VSLObject : MonoBehaviour {
 		} else 
 		if (null != (actionComp = GetComponent<ActionObj>())) {
 			dataIn += actionComp.Save();
+		} else 
+		if (null != (elseComp = GetComponent<ElseObj>())) {
+			dataIn += elseComp.Save();
 		} else 
 		if (null != (ifElseComp = GetComponent<IfElseObj>())) {
 			dataIn += ifElseComp.Save();
@@ -414,6 +418,11 @@ public class VSLObject : MonoBehaviour {
 		// This comma suffix is appended even when no known component matched, giving a line that
 		// starts with a comma.
 		dataIn += "," + gameObject.transform.position.x + "," + gameObject.transform.position.y;
+		// A loop's (or an if's) inner chain follows on the lines between "{" and "}".
+		LoopObj inner = GetComponent<LoopObj>();
+		if (inner != null && inner.isObjectAttached()) {
+			dataIn = inner.getAttachedObj().GenerateSaveData(dataIn + "\n{\n") + "\n}";
+		}
 
 		if (nextObj != null) {
 			dataIn += "\n";
@@ -432,6 +441,9 @@ public class VSLObject : MonoBehaviour {
 
 		//if this is the first object we are loading, then it's the current object
 		bool firstLoop = true;
+		// The blocks whose inner chain is being read, and the loop the next block goes into.
+		Stack<VSLObject> outer = new Stack<VSLObject>();
+		LoopObj intoLoop = null;
 
 		foreach (string lineIn in lineByLine) {
 			if (string.IsNullOrEmpty(lineIn))
@@ -444,6 +456,15 @@ public class VSLObject : MonoBehaviour {
 			// entirely.
 			if (string.IsNullOrEmpty(attributes[0]))
 			{
+				continue;
+			}
+			if (attributes[0] == "{") {
+				outer.Push(firstObj);
+				intoLoop = firstObj.GetComponent<LoopObj>();
+				continue;
+			}
+			if (attributes[0] == "}") {
+				firstObj = outer.Pop();
 				continue;
 			}
 
@@ -507,6 +528,9 @@ public class VSLObject : MonoBehaviour {
 				}
 				Debug.Log ("DebugObj " + attributes[1]);
 				break;
+			case "ElseObj":
+				currentObj.GetComponent<ElseObj>().Load(lineIn);
+				break;
 			default:
 				Debug.LogError("Unknown Obj - " + attributes[0]);
 				break;
@@ -517,9 +541,12 @@ public class VSLObject : MonoBehaviour {
 			//
 			//for the first loop, instead we just want to have VSLMng
 			//attach the object loaded by the initial call
-			if (!firstLoop) {
+			if (intoLoop != null) {
+				intoLoop.AttachList(currentObj);
+			} else if (!firstLoop) {
 				firstObj.AttachNextObj(currentObj);
 			}
+			intoLoop = null;
 			firstObj.UpdateNextObjPos ();
 
 			// firstObj now tracks the most recently loaded block, which becomes the attach target

@@ -1,6 +1,7 @@
 // Starts the app as the start program does, in a data folder of its own, and types commands at it.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -12,8 +13,9 @@ public sealed class App : IDisposable
 	readonly StringWriter screen = new StringWriter();
 	readonly TextWriter console = Console.Out;
 
-	// A returning user has completed the tutorial; firstRun starts on a phone that never ran the app.
-	public App(string server = null, bool firstRun = false)
+	// A returning user has completed the tutorial; firstRun starts on a phone that never ran the app;
+	// vsl starts the block editor's scene instead of the main one.
+	public App(string server = null, bool firstRun = false, bool vsl = false)
 	{
 		Environment.SetEnvironmentVariable("ROBOTICS_DATA", data);
 		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
@@ -25,7 +27,14 @@ public sealed class App : IDisposable
 		FileHelper.savePath = null;
 		if (!firstRun)
 			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
-		MainScene.Build();
+		if (vsl)
+		{
+			// New blocks are numbered from the program's start.
+			typeof(VSLObject).GetField("nameIncrement", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+			VslScene.Build();
+		}
+		else
+			MainScene.Build();
 	}
 
 	// The firmware decision the app keeps from an earlier online connection of these robots.

@@ -172,8 +172,8 @@ namespace UnityEngine.EventSystems
 		private const int DragSteps = 5;
 
 		// Touches the object for one frame and lifts: pointer down, then up and click. True when a click
-		// handler got the click. False, doing nothing, when the object is not active in the hierarchy or
-		// a raycast filter on it or a parent turns the touch away.
+		// handler got the click or the object has a collider (below). False, doing nothing, when the object
+		// is not active in the hierarchy or a raycast filter on it or a parent turns the touch away.
 		public static bool Tap(GameObject target)
 		{
 			return Hold(target, 0f);
@@ -190,12 +190,12 @@ namespace UnityEngine.EventSystems
 				Player.Run(seconds);
 			bool clicked = Release(data);
 			Player.Frame();
-			return clicked;
+			return clicked || Physical(target);
 		}
 
-		// Touches 'from', moves over a few frames to 'to' and lifts there: down, begin drag, drag, drop
-		// (on the first drop handler up from 'to'), end drag. True when a drop handler got the drop or an
-		// end-drag handler the drag's end.
+		// Touches 'from', rests a frame, moves over a few frames to 'to' and lifts there: down, begin drag, drag, drop
+		// (on the first drop handler up from 'to'), end drag. True when a drop handler got the drop, an
+		// end-drag handler the drag's end, or 'from' has a collider.
 		public static bool Drag(GameObject from, GameObject to)
 		{
 			if (!IsHit(from) || to == null || !to.activeInHierarchy)
@@ -204,6 +204,8 @@ namespace UnityEngine.EventSystems
 			Vector2 end = ScreenPoint(to);
 			PointerEventData data = Press(from);
 			Player.Frame();
+			// The finger rests a frame where it pressed before it moves, as a person's does.
+			Player.Frame();
 			for (int i = 1; i <= DragSteps; i++)
 			{
 				Move(data, i == DragSteps ? to : from, Vector2.Lerp(start, end, (float)i / DragSteps));
@@ -211,7 +213,7 @@ namespace UnityEngine.EventSystems
 			}
 			bool dropped = Release(data);
 			Player.Frame();
-			return dropped;
+			return dropped || Physical(from);
 		}
 
 		private static PointerEventData Press(GameObject target)
@@ -275,6 +277,13 @@ namespace UnityEngine.EventSystems
 			ExecuteHierarchy<IPointerExitHandler>(data.pointerEnter, data, (h, d) => h.OnPointerExit(d));
 			data.pointerEnter = null;
 			return handled;
+		}
+
+		// A touched object with a collider answers through the app's own raycasts (OnMouseDown, or a
+		// Collider.Raycast it polls in Update), which the dispatch does not see; it counts as answered.
+		private static bool Physical(GameObject target)
+		{
+			return target.GetComponent<Collider>() != null;
 		}
 
 		// Exit for the old object and its parents, enter for the new one and its parents, up to the

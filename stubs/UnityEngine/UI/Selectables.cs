@@ -246,10 +246,16 @@ namespace UnityEngine.UI
 		{
 		}
 
+		[Serializable]
+		public class SubmitEvent : UnityEvent<string>
+		{
+		}
+
 		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
 		[SerializeField] private string m_Text = string.Empty;
 		[SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+		[SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[NonSerialized] private OnValidateInput m_OnValidateInput;
 
 		// As in the engine, a new text goes through onValidateInput character by character when one is set.
@@ -283,6 +289,17 @@ namespace UnityEngine.UI
 		public OnChangeEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
+		}
+
+		public SubmitEvent onEndEdit
+		{
+			get { return m_OnEndEdit; }
+		}
+
+		// Ends the edit (the keyboard closes): onEndEdit is raised with the text. The start's `type` ends each edit.
+		public void DeactivateInputField()
+		{
+			m_OnEndEdit.Invoke(m_Text);
 		}
 
 		// The older name of onValueChanged: the same event.
