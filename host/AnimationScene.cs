@@ -68,12 +68,13 @@ public static partial class MainScene
 		line.goAudioSource = Add<AudioSource>(go, "VoiceClip");
 		line.timelineGraph = Add<TimelineGraph>(go, "Graph");
 		line.timelineGraph.uiCamera = Camera.main;
-		var play = line.playPause = Add<PlayPauseButton>(go, "AnimPlayPanel", typeof(CanvasGroup));
+		// The tutorial knows the play, voice, mode and file objects by their names (ProgressToNext).
+		var play = line.playPause = Add<PlayPauseButton>(go, "PlayAnimation", typeof(CanvasGroup));
 		play.button = Button(play.gameObject, "PlayAnim", "Play");
 		play.playIcon = Add<Image>(play.gameObject, "AnimPlayIcon");
 		play.pauseIcon = Add<Image>(play.gameObject, "AnimPauseIcon");
 		play.pauseIcon.gameObject.SetActive(false);
-		var voice = line.recordAudio = Button(go, "RecordVoice", "Voice").gameObject.AddComponent<RecordAudioButton>();
+		var voice = line.recordAudio = Button(go, "RecordAudio", "Voice").gameObject.AddComponent<RecordAudioButton>();
 		voice.timeline = line;
 		voice.playButton = play.button;
 		line.notificationDialog = Alert(page);
@@ -87,7 +88,7 @@ public static partial class MainScene
 		var go = selector.gameObject;
 		selector.parentCanvas = page.GetComponent<CanvasGroup>();
 		selector.currentMode = Mode(go, "CurrentMode", "Mode", ModeSelector.MODE.PELROLIX);
-		selector.mode1 = Mode(go, "PoseMode", "Pose", ModeSelector.MODE.PELROLIX);
+		selector.mode1 = Mode(go, "Mode1", "Pose", ModeSelector.MODE.PELROLIX);
 		selector.mode2 = Mode(go, "LightsMode", "Lights", ModeSelector.MODE.LIGHTS);
 		selector.mode3 = Mode(go, "SlidersMode", "Sliders", ModeSelector.MODE.SLIDERS);
 		selector.children = new[] { (RectTransform)selector.mode1.transform, (RectTransform)selector.mode2.transform, (RectTransform)selector.mode3.transform };
@@ -198,7 +199,7 @@ public static partial class MainScene
 	// the load page's animations, New starts the timeline anew. It stays usable over the page it locks.
 	static void AnimFileMenu(GameObject page, TimelineManager line)
 	{
-		var file = Add<SaveAnimButton>(page, "AnimFileMenu", typeof(CanvasGroup));
+		var file = Add<SaveAnimButton>(page, "SaveAnimButton", typeof(CanvasGroup));
 		file.GetComponent<CanvasGroup>().ignoreParentGroups = true;
 		file.parentCanvas = page.GetComponent<CanvasGroup>();
 		file.timeline = line;

@@ -89,40 +89,6 @@ public static partial class MainScene
 		errors = Add<ErrorManager>(null, "ErrorManager");
 	}
 
-	static void Tutorial()
-	{
-		tutorial = Add<TutorialManager>(null, "TutorialManager");
-		var sequencer = Add<SimpleSequencer>(tutorial.gameObject, "Sequencer");
-		sequencer.playOnStart = false;
-		tutorial.m_sequencer = sequencer;
-		tutorial.sequencerList = new[] { sequencer, ((ScanManager)pages.scanningPage).sequencer };
-		// The voice-over object: the sequencer plays the tutorial's lines on its AudioSource.
-		tutorial.audioChecker = Add<DisableDuringAudio>(tutorial.gameObject, "VoiceOver", typeof(AudioSource));
-		tutorial.m_coach = Add(root, "Coach");
-		tutorial.m_coach.SetActive(false);
-		Set(tutorial, "m_uiRoot", root.transform);
-		Set(tutorial, "m_blockPanelPrefab", pages.blockingPanel);
-		var blank = Add<Image>(root, "BlankBlocking");
-		blank.gameObject.SetActive(false);
-		Set(tutorial, "m_blankBlocking", blank.gameObject);
-		Set(tutorial, "m_blankBlockingImage", blank);
-		foreach (var name in new[] { "m_drawerBlocker", "m_arrow", "m_curvedArrow", "m_outlineCircle", "m_outlineSquare", "endTutorial", "m_dronePrefab" })
-		{
-			var part = Add(root, name.Replace("m_", ""), typeof(Image));
-			part.SetActive(false);
-			Set(tutorial, name, part);
-		}
-		Set(tutorial, "m_effectObject", Add<ParticleSystem>(root, "Effect"));
-		Set(tutorial, "m_scan", pages.scanningPage);
-		Set(tutorial, "m_bottomMenu", pages.bottomMenu);
-		// The pieces of the screen the tutorial points at, by their place in its list.
-		var pointers = new Transform[22];
-		for (int i = 0; i < pointers.Length; i++)
-			pointers[i] = Add(root, "TutorialPointer" + i).transform;
-		pointers[4] = timeline.slider.transform;
-		Set(tutorial, "m_uiList", pointers);
-	}
-
 	static void Pages()
 	{
 		pages.grayScreen = Add<PanelWrapper>(root, "GrayScreen", typeof(CanvasGroup));

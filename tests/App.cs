@@ -19,12 +19,20 @@ public sealed class App : IDisposable
 		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
 		Console.SetOut(screen);
 		commands.output = screen;
-		Player.Reset();
-		SimulatedRobot.Reset();
-		// The app keeps its save folder in a static from its first start; a new start here is a new process.
-		FileHelper.savePath = null;
 		if (!firstRun)
 			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
+		Restart();
+	}
+
+	// Starts the app (again) on the same data folder, as a new process does.
+	public void Restart()
+	{
+		Player.Reset();
+		SimulatedRobot.Reset();
+		// The app keeps its save folder, the tutorial's and the rescan's state in statics from its first start.
+		FileHelper.savePath = null;
+		TutorialManager.ACTIVE = false;
+		ScanManager.ignoreDisconnect = false;
 		MainScene.Build();
 	}
 
