@@ -12,6 +12,7 @@ public sealed class App : IDisposable
 	readonly Commands commands = new Commands();
 	readonly StringWriter screen = new StringWriter();
 	readonly TextWriter console = Console.Out;
+	readonly bool vsl;
 
 	// A returning user has completed the tutorial; firstRun starts on a phone that never ran the app;
 	// vsl starts the block editor's scene instead of the main one.
@@ -21,12 +22,21 @@ public sealed class App : IDisposable
 		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
 		Console.SetOut(screen);
 		commands.output = screen;
-		Player.Reset();
-		SimulatedRobot.Reset();
-		// The app keeps its save folder in a static from its first start; a new start here is a new process.
-		FileHelper.savePath = null;
 		if (!firstRun)
 			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
+		this.vsl = vsl;
+		Restart();
+	}
+
+	// Starts the app (again) on the same data folder, as a new process does.
+	public void Restart()
+	{
+		Player.Reset();
+		SimulatedRobot.Reset();
+		// The app keeps its save folder, the tutorial's and the rescan's state in statics from its first start.
+		FileHelper.savePath = null;
+		TutorialManager.ACTIVE = false;
+		ScanManager.ignoreDisconnect = false;
 		if (vsl)
 		{
 			// New blocks are numbered from the program's start.
