@@ -47,8 +47,15 @@ public static partial class MainScene
 		Button(drone.gameObject, "CancelDrone", "Cancel").onClick.AddPersistentListener(drone, "Cancel");
 		drone.gameObject.SetActive(false);
 		Set(scan, "droneWarningDialog", drone);
-		scan.offlineDialog = Add<ModalDialog>(page, "OfflineDialog", typeof(CanvasGroup));
-		scan.offlineDialog.gameObject.SetActive(false);
+		// Practice without a robot: the dialog's robots and its close button.
+		var offline = Add<OfflineDialog>(page, "OfflineDialog", typeof(CanvasGroup));
+		offline.tallRobot = Button(offline.gameObject, "PracticeTall", "Tall robot");
+		offline.shortRobot = Button(offline.gameObject, "PracticeShort", "Short robot");
+		offline.tallRobotG16 = Button(offline.gameObject, "PracticeTallG16", "Tall robot G16");
+		offline.shortRobotG16 = Button(offline.gameObject, "PracticeShortG16", "Short robot G16");
+		offline.closeButton = Button(offline.gameObject, "ClosePractice", "Close");
+		offline.gameObject.SetActive(false);
+		scan.offlineDialog = offline;
 		scan.sequencer = ConnectSequencer();
 
 		// The module error (ErrorManager): its rescan button starts the scan again.
