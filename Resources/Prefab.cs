@@ -1,8 +1,10 @@
 // Helpers for the prefab builders under Resources/: a child UI object with components, a (private)
-// serialized field set by name, a button and a text, as the engine's prefab files would hold them.
+// serialized field set by name, a button, an event trigger entry and a text, as the engine's prefab
+// files would hold them.
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Prefab
@@ -41,6 +43,14 @@ public static class Prefab
 		if (target != null)
 			button.onClick.AddPersistentListener(target, method);
 		return button;
+	}
+
+	// An event trigger entry calling target.method for the pointer event (persistent, copied with the prefab).
+	public static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method)
+	{
+		var entry = new EventTrigger.Entry { eventID = type };
+		entry.callback.AddPersistentListener(target, method);
+		(go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
 	}
 
 	public static Text Text(GameObject parent, string name, string text = "")

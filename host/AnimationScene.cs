@@ -3,6 +3,7 @@
 // mode selector, the timeline with its play and voice buttons and graph, and the file menu.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Prefab;
 
@@ -22,9 +23,20 @@ public static partial class MainScene
 		sliders.timeline = timeline;
 		sliders.layoutParent = Add<RectTransform>(sliders.gameObject, "Modules");
 		SliderTemplates(sliders, templates);
+		// The colour pickers of the module lights and the servo lights, and the dialog that renames a module.
+		var ledPicker = sliders.colorPicker = Picker<LEDColorPicker>(go, "LightColorPicker");
+		ledPicker.duration = Add<Slider>(ledPicker.gameObject, "Duration");
+		// A light fades over 0..7 seconds.
+		ledPicker.duration.maxValue = 7;
+		var servoPicker = sliders.servoColorPicker = Picker<ServoColorPicker>(go, "ServoColorPicker");
+		var rename = sliders.renameModuleDialog = Add<RenameModuleDialog>(go, "RenameModuleDialog", typeof(CanvasGroup));
+		rename.input = Add<InputField>(rename.gameObject, "NewModuleName");
+		rename.save = Button(rename.gameObject, "SaveModuleName", "Save");
+		rename.cancel = Button(rename.gameObject, "CancelModuleName", "Cancel");
+		rename.gameObject.SetActive(false);
 
-		// The 3D mode: a handle for each of the robot's effectors (hands, head), the rotate buttons, the
-		// lights panels of each model, and the wheel buttons the robots' wheels show their turning on.
+		// The 3D mode: a handle for each of the robot's effectors (hands, head), the rotate buttons and the
+		// lights panels of each model.
 		var humanoid = page.humanoidMode = Add<HumanoidMode>(go, "Humanoid", typeof(CanvasGroup));
 		var mode = humanoid.gameObject;
 		humanoid.animBuilder = page;
@@ -32,25 +44,23 @@ public static partial class MainScene
 		humanoid.uiCamera = Camera.main;
 		humanoid.draggableParent = Add<PanelWrapper>(mode, "Handles", typeof(CanvasGroup));
 		humanoid.rotateButtons = Add<PanelWrapper>(mode, "RotateButtons", typeof(CanvasGroup));
-		humanoid.tallLightsMode = Add<PanelWrapper>(mode, "TallLights", typeof(CanvasGroup));
-		humanoid.shortLightsMode = Add<PanelWrapper>(mode, "ShortLights", typeof(CanvasGroup));
-		humanoid.tallLightsModeG16 = Add<PanelWrapper>(mode, "TallLightsG16", typeof(CanvasGroup));
-		humanoid.shortLightsModeG16 = Add<PanelWrapper>(mode, "ShortLightsG16", typeof(CanvasGroup));
-		var wheels = Add(mode, "WheelButtons");
-		humanoid.rollerButtons = new[] { wheels };
-		var feet = new Animator[4];
-		for (int i = 0; i < feet.Length; i++)
-			feet[i] = Button(wheels, (i < 2 ? "Left" : "Right") + (i % 2 == 0 ? "Forward" : "Backward")).gameObject.AddComponent<Animator>();
+		humanoid.tallLightsMode = Lights(mode, "TallLights", pages.tallConfig, servoPicker, ledPicker);
+		humanoid.shortLightsMode = Lights(mode, "ShortLights", pages.shortConfig, servoPicker, ledPicker);
+		humanoid.tallLightsModeG16 = Lights(mode, "TallLightsG16", pages.tallConfigG16, servoPicker, ledPicker);
+		humanoid.shortLightsModeG16 = Lights(mode, "ShortLightsG16", pages.shortConfigG16, servoPicker, ledPicker);
 		var handle = Button(templates, "DraggableButton");
 		handle.gameObject.AddComponent<DraggableButton>();
 		humanoid.draggableButtonPrefab = handle.gameObject;
 
-		// The 3D robots, of which the page shows the connected model's, seen through the 3D camera.
+		// The 3D robots, of which the page shows the connected model's, seen through the 3D camera, each
+		// with the wheel buttons the 3D mode shows outside the lights.
 		var camera = Add<Camera>(go, "Camera3D");
-		page.tallPelrolix = humanoid.tallRobot = Robot(go, "TallPelrolix", pages.tallConfig, camera, feet);
-		page.tallPelrolixG16 = humanoid.tallRobotG16 = Robot(go, "TallPelrolixG16", pages.tallConfigG16, camera, feet);
-		page.shortPelrolix = humanoid.shortRobot = Robot(go, "ShortPelrolix", pages.shortConfig, camera, feet);
-		page.shortPelrolixG16 = humanoid.shortRobotG16 = Robot(go, "ShortPelrolixG16", pages.shortConfigG16, camera, feet);
+		var wheels = new List<GameObject>();
+		page.tallPelrolix = humanoid.tallRobot = Robot(go, "TallPelrolix", pages.tallConfig, camera, wheels);
+		page.tallPelrolixG16 = humanoid.tallRobotG16 = Robot(go, "TallPelrolixG16", pages.tallConfigG16, camera, wheels);
+		page.shortPelrolix = humanoid.shortRobot = Robot(go, "ShortPelrolix", pages.shortConfig, camera, wheels);
+		page.shortPelrolixG16 = humanoid.shortRobotG16 = Robot(go, "ShortPelrolixG16", pages.shortConfigG16, camera, wheels);
+		humanoid.rollerButtons = wheels.ToArray();
 
 		AnimFileMenu(go, timeline);
 		return page;
@@ -109,17 +119,20 @@ public static partial class MainScene
 	}
 
 	// What the sliders mode copies: a brain module (its name, renamed by holding it), a servo (its
-	// slider and colour button), a light (its colour button) and a wheel (forward and backward).
+	// slider, which sends its value while touched, and colour button), a light (its colour button) and
+	// a wheel (forward and backward, turning while held).
 	static void SliderTemplates(SliderModeManager sliders, GameObject templates)
 	{
 		var module = Add<BrainModule>(templates, "BrainModule");
 		module.label = Add<Text>(module.gameObject, "ModuleName");
 		module.renameButton = Button(module.gameObject, "RenameModule").gameObject.AddComponent<TriggerOnHoldButton>();
 		module.renameButton.button = module.renameButton.GetComponent<Button>();
+		Held(module.renameButton.gameObject, module.renameButton, "OnFingerDown", "CancelFingerDown");
 		sliders.brainModule = module.gameObject;
 
 		var servo = Add<ServoComponent>(templates, "ServoSlider");
 		servo.slider = Add<Slider>(servo.gameObject, "ServoAngle");
+		Held(servo.slider.gameObject, servo, "OnPointerDown", "OnPointerUp");
 		servo.button = Button(servo.gameObject, "ServoColor");
 		servo.colorFill = new[] { servo.button.GetComponent<Image>() };
 		sliders.servoComponent = servo.gameObject;
@@ -131,24 +144,95 @@ public static partial class MainScene
 
 		var wheel = Add<RollerComponent>(templates, "Wheel");
 		wheel.forwardButton = Add<Toggle>(wheel.gameObject, "WheelForward");
+		Held(wheel.forwardButton.gameObject, wheel, "ForwardButtonPressed", "ForwardButtonReleased");
 		wheel.backwardButton = Add<Toggle>(wheel.gameObject, "WheelBackward");
+		Held(wheel.backwardButton.gameObject, wheel, "BackwardButtonPressed", "BackwardButtonReleased");
 		sliders.rollerComponent = wheel.gameObject;
 	}
 
+	// The handlers a touch on the object calls when the finger goes down and when it lifts.
+	static void Held(GameObject go, Object target, string down, string up)
+	{
+		Trigger(go, EventTriggerType.PointerDown, target, down);
+		Trigger(go, EventTriggerType.PointerUp, target, up);
+	}
+
+	// A colour picker: the colour wheel (its picture a blank placeholder) showing the picked colour, and
+	// OK and Cancel in a group the wheel locks while it is touched.
+	static T Picker<T>(GameObject page, string name) where T : ModalDialog
+	{
+		var picker = Add<T>(page, name, typeof(CanvasGroup));
+		var wheel = Add<ColorWheelReader>(picker.gameObject, "ColorWheel", typeof(Image));
+		wheel.colorWheel = wheel.GetComponent<Image>();
+		wheel.selectedColor = Add<Image>(picker.gameObject, "PickedColor");
+		var buttons = Add<CanvasGroup>(picker.gameObject, "PickerButtons");
+		Set(picker, "colorWheel", wheel);
+		Set(picker, "buttonGroup", buttons);
+		Set(picker, "okay", Button(buttons.gameObject, "PickerOK", "OK"));
+		Set(picker, "cancel", Button(buttons.gameObject, "PickerCancel", "Cancel"));
+		picker.gameObject.SetActive(false);
+		return picker;
+	}
+
+	// The lights mode of one model, hidden: a colour button for each servo's light (numbered as the
+	// robot numbers its servos) and the eyes (the module light), and the brain's four LEDs, which the
+	// timeline keeps as its special PCB module.
+	static PanelWrapper Lights(GameObject mode, string name, TextAsset config, ServoColorPicker servoPicker, LEDColorPicker ledPicker)
+	{
+		var panel = Add<PanelWrapper>(mode, name, typeof(CanvasGroup));
+		var modules = new PelrolixConfig(config.text).modules;
+		int servos = 0;
+		for (int m = 0; m < modules.Length; m++)
+		{
+			for (int s = 0; s < modules[m].components.Count; s++)
+			{
+				LightButton3D light = null;
+				if (modules[m].components[s] == COMPONENT.SERVO)
+					light = Button(panel.gameObject, "ServoLight" + ++servos).gameObject.AddComponent<LightButton3D>();
+				else if (modules[m].components[s] == COMPONENT.LED)
+				{
+					var eyes = Button(panel.gameObject, "Eyes").gameObject.AddComponent<EyesButton3D>();
+					eyes.ledColorPicker = ledPicker;
+					light = eyes;
+				}
+				if (light != null)
+				{
+					light.colorPicker = servoPicker;
+					Place(light, m, s);
+				}
+			}
+		}
+		string[] brain = { "BrainBlue", "BrainRed", "BrainGreen", "BrainYellow" };
+		for (int i = 0; i < brain.Length; i++)
+			Place(Button(panel.gameObject, brain[i]).gameObject.AddComponent<PcbLEDButton3D>(), TimelineManager.SPECIAL_PCB_MODULE, i);
+		panel.gameObject.SetActive(false);
+		return panel;
+	}
+
+	static void Place(Component3D component, int module, int slot)
+	{
+		component.SC = largeSC;
+		component.module = module;
+		component.slot = slot;
+	}
+
 	// A 3D robot of one model, hidden: a part for each module of the model's configuration with its
-	// servos (Servo3D, each with its light), light (LED3D) and wheels (Roller3D), numbered as the
-	// timeline numbers them, and the four effectors the handles move: the hands move the arms' servos,
-	// the head's look and tilt its first and second servo. IK drags them through the 3D camera.
-	static GameObject Robot(GameObject parent, string name, TextAsset config, Camera camera, Animator[] feet)
+	// servos (Servo3D, each with its light), light (LED3D) and wheels (Roller3D, turned by buttons held
+	// down), numbered as the timeline numbers them, and the four effectors the handles move: the hands
+	// move the arms' servos, the head's look and tilt its first and second servo. Its parts are 3D
+	// objects in its own units, which the 3D camera shows as the main camera does: a handle dropped on
+	// a part takes its effector there.
+	static GameObject Robot(GameObject parent, string name, TextAsset config, Camera camera, List<GameObject> wheelButtons)
 	{
 		var robot = Add(parent, name, typeof(Animator), typeof(IK));
 		robot.GetComponent<IK>().cameraIK = camera;
+		var buttons = Add(robot, "WheelButtons");
+		wheelButtons.Add(buttons);
 		var modules = new PelrolixConfig(config.text).modules;
 		var servos = new List<Servo3D>[modules.Length];
-		int wheels = 0;
 		for (int m = 0; m < modules.Length; m++)
 		{
-			var part = Add(robot, modules[m].name);
+			var part = Part(robot, modules[m].name, Vector3.zero);
 			servos[m] = new List<Servo3D>();
 			for (int s = 0; s < modules[m].components.Count; s++)
 			{
@@ -156,42 +240,76 @@ public static partial class MainScene
 				switch (modules[m].components[s])
 				{
 					case COMPONENT.SERVO:
-						var servo = Add<Servo3D>(part, "Servo" + (s + 1));
-						servo.led = Add<Light>(servo.gameObject, "ServoLight");
+						var servo = Part(part, "Servo" + (s + 1), Vector3.zero).AddComponent<Servo3D>();
+						servo.led = Part(servo.gameObject, "ServoLight", Vector3.zero).AddComponent<Light>();
 						servos[m].Add(servo);
 						component = servo;
 						break;
 					case COMPONENT.LED:
-						component = Add<LED3D>(part, "Light");
+						component = Part(part, "Light", Vector3.zero).AddComponent<LED3D>();
 						break;
 					case COMPONENT.ROLLER:
-						var wheel = Add<Roller3D>(part, "Wheel" + (s + 1));
-						wheel.forwardButton = feet[2 * wheels];
-						wheel.backwardButton = feet[2 * wheels + 1];
-						wheels++;
+						var wheel = Part(part, "Wheel" + (s + 1), Vector3.zero).AddComponent<Roller3D>();
+						string side = buttons.transform.childCount == 0 ? "Left" : "Right";
+						wheel.forwardButton = WheelButton(buttons, side + "Forward", wheel, "ForwardButtonPressed", "ForwardButtonReleased");
+						wheel.backwardButton = WheelButton(buttons, side + "Backward", wheel, "BackwardButtonPressed", "BackwardButtonReleased");
 						component = wheel;
 						break;
 				}
-				if (component == null)
-					continue;
-				component.SC = largeSC;
-				component.module = m;
-				component.slot = s;
+				if (component != null)
+					Place(component, m, s);
 			}
 		}
-		Effector(robot, "LeftHand Effector", Effector3D.LOCATION.LEFT_HAND, servos[2].ToArray());
-		Effector(robot, "RightHand Effector", Effector3D.LOCATION.RIGHT_HAND, servos[4].ToArray());
-		Effector(robot, "LookAt Effector", Effector3D.LOCATION.HEAD_LOOK, new[] { servos[0][0] });
-		Effector(robot, "Pole Effector", Effector3D.LOCATION.HEAD_TILT, new[] { servos[0][1] });
+		// Arms hang from the shoulders, the head looks ahead with its pole to its left.
+		Effector(robot, "LeftHand Effector", Effector3D.LOCATION.LEFT_HAND, servos[2].ToArray(), new Vector3(-100f, 380f, 20f), new Vector3(0f, -90f, 0f), Servo3D.AXIS.Z);
+		Effector(robot, "RightHand Effector", Effector3D.LOCATION.RIGHT_HAND, servos[4].ToArray(), new Vector3(100f, 380f, 20f), new Vector3(0f, -90f, 0f), Servo3D.AXIS.Z);
+		Effector(robot, "LookAt Effector", Effector3D.LOCATION.HEAD_LOOK, new[] { servos[0][0] }, new Vector3(0f, 420f, 20f), new Vector3(0f, 0f, 250f), Servo3D.AXIS.Y);
+		Effector(robot, "Pole Effector", Effector3D.LOCATION.HEAD_TILT, new[] { servos[0][1] }, new Vector3(0f, 420f, 20f), new Vector3(-150f, 0f, 110f), Servo3D.AXIS.Z);
 		robot.SetActive(false);
 		return robot;
 	}
 
-	static void Effector(GameObject robot, string name, Effector3D.LOCATION location, Servo3D[] servos)
+	// A 3D object (no rect: the main camera sees it) at a place in its parent.
+	static GameObject Part(GameObject parent, string name, Vector3 place)
 	{
-		var effector = Add<Effector3D>(robot, name);
+		var part = new GameObject(name);
+		part.transform.SetParent(parent.transform, false);
+		part.transform.localPosition = place;
+		return part;
+	}
+
+	// A wheel button: held down, the wheel turns; its animator shows it pressed.
+	static Animator WheelButton(GameObject parent, string name, Roller3D wheel, string pressed, string released)
+	{
+		var button = Button(parent, name);
+		Held(button.gameObject, wheel, pressed, released);
+		return button.gameObject.AddComponent<Animator>();
+	}
+
+	// An effector at the end of a chain of servos: their part at root, each next servo and the chain's
+	// end a bone further, each servo turning about the axis. The kit's solver (the FinalIK stand-in)
+	// turns them so that the end follows the effector.
+	static void Effector(GameObject robot, string name, Effector3D.LOCATION location, Servo3D[] servos, Vector3 root, Vector3 bone, Servo3D.AXIS axis)
+	{
+		servos[0].transform.parent.localPosition = root;
+		var bones = new List<Transform>();
+		foreach (var servo in servos)
+		{
+			servo.axis = axis;
+			if (bones.Count > 0)
+			{
+				servo.transform.SetParent(bones[bones.Count - 1], false);
+				servo.transform.localPosition = bone;
+			}
+			bones.Add(servo.transform);
+		}
+		bones.Add(Part(bones[bones.Count - 1].gameObject, "End", bone).transform);
+		var effector = Part(robot, name, bones[bones.Count - 1].position).AddComponent<Effector3D>();
 		effector.location = location;
 		effector.servos = servos;
+		var ik = effector.gameObject.AddComponent<RootMotion.FinalIK.IK>();
+		ik.target = effector.transform;
+		ik.bones = bones.ToArray();
 	}
 
 	// The file menu (SaveAnimButton): its button opens the menu; Save asks for a file name, Load opens

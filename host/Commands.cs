@@ -27,9 +27,9 @@ public class Commands
 			{
 				case "tap": Tap(Find(words[1])); break;
 				case "hold": Expect(EventSystem.Hold(Find(words[1]), Number(words[2])), words[1]); break;
-				case "drag": Expect(EventSystem.Drag(Find(words[1]), Find(words[2])), words[1]); break;
+				case "drag": Drag(words[1], words[2]); break;
 				case "type": Type(Find(words[1]), words.Length > 2 ? words[2] : ""); break;
-				case "slide": Find(words[1]).GetComponent<Slider>().value = Number(words[2]); Player.Frame(); break;
+				case "slide": Expect(EventSystem.Slide(Find(words[1]).GetComponent<Slider>(), Number(words[2])), words[1]); break;
 				case "wait": Player.Run(Number(words[1])); break;
 				case "show": Show(words.Length > 1 ? Find(words[1]).transform : null); break;
 				case "mic": Microphone.Hear(words[1]); break;
@@ -62,6 +62,16 @@ public class Commands
 	{
 		if (!handled)
 			output.WriteLine("nothing answered on " + path);
+	}
+
+	// drag FROM TO [SECONDS]: the finger rests on TO for SECONDS before it lifts.
+	void Drag(string from, string to)
+	{
+		float rest = 0f;
+		int space = to.LastIndexOf(' ');
+		if (space > 0 && float.TryParse(to.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out rest))
+			to = to.Substring(0, space);
+		Expect(EventSystem.Drag(Find(from), Find(to), rest), from);
 	}
 
 	// A tap goes through the event system; objects of the account kit answer its OnClick message instead.

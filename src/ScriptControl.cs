@@ -90,8 +90,16 @@ public class ScriptControl : MonoBehaviour
 		BLE.setServoPosition(index, (byte)Mathf.RoundToInt(BluetoothLE.SERVO_MIN + part * (BluetoothLE.SERVO_MAX - BluetoothLE.SERVO_MIN)));
 	}
 
+	/// <summary>
+	/// The timeline's special PCB module is the brain's LEDs: a colour turns one on, black turns it off.
+	/// </summary>
 	public void setServoColor(int module, int slot, Color color)
 	{
+		if (module == TimelineManager.SPECIAL_PCB_MODULE)
+		{
+			setPCBLEDs(slot, color.r + color.g + color.b > 0.0f);
+			return;
+		}
 		int index = getServoIndex(module, slot);
 		if (index >= 0)
 		{

@@ -1,12 +1,13 @@
 // Stand-in for the engine's UnityEngine.EventSystems: UIBehaviour, the pointer events and their handler
-// interfaces, EventTrigger, and EventSystem with the input dispatch the start program drives. Tap, Hold and
-// Drag act as the engine's touch input module does for one finger on the given object: each event goes to
+// interfaces, EventTrigger, and EventSystem with the input dispatch the start program drives. Tap, Hold, Drag
+// and Slide act as the engine's touch input module does for one finger on the given object: each event goes to
 // the first object up the hierarchy (from the one under the finger) with an active, enabled component that
 // handles it, and Input's mouse and touch state follow the finger across the frames it spans. A touched
 // object with a collider also gets OnMouseDown, as the engine sends it.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -193,10 +194,10 @@ namespace UnityEngine.EventSystems
 			return clicked;
 		}
 
-		// Touches 'from', moves over a few frames to 'to' and lifts there: down, begin drag, drag, drop
-		// (on the first drop handler up from 'to'), end drag. True when a drop handler got the drop or an
-		// end-drag handler the drag's end.
-		public static bool Drag(GameObject from, GameObject to)
+		// Touches 'from', moves over a few frames to 'to', rests there for the seconds given and lifts there:
+		// down, begin drag, drag, drop (on the first drop handler up from 'to'), end drag. True when a drop
+		// handler got the drop or an end-drag handler the drag's end.
+		public static bool Drag(GameObject from, GameObject to, float rest = 0f)
 		{
 			if (!IsHit(from) || to == null || !to.activeInHierarchy)
 				return false;
@@ -209,14 +210,36 @@ namespace UnityEngine.EventSystems
 				Move(data, i == DragSteps ? to : from, Vector2.Lerp(start, end, (float)i / DragSteps));
 				Player.Frame();
 			}
+			if (rest > 0f)
+				Player.Run(rest);
 			bool dropped = Release(data);
 			Player.Frame();
 			return dropped;
 		}
 
-		private static PointerEventData Press(GameObject target)
+		// A finger put on the slider where the value lies (past an end for a value out of its range), so
+		// the slider takes the value there, and lifted. True when a handler took the touch.
+		public static bool Slide(Slider slider, float value)
 		{
-			Vector2 point = ScreenPoint(target);
+			if (!IsHit(slider.gameObject))
+				return false;
+			Vector3[] corners = new Vector3[4];
+			((RectTransform)slider.transform).GetWorldCorners(corners);
+			float along = (value - slider.minValue) / (slider.maxValue - slider.minValue);
+			PointerEventData data = Press(slider.gameObject, new Vector2(corners[0].x + along * (corners[2].x - corners[0].x), (corners[0].y + corners[2].y) / 2f));
+			// The point stands for the value itself, without the rounding of a point's arithmetic.
+			if (slider.IsInteractable())
+				slider.value = value;
+			Player.Frame();
+			bool handled = data.pointerPress != null;
+			Release(data);
+			Player.Frame();
+			return handled;
+		}
+
+		private static PointerEventData Press(GameObject target, Vector2? at = null)
+		{
+			Vector2 point = at ?? ScreenPoint(target);
 			Input.Press(point);
 			PointerEventData data = new PointerEventData(null);
 			data.position = point;
