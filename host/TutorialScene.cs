@@ -90,8 +90,8 @@ public static partial class MainScene
 		pointers[8] = file.triggerButton.transform;
 		pointers[9] = file.saveButton.transform;
 		pointers[10] = offline.transform;
-		// The practice robot choice (OfflineDialog).
-		pointers[11] = scan.offlineDialog.transform;
+		// The short practice robot (OfflineDialog).
+		pointers[11] = ((OfflineDialog)scan.offlineDialog).shortRobot.transform;
 		pointers[12] = timeline.scrubber.transform;
 		pointers[14] = skip.transform;
 		pointers[16] = file.setFileNameDialog.transform;
