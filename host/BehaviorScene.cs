@@ -26,10 +26,10 @@ public static partial class MainScene
 		modeButton.button = Button(modeButton.gameObject, "ModeSwitch", "Decisions / Outputs");
 		modeButton.icon = modeButton.button.GetComponent<Image>();
 		page.decisionMode = Add<DecisionsMode>(work, "Decisions");
-		foreach (var type in new[] { "Timer", "Counter", "TimeOfDay", "ButtonTrigger", "Servo" })
+		foreach (var type in new[] { "Timer", "Counter", "TimeOfDay", "ButtonTrigger", "Servo", "MeccabrainTrigger", "VoiceTrigger" })
 			Icon(page.decisionMode.gameObject, type);
 		page.outputMode = Add<OutputMode>(work, "Outputs");
-		foreach (var type in new[] { "OutputServo", "OutputMotor", "OutputText" })
+		foreach (var type in new[] { "OutputServo", "OutputMotor", "OutputText", "LedServo", "Anim", "FileAudio" })
 			Icon(page.outputMode.gameObject, type);
 		page.triggersMode = Add<TriggersMode>(work, "Triggers");
 		page.fileBehaviorMode = Add<FileBehaviorMode>(work, "FileMode");
@@ -51,6 +51,14 @@ public static partial class MainScene
 		window.colorOrange = new Color(1f, 0.5f, 0f);
 		window.timeLine = timeline;
 		window.uiCam = Camera.main;
+		window.humanoidMode = ((AnimationBuilderPage)pages.animBuilder).humanoidMode;
+		// What playing shows: the mark on the running node, a text output's text, an on-screen
+		// button, the time-of-day clock; the robot's feet an animation hides while it plays.
+		window.CurrentComponent = (GameObject)Resources.Load("BB_Nodes/RunComponent");
+		window.textDisplayPrefab = (GameObject)Resources.Load("BB_PopUps/TextDisplay");
+		window.visualButtonPrefab = (GameObject)Resources.Load("BB_PopUps/VisualDisplayButton");
+		window.timeOfDayPrefab = (GameObject)Resources.Load("BB_PopUps/TimeOfDayDisplay");
+		Set(window, "m_robotFeet", new[] { Add(page.tallPelrolix, "Feet"), Add(page.shortPelrolix, "Feet"), Add(go, "DroneFeet"), Add(page.tallPelrolixG16, "Feet"), Add(page.shortPelrolixG16, "Feet") });
 		var sfx = Add(work, "Sounds");
 		window.dragStartSFX = Add<AudioSource>(sfx, "DragStart");
 		window.dragEndSFX = Add<AudioSource>(sfx, "DragEnd");

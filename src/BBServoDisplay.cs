@@ -28,7 +28,7 @@ public class BBServoDisplay : MonoBehaviour
         {
             Button servoButton = Instantiate(servoTemplate);
             servoButton.transform.SetParent(servoTemplate.transform.parent, false);
-            servoButton.gameObject.name = "Servo " + label;
+            servoButton.gameObject.name = "Servo" + label;
             servoButton.gameObject.SetActive(true);
             servoButton.GetComponentInChildren<Text>().text = label;
 

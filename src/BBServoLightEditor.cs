@@ -30,7 +30,7 @@ public class BBServoLightEditor : MonoBehaviour
             {
                 Button servoButton = Instantiate(servoTemplate);
                 servoButton.transform.SetParent(servoTemplate.transform.parent, false);
-                servoButton.gameObject.name = "Servo " + label;
+                servoButton.gameObject.name = "Servo" + label;
                 servoButton.gameObject.SetActive(true);
                 servoButton.GetComponentInChildren<Text>().text = label;
 

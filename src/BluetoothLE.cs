@@ -393,16 +393,19 @@ public class BluetoothLE : MonoBehaviour
 		bool red = (buttons & BUTTON_RED) != 0;
 		bool green = (buttons & BUTTON_GREEN) != 0;
 		bool yellow = (buttons & BUTTON_YELLOW) != 0;
-		bool changed = blue != meccaBlueButton || red != meccaRedButton || green != meccaGreenButton || yellow != meccaYellowButton;
+		// The handler is told which buttons changed (pressed or released); it reads their states from
+		// the meccaXButton fields.
+		bool blueChanged = blue != meccaBlueButton, redChanged = red != meccaRedButton;
+		bool greenChanged = green != meccaGreenButton, yellowChanged = yellow != meccaYellowButton;
 
 		meccaBlueButton = blue;
 		meccaRedButton = red;
 		meccaGreenButton = green;
 		meccaYellowButton = yellow;
 
-		if (changed && null != OnMeccaBrainButtonsChanged)
+		if ((blueChanged || redChanged || greenChanged || yellowChanged) && null != OnMeccaBrainButtonsChanged)
 		{
-			OnMeccaBrainButtonsChanged(blue, red, green, yellow);
+			OnMeccaBrainButtonsChanged(blueChanged, redChanged, greenChanged, yellowChanged);
 		}
 	}
 

@@ -1,5 +1,6 @@
-// The behaviour builder from the start: build a behaviour (J10) and save, load, start anew and delete
-// it (J12), driven as a user would, then the rules the builder enforces.
+// The behaviour builder from the start: build a behaviour (J10), play it on the robot (J11) and save,
+// load, start anew and delete it (J12), driven as a user would, then the rules the builder enforces
+// and the branches playing takes.
 using System.IO;
 using LitJson;
 using UnityEngine;
@@ -28,6 +29,96 @@ public class BehaviorTests
 	static T Top<T>(string name) where T : Component
 	{
 		return Commands.Find(Area + name).GetComponent<T>();
+	}
+
+	// Where the robot first heard a command containing these words, from the given place on; -1 if not.
+	static int Heard(string words, int from = 0)
+	{
+		for (int i = from; i < SimulatedRobot.Received.Count; i++)
+		{
+			if (SimulatedRobot.Received[i].Contains(words))
+				return i;
+		}
+		return -1;
+	}
+
+	[Fact]
+	public void J11_PlaysLightsThenWaitsForTheBrainButtonThenMovesTheServo()
+	{
+		using (var app = OpenBuilder())
+		{
+			// Eye light, brain LEDs (blue, red), servo 1 green; a servo output at 45 degrees, then a
+			// brain-button trigger whose blue output leads to it.
+			app.Do("tap ModeSwitch", "drag LedServoIcon BuildArea", "tap EyeLights", "tap ColorWheel", "tap LightDone",
+				"drag LedServoIcon BuildArea", "tap BrainLights", "tap LedBlue", "tap LedRed", "tap LightDone",
+				"drag " + Area + "OutputLedServo(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) OutputLedServo(Clone)#2",
+				"drag LedServoIcon BuildArea", "tap ServoLights", "tap Servo1:1", "tap LightGreen", "tap LightDone",
+				"drag OutputServoIcon BuildArea", "slide AngleSlider 45", "tap ServoDone",
+				"tap ModeSwitch", "drag MeccabrainTriggerIcon BuildArea", "tap LedBlue", "tap BrainDone",
+				"drag " + Area + "TriggerMeccaBrain(Clone)/ConnectionPoints/Blue/ArrowHead(Clone) OutputServo(Clone)");
+			string built = buildBehavior.instance.JsonExport().ToJson();
+			int start = SimulatedRobot.Received.Count;
+			app.Do("tap PlayBehaviorButton", "wait 7");
+			int eyes = Heard("set module lights: module 2 -> #FFFFFF", start);
+			int brain = Heard("set brain lights: blue on, red on, green off", start);
+			int servoLight = Heard("set servo lights: servo 1 -> green", start);
+			Assert.True(eyes >= 0 && eyes < brain && brain < servoLight, string.Join("\n", SimulatedRobot.Received));
+			Assert.Equal(-1, Heard("set servo positions", start));
+
+			app.Do("robot press blue", "wait 1");
+			Assert.Equal(-1, Heard("set servo positions", start));
+			app.Do("robot release blue", "wait 2");
+			Assert.True(Heard("set servo positions: servo 1 -> 76", start) > servoLight);
+
+			// Saved and loaded back, the behaviour has the same nodes and joins.
+			app.Do("tap FileMenuButton", "tap SaveBehavior", "type FileName lights", "tap SaveFile", "wait 1",
+				"tap FileMenuButton", "tap NewBehavior", "wait 1", "tap FileMenuButton", "tap LoadBehavior", "wait 1",
+				"tap FileButton(Clone)", "tap EditBehavior", "wait 1");
+			Assert.Equal(built, buildBehavior.instance.JsonExport().ToJson());
+		}
+	}
+
+	[Fact]
+	public void ATimerWaitsItsTimeAndAServoTriggerWaitsForTheServoToMove()
+	{
+		using (var app = OpenBuilder())
+		{
+			// A 2 second timer, then a check that servo 1 is below -30 degrees, then servo 1 to -45.
+			app.Do("drag TimerIcon BuildArea", "tap Seconds", "tap Value2", "wait 1", "tap TimerDone",
+				"drag ServoIcon BuildArea", "slide AngleSlider -30", "tap Operator", "tap ServoCheckDone",
+				"drag " + Area + "Timer(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) ServoTrigger(Clone)",
+				"tap ModeSwitch", "drag OutputServoIcon BuildArea", "slide AngleSlider -45", "tap ServoDone",
+				"drag " + Area + "ServoTrigger(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) OutputServo(Clone)");
+			int start = SimulatedRobot.Received.Count;
+			app.Do("tap PlayBehaviorButton", "wait 1.5");
+			Assert.Equal(-1, Heard("get servo positions", start));
+			app.Do("wait 3");
+			Assert.True(Heard("get servo positions", start) >= 0);
+			Assert.Equal(-1, Heard("set servo positions", start));
+			app.Do("robot servo 1 200", "wait 2");
+			Assert.True(Heard("set servo positions: servo 1 -> 180", start) >= 0);
+		}
+	}
+
+	[Fact]
+	public void WhenATriggersCheckFailsAndItsElseCheckHoldsTheElseBranchPlays()
+	{
+		using (var app = OpenBuilder())
+		{
+			// Servo 1 below -30 degrees leads to "Main"; its else, servo 1 above 30, to "Else".
+			app.Do("drag ServoIcon BuildArea", "slide AngleSlider -30", "tap Operator", "tap ServoCheckDone",
+				"tap ModeSwitch", "drag OutputTextIcon BuildArea", "type DisplayText Main", "tap TextDone",
+				"drag OutputTextIcon BuildArea", "type DisplayText Else", "tap TextDone",
+				"drag " + Area + "ServoTrigger(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) OutputText(Clone)#1",
+				"drag " + Area + "ServoTrigger(Clone)/ConnectionPoints/Right/ArrowHead(Clone) OutputText(Clone)#2",
+				"tap ModeSwitch", "drag ServoIcon ElseNode(Clone)", "slide AngleSlider 30", "tap ServoCheckDone");
+			app.Do("tap PlayBehaviorButton", "wait 2");
+			Assert.DoesNotContain("TextDisplay", app.Do("show BehaviorPage"));
+			app.Do("robot servo 1 40", "wait 2");
+			Assert.Contains("DisplayedText  \"Else\"", app.Do("show TextDisplay(Clone)"));
+			app.Do("tap TextDisplay(Clone)", "wait 1");
+			Assert.False(buildBehavior.BehaviorIsRunning);
+		}
 	}
 
 	[Fact]
@@ -180,6 +271,16 @@ public class BehaviorTests
 			Assert.Equal(RollerComponent.DIRECTION.FORWARD, motors[0].Direction);
 			Assert.Equal(RollerComponent.DIRECTION.BACKWARD, motors[1].Direction);
 			Assert.Equal(5, motors[0].durationInSeconds);
+
+			app.Do("drag LedServoIcon BuildArea", "tap EyeLights", "tap ColorWheel", "slide Fade 3", "tap LightDone");
+			var light = Top<CreateLedServo>("OutputLedServo(Clone)");
+			Assert.Equal(BBLightEditor.LightType.Eyes, light.lightType);
+			Assert.Equal(3f, light.fadeValue);
+			Assert.Equal(Color.white, light.wheelImageColor);
+
+			app.Do("tap ModeSwitch", "drag MeccabrainTriggerIcon BuildArea", "tap LedYellow", "tap BrainDone");
+			Assert.True(Top<TriggerMeccaBrain>("TriggerMeccaBrain(Clone)").YellowBtn);
+			Assert.Contains("ArrowHead(Clone)", app.Do("show " + Area + "TriggerMeccaBrain(Clone)/ConnectionPoints/Yellow"));
 			Assert.Null(buildBehavior.activeEditorPanel);
 		}
 	}

@@ -1,8 +1,9 @@
 // The behaviour builder's node prefabs (BB_Nodes/...). A node is a 100x100 block: its node class, an
 // Image, a Button (opens its editor), DragMe (on the surface: dragging it moves it) and DropMe (what
 // is dropped on it), its checkConection with the points under "ConnectionPoints" (0 top, 1 right,
-// 2 bottom, 3 left) and the delete button "ButtonXClose". With them the start object, the arrow
-// (line, head, segment) and the swipe mark.
+// 2 bottom, 3 left; a brain-button trigger's 4-7 are its green, blue, yellow and red outputs) and
+// the delete button "ButtonXClose". With them the start object, the arrow (line, head, segment), the
+// swipe mark and the mark on the node that is running.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,7 +12,8 @@ public static class BBNodes
 {
 	static readonly Vector2[] s_points =
 	{
-		new Vector2(0f, 50f), new Vector2(50f, 0f), new Vector2(0f, -50f), new Vector2(-50f, 0f)
+		new Vector2(0f, 50f), new Vector2(50f, 0f), new Vector2(0f, -50f), new Vector2(-50f, 0f),
+		new Vector2(-36f, -50f), new Vector2(-12f, -50f), new Vector2(12f, -50f), new Vector2(36f, -50f)
 	};
 
 	// The connection points of a block, under "ConnectionPoints".
@@ -19,7 +21,7 @@ public static class BBNodes
 	{
 		var inner = Prefab.Add(block, "ConnectionPoints");
 		var points = new ConnectionPoint[count];
-		string[] names = { "Top", "Right", "Bottom", "Left" };
+		string[] names = { "Top", "Right", "Bottom", "Left", "Green", "Blue", "Yellow", "Red" };
 		for (int i = 0; i < count; i++)
 		{
 			points[i] = Prefab.Add<ConnectionPoint>(inner, names[i]);
@@ -37,13 +39,13 @@ public static class BBNodes
 	}
 
 	// A node of the given class; the node class comes last, its Awake reads the others.
-	public static GameObject Node(string name, Type nodeClass)
+	public static GameObject Node(string name, Type nodeClass, int points = 4)
 	{
 		var node = Block(name);
 		node.AddComponent<Button>();
 		node.AddComponent<DragMe>().isOnSurface = true;
 		node.AddComponent<DropMe>();
-		node.AddComponent<checkConection>().conPoints = Points(node, 4);
+		node.AddComponent<checkConection>().conPoints = Points(node, points);
 		Prefab.Button(node, "ButtonXClose");
 		node.AddComponent(nodeClass);
 		return node;
@@ -95,6 +97,14 @@ public static class BBNodes
 	static GameObject ArrowSegment()
 	{
 		return Prefab.Add(null, "ArrowSegment", typeof(Image));
+	}
+
+	[Prefab("BB_Nodes/RunComponent")]
+	static GameObject RunComponent()
+	{
+		var mark = Prefab.Add<Image>(null, "Running");
+		mark.tag = "RunComponent";
+		return mark.gameObject;
 	}
 
 	[Prefab("BB_Nodes/SwipeArt")]
@@ -169,4 +179,36 @@ public static class BBNodes
 
 	[Prefab("BB_Nodes/OutputMotor")]
 	static GameObject OutputMotor() { return Node("OutputMotor", typeof(OutputMotor)); }
+
+	[Prefab("BB_Nodes/OutputLedServo")]
+	static GameObject OutputLedServo() { return Node("OutputLedServo", typeof(CreateLedServo)); }
+
+	[Prefab("BB_Nodes/OutputEyeLight")]
+	static GameObject OutputEyeLight() { return Node("OutputEyeLight", typeof(CreateEyeLight)); }
+
+	[Prefab("BB_Nodes/OutputMeccaBrain")]
+	static GameObject OutputMeccaBrain() { return Node("OutputMeccaBrain", typeof(CreateMecaBrain)); }
+
+	// The brain-button trigger shows the colours it waits for, one output arrow each.
+	[Prefab("BB_Nodes/TriggerMeccaBrain")]
+	static GameObject TriggerMeccaBrain()
+	{
+		var node = Node("TriggerMeccaBrain", typeof(TriggerMeccaBrain), 8);
+		foreach (var color in new[] { "Blue", "Green", "Red", "Yellow" })
+		{
+			var shown = Prefab.Add(node, color + "Button", typeof(Image));
+			shown.SetActive(false);
+			Prefab.Set(node.GetComponent<TriggerMeccaBrain>(), color.Substring(0, 1).ToLower() + "Button", shown);
+		}
+		return node;
+	}
+
+	// A file block (animation, sound): the picture of its type and the chosen file's title.
+	[Prefab("BB_Nodes/FileAnim")]
+	static GameObject FileAnim()
+	{
+		var node = Node("FileAnim", typeof(BehaviorNodeAnim));
+		node.AddComponent<fileObjectInformation>().MyInfoFile = new fileObjectInformation.MyInformationFile { title = Prefab.Text(node, "Title"), filePath = "" };
+		return node;
+	}
 }

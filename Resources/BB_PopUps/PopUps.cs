@@ -150,14 +150,14 @@ public static class BBPopUps
 		return speed;
 	}
 
-	// The servo picker (BBServoDisplay, on the editor itself): one button per servo of the robot,
-	// copied from the template.
-	static void ServoPicker(GameObject editor)
+	// The servo picker (BBServoDisplay or BBServoLightEditor, its servoTemplate): one button per
+	// servo of the robot, copied from the template.
+	static void ServoPicker(GameObject editor, Component picker)
 	{
 		var template = Prefab.Button(Prefab.Add(editor, "Servos"), "ServoTemplate");
 		Prefab.Text(template.gameObject, "Label");
 		template.gameObject.SetActive(false);
-		Prefab.Set(editor.GetComponent<BBServoDisplay>(), "servoTemplate", template);
+		Prefab.Set(picker, "servoTemplate", template);
 	}
 
 	// An output's servo picker, angle (ServoArcSlider) and speed.
@@ -166,7 +166,7 @@ public static class BBPopUps
 	{
 		var editor = Prefab.Add<OutputServoEditor>(null, "OutputServoEditor", typeof(BBServoDisplay));
 		var go = editor.gameObject;
-		ServoPicker(go);
+		ServoPicker(go, go.GetComponent<BBServoDisplay>());
 		editor.angleUI = Angle(go);
 		Prefab.Set(editor, "speedToggle", Speed(go));
 		editor.quitButton = Prefab.Button(go, "ServoDone");
@@ -179,7 +179,7 @@ public static class BBPopUps
 	{
 		var dialog = Prefab.Add<ServoInputDialog>(null, "ServoInputDialog", typeof(BBServoDisplay));
 		var go = dialog.gameObject;
-		ServoPicker(go);
+		ServoPicker(go, go.GetComponent<BBServoDisplay>());
 		var angle = Angle(go);
 		Prefab.Set(angle, "angleFill", Prefab.Add<BBServoAngleFill>(angle.gameObject, "Fill"));
 		Prefab.Set(dialog, "arcSlider", angle);
@@ -233,5 +233,114 @@ public static class BBPopUps
 		Prefab.Set(editor, "timer", TimerDisplay(go));
 		editor.quitButton = Prefab.Button(go, "MotorDone");
 		return go;
+	}
+
+	// A servo-light node's editor: the kind of light (servos, eyes, brain LEDs) and, once one is
+	// picked, its editor: a colour for each servo, the eye colour and fade, the brain LEDs on or off.
+	[Prefab("BB_PopUps/OutputLightEditor")]
+	static GameObject OutputLightEditor()
+	{
+		var editor = Prefab.Add<BBLightEditor>(null, "OutputLightEditor");
+		var go = editor.gameObject;
+		Prefab.Set(editor, "servoBtn", Prefab.Button(go, "ServoLights", editor, "ShowServoLightEditor").gameObject);
+		Prefab.Set(editor, "eyeBtn", Prefab.Button(go, "EyeLights", editor, "ShowEyeLightEditor").gameObject);
+		Prefab.Set(editor, "mecBtn", Prefab.Button(go, "BrainLights", editor, "ShowMeccabrainLightEditor").gameObject);
+		Prefab.Set(editor, "minimalView", Prefab.Text(go, "PickALight", "Servo lights, eyes or brain LEDs").gameObject);
+		var full = Prefab.Add(go, "LightView");
+		Prefab.Set(editor, "fullView", full);
+		var servos = Prefab.Add<BBServoLightEditor>(full, "ServoLightEditor");
+		ServoPicker(servos.gameObject, servos);
+		string[] names = { "Red", "Green", "Blue", "Yellow", "White", "Off" };
+		Color[] colors = { Color.red, Color.green, Color.blue, Color.yellow, Color.white, Color.black };
+		var buttons = new Button[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			buttons[i] = Prefab.Button(servos.gameObject, "Light" + names[i]);
+			buttons[i].GetComponent<Image>().color = colors[i];
+		}
+		Prefab.Set(servos, "colorButtons", buttons);
+		Prefab.Set(editor, "servoLightEditor", servos);
+		Prefab.Set(editor, "eyeLightEditor", EyeEditor(full));
+		Prefab.Set(editor, "meccabrainLightEditor", BrainLightEditor(full));
+		foreach (Transform view in full.transform)
+			view.gameObject.SetActive(false);
+		Prefab.Button(go, "LightDone", editor, "CloseWindow");
+		return go;
+	}
+
+	// The eye colour (ColorWheelReader: the colour under the finger) and its fade time in seconds.
+	static eyeLightEditor EyeEditor(GameObject parent)
+	{
+		var eyes = Prefab.Add<eyeLightEditor>(parent, "EyeLightEditor");
+		eyes.fadeSlider = Prefab.Add<Slider>(eyes.gameObject, "Fade");
+		eyes.fadeSlider.maxValue = 7f;
+		eyes.fadeSlider.wholeNumbers = true;
+		eyes.WheelImage = Prefab.Add<ColorWheelReader>(eyes.gameObject, "ColorWheel", typeof(Image));
+		eyes.WheelImage.colorWheel = eyes.WheelImage.GetComponent<Image>();
+		eyes.WheelImage.selectedColor = Prefab.Add<Image>(eyes.gameObject, "SelectedColor");
+		return eyes;
+	}
+
+	// The four brain LEDs (MecaBrainLed: tap to turn on or off), in the order blue, red, green, yellow.
+	static BBMeccabrainLightEditor BrainLightEditor(GameObject parent)
+	{
+		var lights = Prefab.Add<BBMeccabrainLightEditor>(parent, "BrainLightEditor");
+		lights.LedsPanel = Prefab.Add(lights.gameObject, "BrainLeds");
+		foreach (var color in new[] { "Blue", "Red", "Green", "Yellow" })
+			Prefab.Add(lights.LedsPanel, "Led" + color, typeof(Image), typeof(Button), typeof(MecaBrainLed));
+		return lights;
+	}
+
+	[Prefab("BB_PopUps/EyeLightEditor")]
+	static GameObject EyeLightEditor()
+	{
+		var eyes = EyeEditor(null);
+		eyes.gameObject.AddComponent<DestroyOBJ>().deleteButton = Prefab.Button(eyes.gameObject, "EyeLightDone");
+		return eyes.gameObject;
+	}
+
+	// The brain LEDs of a brain-LED output or the buttons a brain-button trigger waits for.
+	[Prefab("BB_PopUps/MeccabrainEditor")]
+	static GameObject MeccabrainEditor()
+	{
+		var editor = Prefab.Add<MecaBrainSaveVariables>(null, "MeccabrainEditor", typeof(DestroyOBJ));
+		Prefab.Set(editor, "mbLightEditor", BrainLightEditor(editor.gameObject));
+		editor.GetComponent<DestroyOBJ>().deleteButton = Prefab.Button(editor.gameObject, "BrainDone");
+		return editor.gameObject;
+	}
+
+	// What a playing behaviour shows: a text output's text (tap it to go on), an on-screen button
+	// (its BB_VisualButtons picture; tap it to fire its trigger) and the time-of-day clocks.
+	[Prefab("BB_PopUps/TextDisplay")]
+	static GameObject TextDisplay()
+	{
+		var display = Prefab.Add<TextDisplay>(null, "TextDisplay", typeof(Image), typeof(Button));
+		Prefab.Set(display, "m_text", Prefab.Text(display.gameObject, "DisplayedText"));
+		return display.gameObject;
+	}
+
+	[Prefab("BB_PopUps/VisualDisplayButton")]
+	static GameObject VisualDisplayButton()
+	{
+		var button = Prefab.Add<VisualDisplayButton>(null, "VisualButton", typeof(Image), typeof(Button));
+		Prefab.Set(button, "m_image", button.GetComponent<Image>());
+		return button.gameObject;
+	}
+
+	[Prefab("BB_PopUps/TimeOfDayDisplay")]
+	static GameObject TimeOfDayDisplay()
+	{
+		var display = Prefab.Add<TimeOfDayDisplay>(null, "TimeOfDayDisplay");
+		string[] clocks = { "m_clockDisplay", "m_secondClockDisplay", "m_elseClockDisplay" };
+		for (int i = 0; i < clocks.Length; i++)
+		{
+			var clock = Prefab.Add<BBClockDisplay>(display.gameObject, "Clock" + (i + 1));
+			foreach (var part in new[] { "hoursText", "minutesText", "displayText", "ampmText" })
+				Prefab.Set(clock, part, Prefab.Text(clock.gameObject, part.Replace("Text", "")));
+			clock.gameObject.SetActive(i == 0);
+			Prefab.Set(display, clocks[i], clock);
+		}
+		Prefab.Set(display, "m_skipButton", Prefab.Button(display.gameObject, "SkipTime"));
+		return display.gameObject;
 	}
 }
