@@ -78,11 +78,17 @@ public class Commands
 			output.WriteLine("nothing answered on " + target.name);
 	}
 
+	// Types into an input field, or chooses the entry of a drop-down.
 	void Type(GameObject target, string text)
 	{
 		var field = target.GetComponent<InputField>();
+		var list = target.GetComponent<UIScrollablePopupList>();
 		if (field != null)
 			field.text = text;
+		else if (list != null && !list.items.Contains(text))
+			throw new CommandException("no entry " + text + " in " + target.name);
+		else if (list != null)
+			list.value = text;
 		else
 			target.GetComponent<UIInput>().value = text;
 		Player.Frame();
@@ -172,10 +178,14 @@ public class Commands
 		if (input != null) parts.Add("input \"" + input.text + "\"");
 		var nguiInput = go.GetComponent<UIInput>();
 		if (nguiInput != null) parts.Add("input \"" + nguiInput.value + "\"");
+		var popup = go.GetComponent<UIScrollablePopupList>();
+		if (popup != null) parts.Add("choice \"" + popup.value + "\"");
 		var slider = go.GetComponent<Slider>();
 		if (slider != null) parts.Add("slider " + slider.value.ToString(CultureInfo.InvariantCulture));
 		var toggle = go.GetComponent<Toggle>();
 		if (toggle != null) parts.Add(toggle.isOn ? "on" : "off");
+		var check = go.GetComponent<UIToggle>();
+		if (check != null) parts.Add(check.value ? "on" : "off");
 		var selectable = go.GetComponent<Selectable>();
 		if (selectable != null && !selectable.IsInteractable()) parts.Add("disabled");
 		return parts.Count == 0 ? "" : "  " + string.Join("  ", parts);

@@ -167,5 +167,8 @@ public static partial class MainScene
 		var ui = Add<NorroZoUIManager>(null, "UIManager", typeof(UIPanel));
 		ui.nextPage = PageManagerSingleton.PAGE.SCAN;
 		Set(pages.splashPage, "smUIManager", ui);
+		// The help page's log-out button; LogoutSM finds the UIManager and NorroZoManager by name.
+		var logout = Button(pages.helpPage.gameObject, "LogoutButton", "Log out");
+		logout.onClick.AddPersistentListener(logout.gameObject.AddComponent<LogoutSM>(), "Logout");
 	}
 }

@@ -15,6 +15,9 @@ public static partial class MainScene
 		scan.smallSC = smallSC;
 		scan.modeButtons = pages.modeButtons;
 		scan.panelAnimator = page.GetComponent<Animator>();
+		// The slide-in clip's events make the page usable again once it is shown.
+		scan.panelAnimator.AddEvent(PanelWrapper.IS_HIDDEN, false, 0.5f, "Restore");
+		scan.panelAnimator.AddEvent(PanelWrapper.IS_HIDDEN, false, 0.5f, "MakeInteractable");
 		scan.scanButton = Button(page, "ScanButton", "Scan").gameObject.AddComponent<ScanButton>();
 		scan.scanButton.button = scan.scanButton.GetComponent<Button>();
 		scan.connectButton = Button(page, "ConnectButton").gameObject.AddComponent<ConnectButton>();

@@ -145,10 +145,13 @@ public class ScanManager : PanelWrapper
 				}
 				else {
 				
-				// Practice mode has no real firmware to check, and a firmware result already
-				// recorded for this session is reused instead of asking again.
-				if(practiceMode || m_checkedFirm) {
+				// Practice mode has no real firmware to check; once the firmware was checked this
+				// session it is not asked again, and the connect flow goes on to the module check.
+				if(practiceMode) {
                         TutorialManager.instance.ProgressToNext("Connected");
+				}
+				else if(m_checkedFirm) {
+					ContinueConnectFlow();
 				}
 				else {
 					if(FirmwareManager.instance.connected) {

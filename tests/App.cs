@@ -16,15 +16,21 @@ public sealed class App : IDisposable
 	public App(string server = null, bool firstRun = false)
 	{
 		Environment.SetEnvironmentVariable("ROBOTICS_DATA", data);
-		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
 		Console.SetOut(screen);
 		commands.output = screen;
+		if (!firstRun)
+			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
+		Restart(server);
+	}
+
+	// Starts the app (again) in the same data folder, as a new process, reaching the server given.
+	public void Restart(string server)
+	{
+		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
 		Player.Reset();
 		SimulatedRobot.Reset();
 		// The app keeps its save folder in a static from its first start; a new start here is a new process.
 		FileHelper.savePath = null;
-		if (!firstRun)
-			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
 		MainScene.Build();
 	}
 

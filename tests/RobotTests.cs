@@ -39,6 +39,39 @@ public class RobotTests
 		}
 	}
 
+	// J3: back from another page the scan page answers again, and a second robot's modules are checked
+	// though the firmware was checked with the first.
+	[Fact]
+	public void J3_AfterAPageChangeDisconnectAndTheNextRobotsModulesAreChecked()
+	{
+		using (var app = new App())
+		{
+			App.CheckedOnline("TALL-15");
+			Connect(app, 2);
+			string back = app.Do("tap LoadTab", "wait 1", "tap DrawerToggle", "tap ScanTab", "wait 1", "show ScanningPage");
+			Assert.DoesNotContain("disabled", back);
+			Assert.Contains("[robot] Pelrolix TALL-15: link down", app.Do("tap ConnectButton", "wait 1"));
+			app.Do("tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#7", "wait 2");
+			Assert.Equal(SimulatedRobot.MISMATCH_ROBOT, SimulatedRobot.ConnectedRobot);
+			Assert.Contains("Rescan", app.Do("show ModuleError"));
+		}
+	}
+
+	// J4: the update server's decision for the robot shows its dialog; offline the kept decision does.
+	[Fact]
+	public void J4_TheServersDecisionShowsItsDialogAndIsKeptForOffline()
+	{
+		using (var server = new Services(0))
+		using (var app = new App(server.url))
+		{
+			Connect(app, 2);
+			Assert.Contains("Message  \"New firmware for your robot is available.\"", app.Do("show AppVersion"));
+			app.Restart(null);
+			Connect(app, 2);
+			Assert.Contains("Message  \"New firmware for your robot is available.\"", app.Do("show AppVersion"));
+		}
+	}
+
 	[Fact]
 	public void J14_StoredMotionsListPlayRenameDelete()
 	{

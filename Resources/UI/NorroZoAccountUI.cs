@@ -23,7 +23,8 @@ public static class NorroZoAccountUIPrefab
 		return ui.gameObject;
 	}
 
-	static void Option(GameObject parent, string name, string label, Object target, string method)
+	// A button of the account windows: calls target.method on a tap, with its label.
+	public static void Option(GameObject parent, string name, string label, Object target, string method)
 	{
 		Button(parent, name, target, method).gameObject.AddComponent<UILabel>().text = label;
 	}

@@ -1,10 +1,24 @@
-// Stand-in for the NGUI kit's UIInput: a text field holding what was typed; selecting it gives it the
-// input focus (UICamera.selectedObject).
+// Stand-in for the NGUI kit's UIInput: a text field holding what was typed and showing it in its label;
+// selecting it gives it the input focus (UICamera.selectedObject).
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	public string value = string.Empty;
+	public UILabel label;
+	[SerializeField] string mValue = string.Empty;
+
+	public string value
+	{
+		get { return mValue; }
+		set
+		{
+			mValue = value ?? string.Empty;
+			if (label != null)
+			{
+				label.text = mValue;
+			}
+		}
+	}
 
 	// The kit's older name for value.
 	public string text

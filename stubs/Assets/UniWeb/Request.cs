@@ -1,11 +1,12 @@
 // Stand-in for the UniWeb kit's HTTP.Request: hands the request on to System.Net.Http, the URL's scheme,
 // host and port replaced by the setting ROBOTICS_SERVER_URL as the engine's WWW does; with it unset the
-// request fails as offline (exception set). The request completes inside Send, so on the engine's
-// simulated clock it is done at once.
+// request fails as offline (exception set). Send hands the request to a thread of its own, so it is
+// done on a later frame, as over a network.
 using System;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace HTTP
@@ -18,7 +19,8 @@ namespace HTTP
 		readonly string m_uri;
 		readonly WWWForm m_form;
 
-		public bool isDone;
+		volatile bool m_done;
+		float m_sentAt;
 		public Exception exception;
 		public Response response;
 
@@ -39,6 +41,18 @@ namespace HTTP
 		}
 
 		public void Send()
+		{
+			m_sentAt = Time.realtimeSinceStartup;
+			Task.Run(Exchange);
+		}
+
+		// Done once the answer is in, at the earliest on the frame after the one that sent it.
+		public bool isDone
+		{
+			get { return m_done && Time.realtimeSinceStartup > m_sentAt; }
+		}
+
+		void Exchange()
 		{
 			try
 			{
@@ -65,10 +79,10 @@ namespace HTTP
 			{
 				exception = e;
 			}
-			isDone = true;
+			m_done = true;
 		}
 
-		// The reply is read whole in Send, so there is nothing left open.
+		// The reply is read whole on the request's thread, so there is nothing left open.
 		public void Close()
 		{
 		}
