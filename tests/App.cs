@@ -19,12 +19,18 @@ public sealed class App : IDisposable
 	public App(string server = null, bool firstRun = false, bool vsl = false)
 	{
 		Environment.SetEnvironmentVariable("ROBOTICS_DATA", data);
-		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
 		Console.SetOut(screen);
 		commands.output = screen;
 		if (!firstRun)
 			PlayerPrefs.SetInt("TUTORIAL_COMPLETE", 1);
 		this.vsl = vsl;
+		Restart(server);
+	}
+
+	// Starts the app (again) in the same data folder, as a new process, reaching the server given.
+	public void Restart(string server)
+	{
+		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", server);
 		Restart();
 	}
 
