@@ -196,6 +196,16 @@ public static partial class MainScene
 		Set(lim, "invalidDialog", load.alertDialog);
 		dialog.SetActive(false);
 		load.selectedLimDialog = lim;
+
+		// The dialog for a saved animation: play, edit (load it on the timeline), delete.
+		var anim = Add<SelectedAnimationDialog>(page, "AnimDialog", typeof(CanvasGroup));
+		anim.label = Add<Text>(anim.gameObject, "AnimTitle");
+		anim.playButton = Button(anim.gameObject, "PlayAnimFile", "Play");
+		anim.editButton = Button(anim.gameObject, "EditAnim", "Edit");
+		anim.deleteButton = Button(anim.gameObject, "DeleteAnim", "Delete");
+		anim.cancelButton = Button(anim.gameObject, "CancelAnim", "Cancel");
+		anim.gameObject.SetActive(false);
+		load.selectedAnimationDialog = anim;
 		return load;
 	}
 

@@ -138,11 +138,11 @@ public class FileButton : MonoBehaviour
             break;
         case TYPE.NORMAL:
             File.Delete (FilePath);
-            FileHelper.instance.DeleteSoundFile(FilePath);
+            FileHelper.instance.DeleteSoundFile(FileName);
 			break;
         case TYPE.ANIM_BEHAVIOR:
             File.Delete(FilePath);
-            FileHelper.instance.DeleteSoundFile(FilePath);
+            FileHelper.instance.DeleteSoundFile(FileName);
             break;
         case TYPE.LIM:
             break;

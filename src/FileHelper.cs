@@ -257,9 +257,6 @@ public class FileHelper : MonoBehaviour
 		return data;
 	}
 
-	/// <summary>
-	/// The existence check resolves the name under savePath, but the delete uses the name as given.
-	/// </summary>
 	public void DeleteSoundFile(string fileName)
 	{
 		if (System.IO.Path.GetExtension(fileName) != ".sound") 
@@ -268,7 +265,7 @@ public class FileHelper : MonoBehaviour
 		}
 		if(SoundFileExists(fileName))
 		{
-			File.Delete(fileName);
+			File.Delete(Path.Combine(savePath, fileName));
 		}
 	}
 
