@@ -171,6 +171,7 @@ public static partial class MainScene
 		var footer = Add(page, "Footer");
 		Set(load, "footerBar", footer);
 		load.recordAudioButton = Button(footer, "RecordAudioTab", "Record");
+		load.recordAudioButton.onClick.AddPersistentListener(load, "OpenAudioRecorder");
 		load.savedAnimation = Tab(footer, "SavedTab", "My animations");
 		load.limAnimation = Tab(footer, "LimTab", "Robot motions");
 		load.presetAnimation = Tab(footer, "PresetTab", "Presets");
@@ -196,6 +197,17 @@ public static partial class MainScene
 		Set(lim, "invalidDialog", load.alertDialog);
 		dialog.SetActive(false);
 		load.selectedLimDialog = lim;
+
+		// The dialog for a saved voice command, opened from a voice editor's Load: load, delete. The
+		// drawer's button stays off meanwhile.
+		var voice = Add<SelectedVoiceDialog>(page, "VoiceDialog", typeof(CanvasGroup));
+		voice.label = Add<Text>(voice.gameObject, "Title");
+		voice.loadButton = Button(voice.gameObject, "LoadCommandFile", "Load");
+		voice.deleteButton = Button(voice.gameObject, "DeleteCommandFile", "Delete");
+		voice.cancelButton = Button(voice.gameObject, "CancelCommandFile", "Cancel");
+		voice.gameObject.SetActive(false);
+		load.selectedVoiceDialog = voice;
+		load.openCloseButton = pages.bottomMenu.drawerToggle;
 		return load;
 	}
 

@@ -22,6 +22,15 @@ public class ScriptControl : MonoBehaviour
 	private float m_busyUntil;
 	private float m_stopMotorsAt = -1.0f;
 
+	// One in a pop-up (the sound recorder's timeline) drives the app's radio link.
+	void Awake()
+	{
+		if (BLE == null)
+		{
+			BLE = BluetoothLE.instance;
+		}
+	}
+
 	void Update()
 	{
 		if (m_stopMotorsAt >= 0.0f && Time.time >= m_stopMotorsAt)

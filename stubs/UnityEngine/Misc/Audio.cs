@@ -198,6 +198,7 @@ namespace UnityEngine
 		static bool s_Recording;
 		static float s_StartTime;
 		static int s_Written;
+		static int s_SourceStart;
 
 		public static string[] devices => new[] { DeviceName };
 
@@ -215,7 +216,7 @@ namespace UnityEngine
 			s_Source = null;
 			s_Loop = loop;
 			s_StartTime = Time.realtimeSinceStartup;
-			s_Written = 0;
+			s_Written = s_SourceStart = 0;
 			s_Recording = true;
 			return s_Clip;
 		}
@@ -256,11 +257,18 @@ namespace UnityEngine
 				due = clip.samples;
 				s_Recording = false;
 			}
-			// The queued sound is taken by the first recording that hears anything.
-			if (s_Source == null && due > 0)
-				s_Source = s_Heard.Count > 0 ? Resample(s_Heard.Dequeue(), clip.frequency) : new float[0];
+			// A queued sound is heard once the sound before it has ended (a recording starts with one),
+			// so a running recording hears the next word said.
+			if (due > s_Written && s_Heard.Count > 0 && (s_Source == null || s_Written >= s_SourceStart + s_Source.Length))
+			{
+				s_Source = Resample(s_Heard.Dequeue(), clip.frequency);
+				s_SourceStart = s_Written;
+			}
 			for (; s_Written < due; s_Written++)
-				clip.data[s_Written % clip.samples] = s_Written < s_Source.Length ? s_Source[s_Written] : 0f;
+			{
+				int i = s_Written - s_SourceStart;
+				clip.data[s_Written % clip.samples] = s_Source != null && i < s_Source.Length ? s_Source[i] : 0f;
+			}
 		}
 
 		// Linear resampling to the recording rate.
@@ -288,7 +296,7 @@ namespace UnityEngine
 			s_Clip = null;
 			s_Source = null;
 			s_Recording = false;
-			s_Written = 0;
+			s_Written = s_SourceStart = 0;
 		}
 	}
 }
