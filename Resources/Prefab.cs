@@ -40,6 +40,8 @@ public static class Prefab
 	public static Button Button(GameObject parent, string name, UnityEngine.Object target = null, string method = null)
 	{
 		var button = Add<Button>(parent, name, typeof(Image));
+		// Its picture is its target graphic, as the editor sets it when the button is added.
+		Set(button, "m_TargetGraphic", button.GetComponent<Image>());
 		if (target != null)
 			button.onClick.AddPersistentListener(target, method);
 		return button;

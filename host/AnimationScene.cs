@@ -315,7 +315,7 @@ public static partial class MainScene
 
 	// The file menu (SaveAnimButton): its button opens the menu; Save asks for a file name, Load opens
 	// the load page's animations, New starts the timeline anew. It stays usable over the page it locks.
-	static void AnimFileMenu(GameObject page, TimelineManager line)
+	static SaveAnimButton AnimFileMenu(GameObject page, TimelineManager line)
 	{
 		var file = Add<SaveAnimButton>(page, "SaveAnimButton", typeof(CanvasGroup));
 		file.GetComponent<CanvasGroup>().ignoreParentGroups = true;
@@ -337,6 +337,8 @@ public static partial class MainScene
 		name.saveAndNew = Button(name.gameObject, "SaveAnimAndNew", "Save and new");
 		name.gameObject.SetActive(false);
 		file.setFileNameDialog = name;
-		line.recordAudio.saveAnimButton = file.triggerButton;
+		if (line.recordAudio != null)
+			line.recordAudio.saveAnimButton = file.triggerButton;
+		return file;
 	}
 }

@@ -91,15 +91,16 @@ public static partial class MainScene
 
 	static void Pages()
 	{
-		pages.grayScreen = Add<PanelWrapper>(root, "GrayScreen", typeof(CanvasGroup));
-		pages.helpPage = Add<PanelWrapper>(root, "HelpPage", typeof(CanvasGroup));
+		pages.helpPage = HelpPage();
 		pages.settingsPage = Add<PanelWrapper>(root, "SettingsPage", typeof(CanvasGroup));
 		Set(pages, "scanBackgroundScreen", Add(root, "ScanBackground"));
 		ModeButtons();
 		pages.animBuilder = AnimationPage();
 		pages.scanningPage = ScanPage();
+		// The scan section's help darkens the scan page with it (ControllerFunctions).
+		pages.grayScreen = Add<PanelWrapper>(pages.scanningPage.gameObject, "GrayScreen", typeof(CanvasGroup));
 		pages.loadPage = LoadPage();
-		pages.mocapPage = Add<MocapPage>(root, "MocapPage", typeof(CanvasGroup));
+		pages.mocapPage = MocapPage();
 		pages.behaviorPage = BehaviorPage();
 		DebugPage();
 		var splash = Add<SplashScreen>(root, "SplashPage", typeof(CanvasGroup));

@@ -57,6 +57,8 @@ public class MocapPage : PanelWrapper
         timeline.recordButton.playButton.AddListener(RecordMocap);
 
         RecordMocap(false);
+        // Opened straight from the scan page, which turns updates off, the poses must reach the robot.
+        timeline.SC.BLE.setUpdateState(true);
     }
 
     void SetEffectors(Effector3D[] efs)

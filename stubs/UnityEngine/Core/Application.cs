@@ -234,9 +234,17 @@ namespace UnityEngine
 			return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), s_Options);
 		}
 
+		// Bad JSON throws ArgumentException, as the engine's does.
 		public static T FromJson<T>(string json)
 		{
-			return string.IsNullOrEmpty(json) ? default(T) : JsonSerializer.Deserialize<T>(json, s_Options);
+			try
+			{
+				return string.IsNullOrEmpty(json) ? default(T) : JsonSerializer.Deserialize<T>(json, s_Options);
+			}
+			catch (JsonException e)
+			{
+				throw new ArgumentException(e.Message, e);
+			}
 		}
 	}
 
