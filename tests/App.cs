@@ -39,10 +39,11 @@ public sealed class App : IDisposable
 	{
 		Player.Reset();
 		SimulatedRobot.Reset();
-		// The app keeps its save folder, the tutorial's and the rescan's state in statics from its first start.
+		// The app keeps its save folder, the tutorial's and the rescan's state and the language in statics from its first start.
 		FileHelper.savePath = null;
 		TutorialManager.ACTIVE = false;
 		ScanManager.ignoreDisconnect = false;
+		I2.Loc.LocalizationManager.CurrentLanguage = "English";
 		if (vsl)
 		{
 			// New blocks are numbered from the program's start.
@@ -91,6 +92,7 @@ public sealed class App : IDisposable
 		Player.Reset();
 		Console.SetOut(console);
 		Environment.SetEnvironmentVariable("ROBOTICS_SERVER_URL", null);
+		Environment.SetEnvironmentVariable("ROBOTICS_LOCALE", null);
 		try { Directory.Delete(data, true); } catch (IOException) { }
 	}
 }
