@@ -36,8 +36,9 @@ public class AccountTests
 			Assert.Equal("UIManager\n", app.Do("show UIManager"));
 			Assert.Equal("ann", PlayerPrefs.GetString("Username"));
 
+			// The splash (2 s), the log-in request and the page's opening.
 			app.Restart(server.url);
-			app.Do("wait 3");
+			app.Do("wait 4");
 			Assert.Equal("UIManager\n", app.Do("show UIManager"));
 			Assert.Contains("ScanButton", app.Do("show ScanningPage"));
 
