@@ -47,12 +47,41 @@ public static class Prefab
 		return button;
 	}
 
-	// An event trigger entry calling target.method for the pointer event (persistent, copied with the prefab).
-	public static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method)
+	// An event trigger entry calling target.method for the pointer event, with a fixed argument when one
+	// is given (persistent, copied with the prefab).
+	public static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method, params object[] argument)
 	{
 		var entry = new EventTrigger.Entry { eventID = type };
-		entry.callback.AddPersistentListener(target, method);
+		if (argument.Length > 0)
+			entry.callback.AddPersistentListener(target, method, argument[0]);
+		else
+			entry.callback.AddPersistentListener(target, method);
 		(go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
+	}
+
+	// The alert the code copies for each message (AlertDialog.ShowMessage). It locks the page under it
+	// (parentCanvas) and stays usable itself.
+	public static AlertDialog Alert(GameObject parent)
+	{
+		var alert = Add<AlertDialog>(parent, "AlertDialog", typeof(CanvasGroup));
+		alert.GetComponent<CanvasGroup>().ignoreParentGroups = true;
+		alert.label = Add<Text>(alert.gameObject, "Message");
+		alert.okay = Button(alert.gameObject, "AlertOK");
+		Text(alert.okay.gameObject, "Text", "OK");
+		alert.cancel = Button(alert.gameObject, "AlertCancel");
+		Text(alert.cancel.gameObject, "Text", "Cancel");
+		alert.gameObject.SetActive(false);
+		return alert;
+	}
+
+	// A 3D object (a plain Transform, no rect: the main camera sees it) at a place in its parent.
+	public static GameObject Part(GameObject parent, string name, Vector3 place)
+	{
+		var part = new GameObject(name);
+		if (parent != null)
+			part.transform.SetParent(parent.transform, false);
+		part.transform.localPosition = place;
+		return part;
 	}
 
 	public static Text Text(GameObject parent, string name, string text = "")

@@ -270,15 +270,6 @@ public static partial class MainScene
 		return robot;
 	}
 
-	// A 3D object (no rect: the main camera sees it) at a place in its parent.
-	static GameObject Part(GameObject parent, string name, Vector3 place)
-	{
-		var part = new GameObject(name);
-		part.transform.SetParent(parent.transform, false);
-		part.transform.localPosition = place;
-		return part;
-	}
-
 	// A wheel button: held down, the wheel turns; its animator shows it pressed.
 	static Animator WheelButton(GameObject parent, string name, Roller3D wheel, string pressed, string released)
 	{

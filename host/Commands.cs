@@ -101,10 +101,12 @@ public class Commands
 		}
 		else if (list != null)
 			list.SetValue(text);
-		else if (popup != null && !popup.items.Contains(text))
-			throw new CommandException("no entry " + text + " in " + target.name);
 		else if (popup != null)
+		{
+			if (!popup.items.Contains(text))
+				throw new CommandException("no entry " + text + " in " + target.name);
 			popup.value = text;
+		}
 		else
 			target.GetComponent<UIInput>().value = text;
 		Player.Frame();

@@ -32,9 +32,9 @@ public static partial class MainScene
 			Faq(footer.gameObject, "TermsButton", "Terms of service", "147", "OpenFAQ"), Faq(footer.gameObject, "AccountHelpButton", "My account", "49", "ShowHSFAQSection") };
 		foreach (var button in buttons)
 		{
-			Entry(button.gameObject, EventTriggerType.PointerDown, footer, "SetButtonPressed", button);
-			Entry(button.gameObject, EventTriggerType.PointerDown, footer, "PressedButton", true);
-			Entry(button.gameObject, EventTriggerType.PointerUp, footer, "PressedButton", false);
+			Trigger(button.gameObject, EventTriggerType.PointerDown, footer, "SetButtonPressed", button);
+			Trigger(button.gameObject, EventTriggerType.PointerDown, footer, "PressedButton", true);
+			Trigger(button.gameObject, EventTriggerType.PointerUp, footer, "PressedButton", false);
 		}
 		Set(footer, "buttonsToDisable", buttons);
 		Set(footer, "blockingPanel", Hidden(footer.gameObject, "FooterBlocker"));
@@ -58,13 +58,5 @@ public static partial class MainScene
 		Set(faq, "faqID", id);
 		button.onClick.AddPersistentListener(faq, show);
 		return button;
-	}
-
-	// An event trigger entry calling target.method with a fixed argument.
-	static void Entry(GameObject go, EventTriggerType type, Object target, string method, object argument)
-	{
-		var entry = new EventTrigger.Entry { eventID = type };
-		entry.callback.AddPersistentListener(target, method, argument);
-		(go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
 	}
 }

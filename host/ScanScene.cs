@@ -133,19 +133,6 @@ public static partial class MainScene
 		return dialog;
 	}
 
-	// The alert the code copies for each message (AlertDialog.ShowMessage).
-	static AlertDialog Alert(GameObject parent)
-	{
-		var alert = Add<AlertDialog>(parent, "AlertDialog", typeof(CanvasGroup));
-		// It locks the page under it (parentCanvas) and stays usable itself.
-		alert.GetComponent<CanvasGroup>().ignoreParentGroups = true;
-		alert.label = Add<Text>(alert.gameObject, "Message");
-		alert.okay = Button(alert.gameObject, "AlertOK", "OK");
-		alert.cancel = Button(alert.gameObject, "AlertCancel", "Cancel");
-		alert.gameObject.SetActive(false);
-		return alert;
-	}
-
 	static Image Picture(GameObject parent, string name)
 	{
 		var image = Add<Image>(parent, name);

@@ -61,9 +61,7 @@ public static partial class MainScene
 		Button(scan.disconnectButton, "Disconnect", "Disconnect").onClick.AddPersistentListener(scan, "ClickDisconnect");
 		scan.gameObject.AddComponent<ToggleScanningPageParts>().scanManager = scan;
 		// The animate tab released over the scan page moves the tutorial on (ModeSelectButtons.FingerUp).
-		var up = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
-		up.callback.AddPersistentListener(pages.modeButtons, "FingerUp", (int)PageManagerSingleton.PAGE.SCAN);
-		pages.modeButtons.animateButton.gameObject.AddComponent<EventTrigger>().triggers.Add(up);
+		Trigger(pages.modeButtons.animateButton.gameObject, EventTriggerType.PointerUp, pages.modeButtons, "FingerUp", (int)PageManagerSingleton.PAGE.SCAN);
 		// The 3D robot's turn button, a step of the tutorial.
 		var anim = (AnimationBuilderPage)pages.animBuilder;
 		var rotate = Button(anim.humanoidMode.rotateButtons.gameObject, "RotateRight", "Turn");

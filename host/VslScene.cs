@@ -129,10 +129,7 @@ public static class VslScene
 	// A world object (plain Transform) at a position relative to its parent, with a box collider when it has a size.
 	static GameObject Solid(GameObject parent, string name, Vector3 position, Vector3? size = null)
 	{
-		var go = new GameObject(name);
-		if (parent != null)
-			go.transform.SetParent(parent.transform, false);
-		go.transform.localPosition = position;
+		var go = Part(parent, name, position);
 		if (size != null)
 			go.AddComponent<BoxCollider>().size = size.Value;
 		return go;

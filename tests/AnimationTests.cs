@@ -12,7 +12,7 @@ public class AnimationTests
 	static void Connect(App app, int robot)
 	{
 		App.CheckedOnline("TALL-15", "SHORT-15");
-		app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#" + robot, "wait 2");
+		app.Connect(robot);
 	}
 
 	// TALL-15's animation page in the sliders mode.

@@ -68,6 +68,13 @@ public sealed class App : IDisposable
 		}
 	}
 
+	// Skips the account window, scans and connects the n-th robot found (the robot stand-in's order:
+	// 2 is TALL-15, 3 SHORT-15, 7 NOARM-15).
+	public string Connect(int robot = 2)
+	{
+		return Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#" + robot, "wait 2");
+	}
+
 	// Runs the commands and returns what the program printed meanwhile.
 	public string Do(params string[] lines)
 	{

@@ -8,7 +8,7 @@ public class HelpTests
 	static void Connect(App app)
 	{
 		App.CheckedOnline("TALL-15");
-		app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#2", "wait 2");
+		app.Connect();
 	}
 
 	[Fact]

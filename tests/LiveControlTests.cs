@@ -16,7 +16,8 @@ public class LiveControlTests
 	{
 		var app = new App();
 		App.CheckedOnline("TALL-15");
-		app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#2", "wait 2", "tap AnimateTab", "wait 2");
+		app.Connect();
+		app.Do("tap AnimateTab", "wait 2");
 		return app;
 	}
 

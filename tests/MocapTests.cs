@@ -9,8 +9,8 @@ public class MocapTests
 	{
 		var app = new App();
 		App.CheckedOnline("TALL-15");
-		app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#2", "wait 2",
-			"tap DrawerToggle", "tap HelpButton", "wait 1", "tap mocaLink", "wait 1", "tap ButtonClose", "wait 1");
+		app.Connect();
+		app.Do("tap DrawerToggle", "tap HelpButton", "wait 1", "tap mocaLink", "wait 1", "tap ButtonClose", "wait 1");
 		return app;
 	}
 

@@ -6,12 +6,6 @@ using Xunit;
 
 public class RobotTests
 {
-	// Scans from the scan page and taps the n-th robot found (the stand-in's order).
-	static string Connect(App app, int robot)
-	{
-		return app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#" + robot, "wait 2");
-	}
-
 	static string[] Keys(string hex)
 	{
 		return hex.Replace(" ", "").Select(c => "tap Key" + c).ToArray();
@@ -47,7 +41,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("TALL-15");
-			Connect(app, 2);
+			app.Connect(2);
 			string back = app.Do("tap LoadTab", "wait 1", "tap DrawerToggle", "tap ScanTab", "wait 1", "show ScanningPage");
 			Assert.DoesNotContain("disabled", back);
 			Assert.Contains("[robot] Pelrolix TALL-15: link down", app.Do("tap ConnectButton", "wait 1"));
@@ -64,10 +58,10 @@ public class RobotTests
 		using (var server = new Services(0))
 		using (var app = new App(server.url))
 		{
-			Connect(app, 2);
+			app.Connect(2);
 			Assert.Contains("Message  \"New firmware for your robot is available.\"", app.Do("show AppVersion"));
 			app.Restart(null);
-			Connect(app, 2);
+			app.Connect(2);
 			Assert.Contains("Message  \"New firmware for your robot is available.\"", app.Do("show AppVersion"));
 		}
 	}
@@ -78,7 +72,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("TALL-15");
-			Connect(app, 2);
+			app.Connect(2);
 			string presets = app.Do("tap LoadTab", "wait 1", "tap PresetTab", "wait 1", "show Files");
 			Assert.Contains("Label  \"4\"", presets);
 			Assert.Contains("[robot] play preset 2 'Celebrate'", app.Do("tap FileButton(Clone)#2", "wait 1"));
@@ -107,7 +101,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("TALL-15");
-			Connect(app, 2);
+			app.Connect(2);
 			app.Do("tap DebugButton");
 			app.Do(Keys("01"));
 			Assert.Contains("Hint  \"MeccaBrain Status", app.Do("show DebugScreen"));
@@ -124,7 +118,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("TALL-15");
-			Connect(app, 2);
+			app.Connect(2);
 			app.Do("tap DebugButton", "tap RecordOff");
 			app.Do(Keys("1C 01 00 00 01"));
 			string recorded = app.Do("tap Enter", "tap RecordOn");
@@ -141,7 +135,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("TALL-15");
-			Connect(app, 2);
+			app.Connect(2);
 			Assert.Contains("[robot] play preset 2 'Celebrate'", app.Do("tap DebugButton", "tap PresetCelebrate"));
 			string recorded = app.Do("tap RecordLim", "robot servo 2 60", "wait 6");
 			Assert.Contains("[robot] recorded LIM 4 'LIM 4' (5 s)", recorded);
@@ -155,7 +149,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("TALL-15");
-			Connect(app, 2);
+			app.Connect(2);
 			app.Do("tap LoadTab", "wait 1", "tap LimTab", "wait 1");
 			string refused = app.Do("tap FileButton(Clone)#1", "type LimName Dance", "tap RenameLim", "show Root/AlertDialog(Clone)");
 			Assert.Contains("A file with that name already exists.", refused);
@@ -172,7 +166,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("NOARM-15");
-			Connect(app, 7);
+			app.Connect(7);
 			Assert.Equal(SimulatedRobot.MISMATCH_ROBOT, SimulatedRobot.ConnectedRobot);
 			string error = app.Do("show ModuleError");
 			Assert.Contains("Rescan", error);
@@ -189,7 +183,7 @@ public class RobotTests
 		using (var app = new App())
 		{
 			App.CheckedOnline("NOARM-15");
-			Connect(app, 7);
+			app.Connect(7);
 			string rescan = app.Do("tap Rescan", "wait 3", "show MeccaList");
 			Assert.Contains("[robot] Pelrolix NOARM-15: link down", rescan);
 			Assert.Contains("Label  \"Pelrolix TALL-15\"", rescan);
@@ -202,7 +196,7 @@ public class RobotTests
 	{
 		using (var app = new App())
 		{
-			Connect(app, 2);
+			app.Connect(2);
 			Assert.Contains("Message  \"Connect your robot to check its firmware.\"", app.Do("show AppVersion"));
 			Assert.Contains("[robot] Pelrolix TALL-15: link down", app.Do("tap ButtonOne", "wait 1"));
 			string drone = app.Do("wait 3", "tap MeccaSelector(Clone)#1", "wait 2", "show DroneWarning");

@@ -16,8 +16,8 @@ public class VoiceTests
 	static void OpenBuilder(App app)
 	{
 		App.CheckedOnline("TALL-15");
-		app.Do("wait 3", "tap Skip", "wait 1", "tap ScanButton", "wait 3", "tap MeccaSelector(Clone)#2", "wait 2",
-			"tap BehaviorTab", "wait 1", "tap ButtonClose", "wait 1");
+		app.Connect();
+		app.Do("tap BehaviorTab", "wait 1", "tap ButtonClose", "wait 1");
 	}
 
 	// 0.6 seconds of the wave at 16 kHz, then silence, as a 16-bit WAV file.

@@ -28,7 +28,7 @@ public static class VoicePopUps
 		Prefab.Set(editor, "m_closeFileButton", Prefab.Button(panel, "CloseVoiceFile"));
 		panel.SetActive(false);
 		Prefab.Set(editor, "m_fileDialog", NameDialog(go, "Command"));
-		Prefab.Set(editor, "alertDialog", Alert(go));
+		Prefab.Set(editor, "alertDialog", Prefab.Alert(go));
 		Prefab.Set(editor, "m_androidDeviceText", Prefab.Text(go, "Device"));
 		go.GetComponent<DestroyOBJ>().deleteButton = Prefab.Button(go, "VoiceDone");
 		return go;
@@ -59,7 +59,7 @@ public static class VoicePopUps
 		record.saveAnimButton = recorder.fileButton;
 		record.playButton = play.button;
 		recorder.fileDialog = NameDialog(go, "Sound");
-		line.notificationDialog = Alert(go);
+		line.notificationDialog = Prefab.Alert(go);
 		go.GetComponent<DestroyOBJ>().deleteButton = Prefab.Button(go, "CloseRecorder");
 		return go;
 	}
@@ -73,17 +73,6 @@ public static class VoicePopUps
 		dialog.cancel = Prefab.Button(dialog.gameObject, "Cancel" + name);
 		dialog.gameObject.SetActive(false);
 		return dialog;
-	}
-
-	// The alert the code copies for each message.
-	static AlertDialog Alert(GameObject parent)
-	{
-		var alert = Ignoring(Prefab.Add(parent, "AlertDialog", typeof(CanvasGroup))).AddComponent<AlertDialog>();
-		alert.label = Prefab.Text(alert.gameObject, "Message");
-		alert.okay = Prefab.Button(alert.gameObject, "AlertOK");
-		alert.cancel = Prefab.Button(alert.gameObject, "AlertCancel");
-		alert.gameObject.SetActive(false);
-		return alert;
 	}
 
 	static GameObject Ignoring(GameObject go)

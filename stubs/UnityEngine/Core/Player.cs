@@ -1,6 +1,7 @@
 // Stand-in for the engine player's frame loop (Player: what the start program drives), the messages sent by
 // name (found by reflection, cached per type), coroutines, Invoke, the clock (Time: a fixed step a frame,
-// keeping pace with the wall clock) and the yield instructions (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation).
+// keeping pace with the wall clock) and the yield instructions (YieldInstruction, WaitForSeconds,
+// WaitForEndOfFrame, Coroutine, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
