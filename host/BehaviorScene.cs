@@ -13,10 +13,10 @@ public static partial class MainScene
 		var page = Add<BehaviorBuilderPage>(root, "BehaviorPage", typeof(CanvasGroup));
 		var go = page.gameObject;
 		page.AnimationBuilderObj = pages.animBuilder.gameObject;
-		page.tallPelrolix = Add(go, "TallRobot");
-		page.shortPelrolix = Add(go, "ShortRobot");
-		page.tallPelrolixG16 = Add(go, "TallRobotG16");
-		page.shortPelrolixG16 = Add(go, "ShortRobotG16");
+		page.tallPelrolix = RobotView(go, "TallRobot");
+		page.shortPelrolix = RobotView(go, "ShortRobot");
+		page.tallPelrolixG16 = RobotView(go, "TallRobotG16");
+		page.shortPelrolixG16 = RobotView(go, "ShortRobotG16");
 		// What the file menu locks while it is open: everything but the menu and its dialogs.
 		var work = Add(go, "Workspace", typeof(CanvasGroup));
 
@@ -58,6 +58,8 @@ public static partial class MainScene
 		window.textDisplayPrefab = (GameObject)Resources.Load("BB_PopUps/TextDisplay");
 		window.visualButtonPrefab = (GameObject)Resources.Load("BB_PopUps/VisualDisplayButton");
 		window.timeOfDayPrefab = (GameObject)Resources.Load("BB_PopUps/TimeOfDayDisplay");
+		// Offline, an animation node raises the practice robot's camera while it plays (other models: the window's).
+		Set(window, "m_robotCamera", Add<Camera>(go, "RobotCamera"));
 		Set(window, "m_robotFeet", new[] { Add(page.tallPelrolix, "Feet"), Add(page.shortPelrolix, "Feet"), Add(go, "DroneFeet"), Add(page.tallPelrolixG16, "Feet"), Add(page.shortPelrolixG16, "Feet") });
 		var sfx = Add(work, "Sounds");
 		window.dragStartSFX = Add<AudioSource>(sfx, "DragStart");
@@ -112,6 +114,14 @@ public static partial class MainScene
 		FileMenu(go, work.GetComponent<CanvasGroup>(), area.gameObject, window.alertDialog);
 		BehaviorDialog();
 		return page;
+	}
+
+	// A robot of one model, seen through its own camera (MeccCameraReference).
+	static GameObject RobotView(GameObject page, string name)
+	{
+		var robot = Add(page, name);
+		robot.AddComponent<MeccCameraReference>().meccCamera = Add<Camera>(robot, "Camera");
+		return robot;
 	}
 
 	// A palette icon: dragging it onto the build window makes a node of its type.

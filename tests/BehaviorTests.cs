@@ -79,6 +79,26 @@ public class BehaviorTests
 	}
 
 	[Fact]
+	public void OfflineAnAnimationNodePlaysOnThePracticeRobotAndTheBehaviourGoesOn()
+	{
+		using (var app = new App())
+		{
+			app.Do("wait 3", "tap Skip", "wait 1", "tap AnimateTab", "wait 1", "tap PracticeTall", "wait 2", "tap ButtonClose",
+				"tap CurrentMode", "wait 1", "tap SlidersMode", "wait 2", "slide TimelineSlider 5", "slide ServoAngle#1 45",
+				"tap AnimFileButton", "tap SaveAnim", "type AnimName p1", "tap SaveAnimFile", "wait 1",
+				"tap BehaviorTab", "wait 2", "tap ButtonClose", "wait 1", "tap ModeSwitch", "drag AnimIcon BuildArea", "wait 1",
+				"tap FileButton(Clone)", "wait 1", "drag OutputTextIcon BuildArea", "type DisplayText after anim", "tap TextDone",
+				"drag " + Area + "FileAnim(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) OutputText(Clone)");
+			var camera = BehaviorBuilderPage.Instance.tallPelrolix.GetComponent<MeccCameraReference>().meccCamera;
+			float depth = camera.depth;
+			app.Do("tap PlayBehaviorButton", "wait 0.5");
+			Assert.Equal(6f, camera.depth);
+			Assert.Contains("DisplayedText  \"after anim\"", app.Do("wait 3", "show TextDisplay(Clone)"));
+			Assert.Equal(depth, camera.depth);
+		}
+	}
+
+	[Fact]
 	public void ATimerWaitsItsTimeAndAServoTriggerWaitsForTheServoToMove()
 	{
 		using (var app = OpenBuilder())
