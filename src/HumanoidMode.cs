@@ -376,6 +376,8 @@ public class HumanoidMode : PanelWrapper
 				components = tallRobotG16.GetComponentsInChildren<Component3D>( true );
 				break;
 			}
+			// The other models show the short robot, as AnimationBuilderPage.ActivateMode does.
+			default:
 			case PelrolixConfig.MODEL.SHORT:
 			{
 				IK ik = shortRobot.GetComponentsInChildren<IK>( true )[ 0 ];
@@ -392,8 +394,6 @@ public class HumanoidMode : PanelWrapper
 			}
 		}
 
-		// For a model not in the switch, components keeps its previous value, which is null on the
-		// first call.
 		for ( int i = 0; i < components.Length; ++i )
 		{
 			components[ i ].RegisterTimeline( timeline );

@@ -99,6 +99,18 @@ public class BehaviorTests
 	}
 
 	[Fact]
+	public void ADronesSlidersAndABehaviourOnItReachItsServos()
+	{
+		using (var app = new App())
+		{
+			app.Connect(1);
+			Assert.Contains("[robot] set servo positions: servo 3 -> 76", app.Do("tap ConnectAnyway", "wait 3", "tap AnimateTab", "wait 2", "tap ButtonClose", "slide ServoAngle#1 45", "wait 1"));
+			app.Do("tap BehaviorTab", "wait 2", "tap ButtonClose", "wait 1", "tap ModeSwitch", "drag OutputServoIcon BuildArea", "slide AngleSlider 45", "tap ServoDone");
+			Assert.Contains("[robot] set servo positions: servo 1 -> 76", app.Do("tap PlayBehaviorButton", "wait 3"));
+		}
+	}
+
+	[Fact]
 	public void ATimerWaitsItsTimeAndAServoTriggerWaitsForTheServoToMove()
 	{
 		using (var app = OpenBuilder())
