@@ -233,8 +233,10 @@ public static partial class MainScene
 		var servos = new List<Servo3D>[modules.Length];
 		for (int m = 0; m < modules.Length; m++)
 		{
+			// The timeline numbers the LEFT module 2 and the RIGHT module 0 (BrainModule.RegisterComponent).
+			int number = modules[m].name.Contains("LEFT") ? 2 : modules[m].name.Contains("RIGHT") ? 0 : m;
 			var part = Part(robot, modules[m].name, Vector3.zero);
-			servos[m] = new List<Servo3D>();
+			servos[number] = new List<Servo3D>();
 			for (int s = 0; s < modules[m].components.Count; s++)
 			{
 				Component3D component = null;
@@ -243,7 +245,7 @@ public static partial class MainScene
 					case COMPONENT.SERVO:
 						var servo = Part(part, "Servo" + (s + 1), Vector3.zero).AddComponent<Servo3D>();
 						servo.led = Part(servo.gameObject, "ServoLight", Vector3.zero).AddComponent<Light>();
-						servos[m].Add(servo);
+						servos[number].Add(servo);
 						component = servo;
 						break;
 					case COMPONENT.LED:
@@ -258,14 +260,14 @@ public static partial class MainScene
 						break;
 				}
 				if (component != null)
-					Place(component, m, s);
+					Place(component, number, s);
 			}
 		}
 		// Arms hang from the shoulders, the head looks ahead with its pole to its left.
 		Effector(robot, "LeftHand Effector", Effector3D.LOCATION.LEFT_HAND, servos[2].ToArray(), new Vector3(-100f, 380f, 20f), new Vector3(0f, -90f, 0f), Servo3D.AXIS.Z);
-		Effector(robot, "RightHand Effector", Effector3D.LOCATION.RIGHT_HAND, servos[4].ToArray(), new Vector3(100f, 380f, 20f), new Vector3(0f, -90f, 0f), Servo3D.AXIS.Z);
-		Effector(robot, "LookAt Effector", Effector3D.LOCATION.HEAD_LOOK, new[] { servos[0][0] }, new Vector3(0f, 420f, 20f), new Vector3(0f, 0f, 250f), Servo3D.AXIS.Y);
-		Effector(robot, "Pole Effector", Effector3D.LOCATION.HEAD_TILT, new[] { servos[0][1] }, new Vector3(0f, 420f, 20f), new Vector3(-150f, 0f, 110f), Servo3D.AXIS.Z);
+		Effector(robot, "RightHand Effector", Effector3D.LOCATION.RIGHT_HAND, servos[0].ToArray(), new Vector3(100f, 380f, 20f), new Vector3(0f, -90f, 0f), Servo3D.AXIS.Z);
+		Effector(robot, "LookAt Effector", Effector3D.LOCATION.HEAD_LOOK, new[] { servos[4][0] }, new Vector3(0f, 420f, 20f), new Vector3(0f, 0f, 250f), Servo3D.AXIS.Y);
+		Effector(robot, "Pole Effector", Effector3D.LOCATION.HEAD_TILT, new[] { servos[4][1] }, new Vector3(0f, 420f, 20f), new Vector3(-150f, 0f, 110f), Servo3D.AXIS.Z);
 		robot.SetActive(false);
 		return robot;
 	}

@@ -62,10 +62,11 @@ public static partial class MainScene
 		scan.gameObject.AddComponent<ToggleScanningPageParts>().scanManager = scan;
 		// The animate tab released over the scan page moves the tutorial on (ModeSelectButtons.FingerUp).
 		Trigger(pages.modeButtons.animateButton.gameObject, EventTriggerType.PointerUp, pages.modeButtons, "FingerUp", (int)PageManagerSingleton.PAGE.SCAN);
-		// The 3D robot's turn button, a step of the tutorial.
+		// The 3D robot's turn button, a step of the tutorial: it moves the tutorial on while that runs,
+		// as the app's other controls do.
 		var anim = (AnimationBuilderPage)pages.animBuilder;
 		var rotate = Button(anim.humanoidMode.rotateButtons.gameObject, "RotateRight", "Turn");
-		rotate.onClick.AddPersistentListener(tutorial, "ProgressToNext", "RotateRight");
+		rotate.onClick.AddListener(() => { if (TutorialManager.ACTIVE) tutorial.ProgressToNext("RotateRight"); });
 		var file = anim.GetComponentInChildren<SaveAnimButton>();
 		Set(tutorial, "m_saveSlideOut", file);
 		Set(tutorial, "m_saveCloseButton", file.setFileNameDialog.cancel);

@@ -226,7 +226,7 @@ public class OutputMotor : BehaviorNode
             Motor aMotor = Motor.FactoryFromJson(aComponentAddress);
 
             //Speed
-            aMotor.Speed = (float)aJsonData[kBuildBehaviorMotorSpeed];
+            aMotor.Speed = (float)(double)aJsonData[kBuildBehaviorMotorSpeed];
             //Time
             aMotor.durationInSeconds = (int)aJsonData[kBuildBehaviorMotorTime];
 

@@ -255,6 +255,25 @@ public class BehaviorTests
 	}
 
 	[Fact]
+	public void ABehaviourWithAMotorOutputLoadsBackAndPlaysIt()
+	{
+		using (var app = OpenBuilder())
+		{
+			app.Do("tap ModeSwitch", "drag OutputServoIcon BuildArea", "slide AngleSlider 45", "tap ServoDone",
+				"drag OutputMotorIcon BuildArea", "slide MotorRightDirection 1", "slide MotorLeftDirection 1", "tap Seconds", "tap Value2", "wait 1", "tap MotorDone",
+				"drag " + Area + "OutputServo(Clone)/ConnectionPoints/Bottom/ArrowHead(Clone) OutputMotor(Clone)");
+			string built = buildBehavior.instance.JsonExport().ToJson();
+			app.Do("tap FileMenuButton", "tap SaveBehavior", "type FileName m1", "tap SaveFile", "wait 1", "tap FileMenuButton", "tap NewBehavior", "wait 1",
+				"tap FileMenuButton", "tap LoadBehavior", "wait 1", "tap FileButton(Clone)", "tap EditBehavior", "wait 1");
+			Assert.Equal(built, buildBehavior.instance.JsonExport().ToJson());
+			int start = SimulatedRobot.Received.Count;
+			app.Do("tap PlayBehaviorButton", "wait 5");
+			int servo = Heard("set servo positions: servo 1 -> 76", start);
+			Assert.True(servo >= 0 && servo < Heard("left forward 5, right forward 5", start), string.Join("\n", SimulatedRobot.Received));
+		}
+	}
+
+	[Fact]
 	public void AFileNameLeftEmptyCannotBeSavedAndAnExistingOneAsksFirst()
 	{
 		using (var app = OpenBuilder())

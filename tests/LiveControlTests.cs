@@ -30,8 +30,10 @@ public class LiveControlTests
 			Assert.True(MainScene.pages.scanningPage.Active);
 			Assert.False(MainScene.pages.animBuilder.Active);
 			app.Do("tap AnimateTab", "wait 1", "tap PracticeTall", "wait 2", "tap CurrentMode", "wait 1", "tap SlidersMode", "wait 2");
-			Assert.Equal(new[] { "Head", "Body", "Left arm", "Feet", "Right arm" }, Names(MainScene.pages.currentPelrolix));
-			Assert.Contains("ModuleName  \"Left arm\"", app.Do("show Modules"));
+			Assert.Equal(new[] { "LEFT arm", "Body", "RIGHT arm", "FEET", "Head" }, Names(MainScene.pages.currentPelrolix));
+			// Each slider moves its own servo only: the first of the left arm, the second of the right arm.
+			string modules = app.Do("slide ServoAngle#1 30", "slide ServoAngle#7 -60", "show Modules");
+			Assert.Equal(new[] { "30", "0", "0", "0", "0", "0", "-60", "0", "0", "0", "0" }, modules.Split('\n').Where(l => l.Contains("ServoAngle")).Select(l => l.Split(' ').Last()));
 			app.Do("tap BehaviorTab", "wait 2");
 			Assert.True(MainScene.pages.behaviorPage.Active);
 		}
@@ -39,7 +41,7 @@ public class LiveControlTests
 		{
 			app.Do("wait 3", "tap Skip", "wait 1", "tap BehaviorTab", "wait 1", "tap PracticeShort", "wait 2", "tap ButtonClose", "wait 1");
 			Assert.True(MainScene.pages.behaviorPage.Active);
-			Assert.Equal(new[] { "Head", "Body", "Arm", "Feet", "Other arm" }, Names(MainScene.pages.currentPelrolix));
+			Assert.Equal(new[] { "LEFT arm", "Body", "RIGHT arm", "FEET", "Head" }, Names(MainScene.pages.currentPelrolix));
 			app.Do("tap AnimateTab", "wait 2");
 			Assert.Contains("ShortPelrolix", app.Do("show AnimBuilder"));
 		}
@@ -98,10 +100,12 @@ public class LiveControlTests
 			// The left hand, dropped at the head, folds the arm up: shoulder and elbow turn.
 			string sent = app.Do("drag DraggableButton(Clone)#1 Head 0.5", "wait 1");
 			Assert.Contains("[robot] set servo positions: servo 6 -> 76, servo 7 -> 24", sent);
-			var arm = MainScene.pages.animBuilder.transform.Find("TallPelrolix/Left arm/Servo1").GetComponent<Servo3D>();
+			var arm = MainScene.pages.animBuilder.transform.Find("TallPelrolix/LEFT arm/Servo1").GetComponent<Servo3D>();
 			Assert.Equal(45f, arm.Angle, 0.5f);
 			// The look handle turns the head only, towards the side it is dropped on.
-			Assert.Contains("[robot] set servo positions: servo 1 -> 103", app.Do("drag DraggableButton(Clone)#3 Right arm 0.5", "wait 1"));
+			Assert.Contains("[robot] set servo positions: servo 9 -> 103", app.Do("drag DraggableButton(Clone)#3 RIGHT arm 0.5", "wait 1"));
+			// The turn button moves the tutorial on only while it runs.
+			Assert.DoesNotContain("Exception", app.Do("tap RotateRight", "wait 1"));
 		}
 	}
 }
