@@ -94,21 +94,29 @@ public class Commands
 		var field = target.GetComponent<InputField>();
 		var list = target.GetComponent<ListBox>();
 		var popup = target.GetComponent<UIScrollablePopupList>();
-		if (field != null)
+		// What a handler of the edit throws is logged and the program goes on, as the engine does.
+		try
 		{
-			field.text = text;
-			field.DeactivateInputField();
+			if (field != null)
+			{
+				field.text = text;
+				field.DeactivateInputField();
+			}
+			else if (list != null)
+				list.SetValue(text);
+			else if (popup != null)
+			{
+				if (!popup.items.Contains(text))
+					throw new CommandException("no entry " + text + " in " + target.name);
+				popup.value = text;
+			}
+			else
+				target.GetComponent<UIInput>().value = text;
 		}
-		else if (list != null)
-			list.SetValue(text);
-		else if (popup != null)
+		catch (Exception e) when (!(e is CommandException))
 		{
-			if (!popup.items.Contains(text))
-				throw new CommandException("no entry " + text + " in " + target.name);
-			popup.value = text;
+			Debug.LogException(e);
 		}
-		else
-			target.GetComponent<UIInput>().value = text;
 		Player.Frame();
 	}
 

@@ -124,6 +124,8 @@ public static partial class MainScene
 		buttons.loadButton = Button(buttons.gameObject, "LoadTab", "Load");
 		buttons.behaviorButton = Button(buttons.gameObject, "BehaviorTab", "Behaviors");
 		buttons.BLE = ble;
+		// What leaving the animation or mocap page with unsaved changes asks (ModeSelectButtons.AnimModified).
+		buttons.alert = Alert(buttons.gameObject);
 		drawer.modeSelect = buttons;
 		buttons.parent = drawer;
 		pages.modeButtons = buttons;

@@ -25,7 +25,8 @@ public static class VslScene
 		Player.BeginLoad();
 		var camera = Add<Camera>(null, "Main Camera");
 		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0f, 0f, -10f);
+		// The camera looks above the work area, so the screen's own buttons (the file buttons) lie over no block.
+		camera.transform.position = new Vector3(0f, 1700f, -10f);
 		Add(null, "EventSystem", typeof(EventSystem));
 		var ble = Add<BluetoothLE>(null, "BluetoothLE");
 		var control = Add<ScriptControl>(ble.gameObject, "ScriptControl");

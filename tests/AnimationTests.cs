@@ -123,6 +123,22 @@ public class AnimationTests
 	}
 
 	[Fact]
+	public void LeavingUnsavedChangesAsksFirstCancelStaysAndOKGoes()
+	{
+		using (var app = new App())
+		{
+			Sliders(app);
+			app.Do("slide TimelineSlider 5", "slide ServoAngle#1 45");
+			Assert.Contains("Your animation has changes you have not saved", app.Do("tap DrawerToggle", "wait 1", "tap LoadTab", "wait 1", "show AlertDialog(Clone)"));
+			app.Do("tap AlertCancel", "wait 1");
+			Assert.True(MainScene.pages.animBuilder.Active);
+			Assert.True(MainScene.pages.AnimationModified);
+			app.Do("tap DrawerToggle", "wait 1", "tap LoadTab", "wait 1", "tap AlertOK", "wait 1");
+			Assert.True(MainScene.pages.loadPage.Active);
+		}
+	}
+
+	[Fact]
 	public void ANameInUseAsksBeforeOverwritingAndAnEmptyNameCannotBeSaved()
 	{
 		using (var app = new App())

@@ -79,6 +79,40 @@ public class VslTests
 		}
 	}
 
+	// A long chain reaches down past the screen's buttons; a tap on the properties panel's button edits
+	// the block being edited only.
+	[Fact]
+	public void EachBlockOfALongChainKeepsItsValuesAndTheChainReloadsWhole()
+	{
+		using (var app = new App(vsl: true))
+		{
+			var lines = new List<string> { "wait 2" };
+			lines.AddRange(Block("StartPoint", "", "Start"));
+			var run = new List<string>();
+			for (int i = 1; i <= 14; i++)
+			{
+				lines.AddRange(Block("ActionObj", (i == 1 ? "StartPoint(Clone)0" : "ActionObj(Clone)" + (i - 1)) + "/NextPoint", "setPose", (30 + 10 * i).ToString(), (200 - 10 * i).ToString(), ""));
+				run.Add("set servo positions: servo 1 -> " + (30 + 10 * i) + ", servo 2 -> " + (200 - 10 * i));
+			}
+			app.Do(lines.ToArray());
+			app.Do("tap SaveFile", "type FileName long", "wait 1", "tap LoadFile", "type FileList long", "wait 1", "tap StartButton", "wait 2");
+			Assert.Equal(run, Sent());
+		}
+	}
+
+	[Fact]
+	public void RenamingOntoAFileInUseIsReportedAndKeepsBothFiles()
+	{
+		using (var app = new App(vsl: true))
+		{
+			app.Do(new[] { "wait 2" }.Concat(Block("StartPoint", "", "Start")).ToArray());
+			string printed = app.Do("tap SaveFile", "type FileName one", "tap SaveFile", "type FileName two",
+				"tap RenameFile", "type FileList one", "type NewName two", "tap LoadFile", "show FileList");
+			Assert.Contains("Exception: IOException", printed);
+			Assert.Contains("FileList  list [one, two]", printed);
+		}
+	}
+
 	[Fact]
 	public void ALoopRunsItsCountThenGoesOn()
 	{

@@ -334,11 +334,16 @@ namespace UnityEngine.EventSystems
 				Execute<IPointerEnterHandler>(t.gameObject, data, (h, d) => h.OnPointerEnter(d));
 		}
 
-		// A UI object is seen by no camera (its world x,y is its screen point); another object by the
-		// main camera.
+		// A UI object is seen by no camera (its world x,y is its screen point); another object, and a UI
+		// object placed in one (as on a world-space canvas), by the main camera.
 		private static Camera EventCamera(GameObject target)
 		{
-			return target.transform is RectTransform ? null : Camera.main;
+			for (Transform t = target.transform; t != null; t = t.parent)
+			{
+				if (!(t is RectTransform))
+					return Camera.main;
+			}
+			return null;
 		}
 
 		private static Vector2 ScreenPoint(GameObject target)
