@@ -109,6 +109,7 @@ public class Commands
 				if (!popup.items.Contains(text))
 					throw new CommandException("no entry " + text + " in " + target.name);
 				popup.value = text;
+				EventDelegate.Execute(popup.onChange);
 			}
 			else
 				target.GetComponent<UIInput>().value = text;

@@ -49,6 +49,25 @@ public class AccountTests
 	}
 
 	[Fact]
+	public void TheDayListFollowsTheMonthAndTheYearChosenLastDecidesAdultOrKid()
+	{
+		using (var server = new Services(0))
+		using (var app = new App(server.url))
+		{
+			var requests = new System.IO.StringWriter();
+			server.log = requests;
+			app.Do("wait 3", "tap CreateAccount", "wait 1", "type Username bob", "type Password secret1", "type ConfirmPassword secret1",
+				"type Day 31", "type Month February", "type Year 1990", "tap ContinueButton", "wait 1");
+			Assert.Equal(28, Commands.Find("Day").GetComponent<UIScrollablePopupList>().items.Count);
+			Assert.Equal("Day  choice \"28\"\n", app.Do("show Day"));
+			Assert.Equal("EmailTitle  \"Parent's email\"\n", app.Do("type Year 2018", "show EmailTitle"));
+			Assert.Equal("EmailTitle  \"Your email\"\n", app.Do("type Year 1985", "show EmailTitle"));
+			app.Do("type Email bob@example.com", "tap Terms", "tap CreateAccount", "wait 2");
+			Assert.Contains("POST /account/register/adult", requests.ToString());
+		}
+	}
+
+	[Fact]
 	public void KidsAccountWaitsForTheParent()
 	{
 		using (var server = new Services(0))

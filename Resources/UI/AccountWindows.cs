@@ -22,9 +22,14 @@ public static class AccountWindowsPrefab
 		var day = Add<UIScrollablePopupList>(date.gameObject, "Day");
 		for (int i = 1; i <= 31; i++)
 			day.items.Add(i.ToString());
-		Set(date, "month", Add<UIScrollablePopupList>(date.gameObject, "Month"));
+		// Choosing a month fits the day list to it; choosing a year decides adult or kid.
+		var month = Add<UIScrollablePopupList>(date.gameObject, "Month");
+		month.onChange.Add(new EventDelegate(date, "UpdateMonth"));
+		Set(date, "month", month);
 		Set(date, "day", day);
-		Set(date, "year", Add<UIScrollablePopupList>(date.gameObject, "Year"));
+		var year = Add<UIScrollablePopupList>(date.gameObject, "Year");
+		year.onChange.Add(new EventDelegate(date, "OnYearSelect"));
+		Set(date, "year", year);
 		var next = Add(input, "Continue");
 		Option(next, "ContinueButton", "Continue", ui, "OnContinue");
 		var expanded = Add<UITable>(input, "Expanded");

@@ -1,7 +1,8 @@
-// Stand-in for the NGUI kit's EventDelegate: a call (a delegate) kept in a list and run when the list is
-// executed.
+// Stand-in for the NGUI kit's EventDelegate: a call (a delegate, or a target's method by name, as a prefab
+// holds it and a copy keeps it) kept in a list and run when the list is executed.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 [Serializable]
 public class EventDelegate
@@ -9,10 +10,18 @@ public class EventDelegate
 	public delegate void Callback();
 
 	[NonSerialized] Callback mCallback;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
 
 	public EventDelegate(Callback call)
 	{
 		mCallback = call;
+	}
+
+	public EventDelegate(MonoBehaviour target, string methodName)
+	{
+		mTarget = target;
+		mMethodName = methodName;
 	}
 
 	public void Execute()
@@ -20,6 +29,10 @@ public class EventDelegate
 		if (mCallback != null)
 		{
 			mCallback();
+		}
+		else if (mTarget != null)
+		{
+			mTarget.SendMessage(mMethodName);
 		}
 	}
 
