@@ -95,6 +95,8 @@ public class BehaviorTests
 			Assert.Equal(6f, camera.depth);
 			Assert.Contains("DisplayedText  \"after anim\"", app.Do("wait 3", "show TextDisplay(Clone)"));
 			Assert.Equal(depth, camera.depth);
+			app.Do("tap TextDisplay(Clone)", "wait 1");
+			Assert.False(buildBehavior.BehaviorIsRunning);
 		}
 	}
 
