@@ -21,8 +21,9 @@ public class AudioRecorder : MonoBehaviour {
 	}
 
 	public void ShowFileDialog (){
-		// A listener is added on every call and never removed, so each save after the first also
-		// runs SaveFile from earlier opens.
+		// Any listener from an earlier open is removed before adding, so each save runs SaveFile
+		// only once.
+		fileDialog.dialogSuccess.RemoveListener (SaveFile);
 		fileDialog.dialogSuccess.AddListener (SaveFile);
 		fileDialog.Default = timeline.FileName;
 		fileDialog.Extension = ".anim";
