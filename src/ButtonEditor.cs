@@ -195,7 +195,7 @@ public class ButtonEditor : NodeEditor {
 			// m_icons may hold null slots when there are more children than sprites.
 			for (int i = 0; i < m_icons.Length; i++) {
 
-				if (m_tb.buttonName == m_icons [i].transform.SearchForChild ("Icon").GetComponent<Image> ().sprite.name) {
+				if (m_icons [i] != null && m_tb.buttonName == m_icons [i].transform.SearchForChild ("Icon").GetComponent<Image> ().sprite.name) {
 
 					m_icons [i].selected = true;
 					
