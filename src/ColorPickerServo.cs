@@ -110,7 +110,7 @@ public class ColorPickerServo : MonoBehaviour
 
 	public void Open()
 	{
-		transform.GetChild(0).gameObject.SetActive(false);
+		transform.GetChild(0).gameObject.SetActive(true);
 	}
 
 }
