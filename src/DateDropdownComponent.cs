@@ -78,7 +78,12 @@ public class DateDropdownComponent : MonoBehaviour
 
     void UpdateDaysBasedOnMonth()
     {
-        int daysToShow = daysInMonth[GetMonthNumber(month.value) - 1];
+        int monthNumber = GetMonthNumber(month.value);
+        int daysToShow = daysInMonth[monthNumber - 1];
+        if (monthNumber == 2 && System.DateTime.IsLeapYear(int.Parse(year.value)))
+        {
+            daysToShow = 29;
+        }
         PopulateDaysList(daysToShow);
         if (int.Parse(day.value) > daysToShow)
         {
@@ -145,6 +150,7 @@ public class DateDropdownComponent : MonoBehaviour
 
     public void OnYearSelect()
     {
+        UpdateDaysBasedOnMonth();
         if(onSelectedYear != null)
         {
             onSelectedYear();

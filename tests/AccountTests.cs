@@ -60,6 +60,7 @@ public class AccountTests
 				"type Day 31", "type Month February", "type Year 1990", "tap ContinueButton", "wait 1");
 			Assert.Equal(28, Commands.Find("Day").GetComponent<UIScrollablePopupList>().items.Count);
 			Assert.Equal("Day  choice \"28\"\n", app.Do("show Day"));
+			Assert.Equal("Day  choice \"29\"\n", app.Do("type Year 2000", "type Day 29", "show Day"));
 			Assert.Equal("EmailTitle  \"Parent's email\"\n", app.Do("type Year 2018", "show EmailTitle"));
 			Assert.Equal("EmailTitle  \"Your email\"\n", app.Do("type Year 1985", "show EmailTitle"));
 			app.Do("type Email bob@example.com", "tap Terms", "tap CreateAccount", "wait 2");
