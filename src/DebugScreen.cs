@@ -142,9 +142,9 @@ public class DebugScreen : MonoBehaviour
 						// Jumps back by byte 2 lines, clamped so a count larger than the script
 						// restarts it from the first line.
 						commandLine = Mathf.Clamp(commandLine - command[2], 0, buffer.Count - 1);
-						// With byte 3 equal to 0 or 1 the counter ends at 1 or 0 on the next pass,
-						// so the block repeats at most once; byte 3 of 3 gives two extra passes.
-						commandIterations = commandIterations == 0 ? command[3] : (commandIterations - 1);
+						// With byte 3 equal to 0 or 1 the counter ends at 1 on the next pass,
+						// so the block repeats once; byte 3 of 3 gives three extra passes.
+						commandIterations = commandIterations == 0 ? Mathf.Max(command[3], 1) : (commandIterations - 1);
 						Debug.Log("Debug Loop: " + commandIterations + " more iteration(s) of " + command[2] + " previous commands");
 					}
 				}
