@@ -175,6 +175,9 @@ public class DropMe : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
 						{	
                             if (BehaviorNode.CanCombine(GetComponent<BehaviorNode>(), fatherObject.GetComponent<BehaviorNode>())) {
 							    buildBehavior.instance.BehaviorNodeCombine(GetComponent<BehaviorNode>(), fatherObject.GetComponent<BehaviorNode>());
+                            } else {
+                                fatherObject.GetComponent<BehaviorNode>().UnholdNode();
+                                GetComponent<BehaviorNode>().UnholdNode();
                             }
 						}
 
