@@ -33,6 +33,7 @@ public class FileButton : MonoBehaviour
 	public Color bbColor = Color.blue;
 
     private string fileName = string.Empty;
+    private List<BluetoothLE> subscribedBLEs = new List<BluetoothLE>();
 
     public string FilePath
 	{
@@ -82,6 +83,19 @@ public class FileButton : MonoBehaviour
     public void UpdateLIMName(int index, BluetoothLE BLE)
     {
         BLE.getLIMInfoCallback += UpdateLIMFileInfo;
+        subscribedBLEs.Add(BLE);
+    }
+
+    void OnDestroy()
+    {
+        foreach (BluetoothLE b in subscribedBLEs)
+        {
+            if (b != null)
+            {
+                b.getLIMInfoCallback -= UpdateLIMFileInfo;
+            }
+        }
+        subscribedBLEs.Clear();
     }
 
     void UpdateLIMFileInfo(byte index, float duration, string name)
