@@ -533,8 +533,8 @@ public class FileManager : PanelWrapper
 
     public override void Show(bool visible)
     {
-        // The hidden flag receives the value of visible as it is, not its negation.
-        panelAnimator.SetBool(IS_HIDDEN, visible);
+        // The hidden flag receives the negation of visible.
+        panelAnimator.SetBool(IS_HIDDEN, !visible);
         base.Show(visible);
         // Closing from command mode also closes the load step of an open voice editor and
         // re-enables the open/close button.
