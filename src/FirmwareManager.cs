@@ -126,8 +126,8 @@ public class FirmwareManager : MonoBehaviour {
 		string jsonLang = "lang=" + LanguageCodeString() + "&";
 		string jsonType = "type=" + RobotString() + "&";
 		string jsonPlat = "platform=";
-		// The platform is always sent as Android, whatever the device runs on.
-		jsonPlat += "Android";
+		// The platform is sent as iOS on iOS devices and as Android otherwise.
+		jsonPlat += (Application.platform == RuntimePlatform.IPhonePlayer) ? "iOS" : "Android";
 		string fullURL = URLString() + "/decision?" + jsonFirm + jsonApp + jsonLang + jsonType + jsonPlat;
 
 		WWW www = new WWW(fullURL);
@@ -142,18 +142,30 @@ public class FirmwareManager : MonoBehaviour {
 		// check for errors
 		if (string.IsNullOrEmpty(www.error))
 		{
-			// If the reply lacks "soft" or "firm", or a field has the wrong JSON type, this throws
-			// and the callback never runs.
-			JsonData jsonData = JsonMapper.ToObject(www.text);
+			// If the reply lacks "soft" or "firm", or a field has the wrong JSON type, it is
+			// reported to the callback as a failed request.
+			try
+			{
+				JsonData jsonData = JsonMapper.ToObject(www.text);
 
-            JsonData software = jsonData["soft"];
-            JsonData firmware = jsonData["firm"];
+	            JsonData software = jsonData["soft"];
+	            JsonData firmware = jsonData["firm"];
 
-            appStatus = (int)software["message"];
-            appUpdate = (bool)software["update"];
+	            appStatus = (int)software["message"];
+	            appUpdate = (bool)software["update"];
 
-            firmStatus = (int)firmware["message"];
-            firmUpdate = (bool)firmware["update"];
+	            firmStatus = (int)firmware["message"];
+	            firmUpdate = (bool)firmware["update"];
+			}
+			catch (Exception e)
+			{
+				Debug.Log("FR Error: " + e.Message);
+				if (firmwareCallback != null)
+				{
+					firmwareCallback.Invoke(-300,false,-300,false);
+				}
+				yield break;
+			}
 
 			// The decision is cached only when a callback was given, so a call with a null
 			// callback leaves the offline cache unchanged.

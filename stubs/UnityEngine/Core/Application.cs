@@ -11,11 +11,22 @@ using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
+	public enum RuntimePlatform
+	{
+		LinuxPlayer,
+		IPhonePlayer
+	}
+
 	public static class Application
 	{
 		public static bool isEditor
 		{
 			get { return false; }
+		}
+
+		public static RuntimePlatform platform
+		{
+			get { return RuntimePlatform.LinuxPlayer; }
 		}
 
 		public static bool isPlaying
