@@ -141,10 +141,13 @@ public class HumanoidMode : PanelWrapper
 	/// </summary>
 	public void ResetEffectors()
 	{
-		// Every slot is dereferenced, so this throws if SetEffectors filled fewer than four slots.
+		// Slots that SetEffectors left empty are skipped.
 		for ( int i = 0; i < effectors.Length; ++i )
 		{
-			effectors[ i ].Reset();
+			if ( effectors[ i ] != null )
+			{
+				effectors[ i ].Reset();
+			}
 		} // end for i
 	}
 
@@ -153,11 +156,11 @@ public class HumanoidMode : PanelWrapper
 		// remove any existing draggables
 		if ( draggables != null )
 		{
-			// Draggables are indexed in step with effectors, but Initialize skips null effector
-			// slots, so index i here need not be the effector that draggable i controls.
+			// Initialize skips null effector slots, so effectors are reset by their own index and
+			// draggables are destroyed separately.
+			ResetEffectors();
 			for ( int i = 0; i < draggables.Count; ++i )
 			{
-				effectors[ i ].Reset();
 				Destroy( draggables[ i ].gameObject );
 			} // end for i
 
