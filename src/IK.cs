@@ -94,7 +94,7 @@ public class IK : MonoBehaviour
                             Vector3 tmp = touch.position;				// TMP为坐标
                             // Keeping the object's Z depth means it moves in a plane at its own
                             // distance from the camera.
-                            tmp.z = effectors[k].transform.position.z;	//隐射检测的Z轴置于 碰撞组件的Z轴
+                            tmp.z = cameraIK.WorldToScreenPoint(effectors[k].transform.position).z;	//隐射检测的Z轴置于 碰撞组件的Z轴
 							effectors[k].transform.position = cameraIK.ScreenToWorldPoint(tmp);		// 换算成世界坐标真实位置
 
                             break;
@@ -126,7 +126,7 @@ public class IK : MonoBehaviour
 			if (null != update && Input.GetMouseButton(0))      // 当物体存在 拖动的时候
 			{
 				Vector3 tmp = Input.mousePosition;      // 坐标等于鼠标位置
-				tmp.z = update.position.z;
+				tmp.z = cameraIK.WorldToScreenPoint(update.position).z;
 				update.position = cameraIK.ScreenToWorldPoint(tmp);     // 给鼠标转化成世界坐标
 			}
         }
