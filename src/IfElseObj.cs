@@ -111,7 +111,7 @@ public class IfElseObj : MonoBehaviour
         if (baseObj.vslMng == null) return 0;
 
         float result = 0;
-        if (float.TryParse(valueIn, out result))
+        if (float.TryParse(valueIn, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out result))
         {
             return result;
         }
