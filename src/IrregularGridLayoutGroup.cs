@@ -55,6 +55,7 @@ public class IrregularGridLayoutGroup : MonoBehaviour
             else
             {
                 position.y -= verticalSpacing;
+                height += verticalSpacing;
             }
 
             child.anchoredPosition = position;
