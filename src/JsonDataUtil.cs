@@ -40,17 +40,17 @@ public class JsonDataUtil {
 	}
 
 	/// <summary>
-	/// Indexed assignment on a new JsonData relies on LitJson to create the array; the indices fix
-	/// the order as r, g, b, a.
+	/// The array is set up explicitly and filled in the order r, g, b, a, matching the index
+	/// constants.
 	/// </summary>
 	public static JsonData ColorRGBAToJson(UnityEngine.Color aColor)
 	{
 		JsonData aJsonData = new JsonData();
-		
-		aJsonData[kJsonDataUtilColorRed] = aColor.r;
-		aJsonData[kJsonDataUtilColorGreen] = aColor.g;
-		aJsonData[kJsonDataUtilColorBlue] = aColor.b;
-		aJsonData[kJsonDataUtilColorAlpha] = aColor.a;
+		aJsonData.SetJsonType(JsonType.Array);
+		aJsonData.Add((double)aColor.r);
+		aJsonData.Add((double)aColor.g);
+		aJsonData.Add((double)aColor.b);
+		aJsonData.Add((double)aColor.a);
 		
 		return aJsonData;
 	}
