@@ -181,7 +181,9 @@ public class LiteUIManager : MonoBehaviour {
 		openWindows.Remove(window);
 		CheckIfShowingUI();
 		Resources.UnloadUnusedAssets( );//clean up old resources
-		ShowNextInDisplayQueue();
+		if(!showingUI){
+			ShowNextInDisplayQueue();
+		}
 	}
 
 	//Use this to create items from prefabs in code
