@@ -8,26 +8,26 @@ public class LoadNextLevel : MonoBehaviour
 
 	void Start()
 	{
-		if(levelToLoad > 0 && SceneManager.sceneCount > 1)
+		if(levelToLoad > 0 && SceneManager.sceneCountInBuildSettings > 1)
 			SceneManager.LoadScene(levelToLoad);
 	}
 
 	void OnClickEvent()
 	{
 		// Net effect is active buildIndex + incrementOnClick. For example, index 3 with increment
-		// 1 loads 4, and anything at or past sceneCount wraps to 1.
+		// 1 loads 4, and anything at or past sceneCountInBuildSettings wraps to 1.
 		int loadIndex = SceneManager.GetActiveScene().buildIndex -1;
 
 		loadIndex += incrementOnClick;
 		if(loadIndex < 0)
 		{
 			// load last level
-			SceneManager.LoadScene(SceneManager.sceneCount-1);
+			SceneManager.LoadScene(SceneManager.sceneCountInBuildSettings-1);
 		}
 		else
 		{
 			loadIndex++;
-			if(loadIndex >= SceneManager.sceneCount)
+			if(loadIndex >= SceneManager.sceneCountInBuildSettings)
 			{
 				SceneManager.LoadScene(1);// skip main scene
 			}

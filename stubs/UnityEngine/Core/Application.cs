@@ -340,7 +340,7 @@ namespace UnityEngine.SceneManagement
 	// There are no scenes: loading one says what it would load and does nothing else.
 	public static class SceneManager
 	{
-		public static int sceneCount
+		public static int sceneCountInBuildSettings
 		{
 			get { return 1; }
 		}
