@@ -50,8 +50,7 @@ public class MocapPage : PanelWrapper
                 break;
         }
 
-        // Only Tick is removed again in OnDisable, so the other two listeners pile up on each
-        // enable.
+        // All three listeners are removed again in OnDisable.
         timeline.timelineTick.AddListener(Tick);
         timeline.restoreFrame.AddListener(RestoreFrameEvent);
         timeline.recordButton.playButton.AddListener(RecordMocap);
@@ -134,6 +133,8 @@ public class MocapPage : PanelWrapper
     void OnDisable()
     {
         timeline.timelineTick.RemoveListener(Tick);
+        timeline.restoreFrame.RemoveListener(RestoreFrameEvent);
+        timeline.recordButton.playButton.RemoveListener(RecordMocap);
         if (tallMocap != null)
         {
             tallMocap.SetActive(false);
