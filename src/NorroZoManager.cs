@@ -314,9 +314,11 @@ public class NorroZoManager : MonoBehaviour {
                                 {
                                     Debug.Log(exists[i].ToString());
                                     CallBackSuccess(status, exists[i].ToString());
+                                    yield break;
                                 }
 
                             }
+                            CallBackSuccess(status, responseDic["message"].ToString());
                         }
                         else
                         {
