@@ -378,7 +378,7 @@ public class NorroZoRegistrationUI : ADisplayWindow
         }
         catch (Exception e) {
             uiMan.ShowError(e.Message);
-            termsToggle.value = true;
+            termsToggle.value = false;
             return false;
         }
 

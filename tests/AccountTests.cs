@@ -92,7 +92,9 @@ public class AccountTests
 		{
 			Registered(server, "ann", "secret1", "ann@example.com");
 			app.Do(Registration("ann", "other12", "1990"));
-			string badEmail = app.Do("type Email ann.example.com", "tap Terms", "tap CreateAccount", "wait 1", "show ErrorWindow");
+			string noTerms = app.Do("type Email ann@example.com", "tap CreateAccount", "wait 1", "tap ErrorOK", "tap CreateAccount", "wait 1", "show ErrorWindow");
+			Assert.Contains("ErrorMessage  \"" + I2.Loc.LocalizationManager.GetTermTranslation("SMAccount/SMREGISTRATION_ERROR_ACCEPTTERMS") + "\"", noTerms);
+			string badEmail = app.Do("tap ErrorOK", "type Email ann.example.com", "tap Terms", "tap CreateAccount", "wait 1", "show ErrorWindow");
 			Assert.Contains("ErrorMessage  \"Please enter a valid email address.\"", badEmail);
 			string inUse = app.Do("tap ErrorOK", "type Email bob@example.com", "tap CreateAccount", "wait 2", "show ErrorWindow");
 			Assert.Contains("ErrorMessage  \"The username ann is already taken.\"", inUse);
