@@ -204,9 +204,9 @@ public class OutputMotor : BehaviorNode
         aJsonData[kBuildBehaviorNodeComponentList] = aDataComponentList;
 
         //Speed
-        aJsonData[kBuildBehaviorMotorSpeed] = Motors[0].Speed ;
+        aJsonData[kBuildBehaviorMotorSpeed] = Motors.Count > 0 ? Motors[0].Speed : Motor.kSpeedDefault;
         //Time
-        aJsonData[kBuildBehaviorMotorTime] = Motors[0].durationInSeconds;
+        aJsonData[kBuildBehaviorMotorTime] = Motors.Count > 0 ? Motors[0].durationInSeconds : 0;
     }
 
     /// <summary>
