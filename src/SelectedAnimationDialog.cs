@@ -18,6 +18,8 @@ public class SelectedAnimationDialog : ModalDialog
 	[HideInInspector]
 	public FileButton selectedFile;
 
+	private bool lastLoadOk;
+
 
 	protected override void InitializePanel() {
 		if(cancelButton != null) {
@@ -87,6 +89,7 @@ public class SelectedAnimationDialog : ModalDialog
 		// An animation whose robot does not match the connected BLE robot is not loaded; an alert
 		// is shown instead.
 		bool ok = AnimationData.isCompatible (timeline.SC.BLE, ad);
+		lastLoadOk = ok;
 		
 		if (ok) {
 			// The page stays put inside the behaviour page and switches to Animate otherwise.
@@ -116,7 +119,7 @@ public class SelectedAnimationDialog : ModalDialog
 		if(timeline.Modified && PageManagerSingleton.Instance.CurrentPage != PageManagerSingleton.PAGE.BEHAVIOR) {
 			alertDialog.ShowMessage(I2.Loc.LocalizationManager.GetTermTranslation("ALERT_LOADCONFIRM"), PageManagerSingleton.Instance.RootCanvas, false, delegate (bool x) {
 				AlertResult(x);
-				if(x) {
+				if(x && lastLoadOk) {
 					timeline.PlayPause(true);
 					timeline.playPause.Play();
 				}
@@ -125,8 +128,10 @@ public class SelectedAnimationDialog : ModalDialog
 		}
 		else { 
 			AlertResult(true);
-			timeline.PlayPause(true);
-			timeline.playPause.Play();
+			if(lastLoadOk) {
+				timeline.PlayPause(true);
+				timeline.playPause.Play();
+			}
 		}
 	}
 
