@@ -22,6 +22,7 @@ public class SetFileNameDialog : ModalDialog
 	/// Extension checked by FileExists; empty means the name is checked as typed.
 	/// </summary>
 	private string mExtension = string.Empty;
+	private bool mNewRequested = false;
     #region Property
 
     public string Default
@@ -121,12 +122,15 @@ public class SetFileNameDialog : ModalDialog
 	void ClickSaveAndNew()
 	{
 		dialogSuccess.AddListener (NewSheet);
+		mNewRequested = true;
 		ClickSave ();
 	}
 
 	void NewSheet(bool success, object result)
 	{
-		if(success && onNew!=null)
+		bool requested = mNewRequested;
+		mNewRequested = false;
+		if(success && requested && onNew!=null)
 		{
 			onNew();
 		}
@@ -153,6 +157,10 @@ public class SetFileNameDialog : ModalDialog
 						}
 						
 						Show(false);
+					}
+					else
+					{
+						mNewRequested = false;
 					}
 				});
 		}
