@@ -233,6 +233,7 @@ public class SimpleSequencer : MonoBehaviour
 
     IEnumerator FireFrame(float delay)
     {
+        int frame = currentFrame;
 
         SetupShot();
         while (paused)
@@ -244,7 +245,7 @@ public class SimpleSequencer : MonoBehaviour
 
         // With durationAutoDetect the frame timer does not advance; an event ending an audio wait
         // or a tween has to call Finished.
-        if (!sequenceDataAsset.Sequence[currentFrame].durationAutoDetect)
+        if (frame == currentFrame && !sequenceDataAsset.Sequence[frame].durationAutoDetect)
         {
             Finished();
         }
@@ -253,6 +254,7 @@ public class SimpleSequencer : MonoBehaviour
     IEnumerator FireEvent(SequenceEvent sequenceEvent)
     {
         bool waitForAudio = false;
+        int frame = currentFrame;
 
         while (paused)
             yield return null;
@@ -411,7 +413,7 @@ public class SimpleSequencer : MonoBehaviour
                         yield return new WaitForEndOfFrame();
                     }
 
-                    if (sequenceEvent.durationAutoDetect)
+                    if (sequenceEvent.durationAutoDetect && frame == currentFrame)
                     {
                         // A frame that auto-detects its duration is advanced here once the tween
                         // ends.
@@ -448,9 +450,10 @@ public class SimpleSequencer : MonoBehaviour
             while (paused)
                 yield return null;
 
-            // With several auto-detecting events in one frame, each one calls Finished and
-            // advances the frame again.
-            Finished();
+            // With several auto-detecting events in one frame, only the first to end advances
+            // the frame.
+            if (frame == currentFrame)
+                Finished();
         }
         else // standard ending
         {
