@@ -99,6 +99,11 @@ public class StatusGroup : PanelWrapper
 			batteryGroup.Active = false;
 			firmwareGroup.Active = false;
 		}
+		else
+		{
+			batteryGroup.Active = true;
+			firmwareGroup.Active = true;
+		}
 		switch (noid.model)
 		{
 		case PelrolixConfig.MODEL.TALL:
