@@ -1714,9 +1714,9 @@ public class SubRoutine : MonoBehaviour
 	void RunVoiceTrigger(BehaviorNode node)
 	{
 		TriggerVoice triggerVoiceNode = node.GetComponent<TriggerVoice>();
-		print("start trigger checking : " + triggerVoiceNode.details.Label);
 		if (triggerVoiceNode.details != null)
 		{
+			print("start trigger checking : " + triggerVoiceNode.details.Label);
 
 			WordDetection wordDetect = GameObject.Find("WordDetection").GetComponent<WordDetection>();
 			wordDetect.Words.Add(triggerVoiceNode.details);
@@ -1898,14 +1898,16 @@ public class SubRoutine : MonoBehaviour
 	{
 		if ( m_currentNode == null ) return null;
 
-		return m_currentNode.GetComponent<checkConection>().objectConnected;
+		m_currentNode = m_currentNode.GetComponent<checkConection>().objectConnected;
+		return m_currentNode;
 	}
 
 	BehaviorNode GetNextElseNode()
 	{
 		if ( m_currentNode == null ) return null;
 		
-		return m_currentNode.GetComponent<checkConection>().elseConnected;
+		m_currentNode = m_currentNode.GetComponent<checkConection>().elseConnected;
+		return m_currentNode;
 	}
 
 	public void CreateNewBehavior() {
