@@ -369,10 +369,10 @@ public class TimelineManager : MonoBehaviour
 			// Uses status bytes 1 and 3 as the major and minor parts, e.g. 2 and 5 give "2.5".
 			firmware = SC.BLE.status[1] + "." + SC.BLE.status[3];
 		}
-		// Convert.ToSingle follows the current culture, so the "." separator is parsed according
-		// to the device locale.
-		data.firmwareNum = System.Convert.ToSingle(firmware);
-		data.versionNum = System.Convert.ToSingle(CurrentBundleVersion.version);
+		// Both are parsed with the invariant culture, so the "." separator is read the same way on every
+		// device locale.
+		data.firmwareNum = System.Convert.ToSingle(firmware, System.Globalization.CultureInfo.InvariantCulture);
+		data.versionNum = System.Convert.ToSingle(CurrentBundleVersion.version, System.Globalization.CultureInfo.InvariantCulture);
 
 		return data;
 	}
@@ -492,13 +492,14 @@ public class TimelineManager : MonoBehaviour
 		int copyCount = System.Math.Min(sampleCountToPlay, samples.Length);
 		if (0 < copyCount)
 		{
-			System.Array.Copy(aSamples, 0, samples, 0, aSamples.Length);
+			System.Array.Copy(aSamples, 0, samples, 0, copyCount);
+			System.Array.Clear(samples, copyCount, samples.Length - copyCount);
 
 			ServoFrameEvent frame = new ServoFrameEvent();
 			// Places an empty servo event on module 0, slot 3 at the frame where the sound ends,
 			// so AnimationLength covers the audio. Example: 66150 samples give ceil(1.5 * 10) = 15
 			// frames past the playhead.
-			InsertFrameEvent(frame, currentFrame + AudioSampleCountToFrameCount(copyCount), 0, 3);
+			InsertFrameEvent(frame, System.Math.Min(currentFrame + AudioSampleCountToFrameCount(copyCount), MAX_ANIMATION_LENGTH), 0, 3);
 		}
 
 		Audio = true;
