@@ -156,7 +156,7 @@ public class TutorialManager : MonoBehaviour
                 m_offlineMode = true;
             }
 
-			if (m_scan.BLE.IsDeviceConnected())
+			if (m_scan.BLE.IsDeviceConnected() || m_isInDrone)
 			{
 				// A drone device gets a blocker on top of the UI and pauses the sequence.
 				// m_wasPaused records whether it was already paused, so leaving drone mode resumes
@@ -209,9 +209,9 @@ public class TutorialManager : MonoBehaviour
         // unchanged.
         for (int i = 0; i < sequencerList.Length; i++)
         {
-            if (!sequencerList[i].gameObject.activeSelf)
+            if (!sequencerList[i].gameObject.activeSelf && sequencerList[i].gameObject.name.Contains(name))
             {
-                m_sequencer.gameObject.SetActive(true);
+                sequencerList[i].gameObject.SetActive(true);
             }
             if (sequencerList[i].gameObject.name.Contains(name))
             {
