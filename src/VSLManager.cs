@@ -254,8 +254,9 @@ public class VSLManager : MonoBehaviour
         // The text is captured before the dialog opens; DoSaveData writes the static dataToSave
         // whenever the dialog later calls back.
         fsDialog.gameObject.SetActive(true);
-        // Handlers are added on every save and removed only in DoSaveData. A dialog dismissed
-        // without writing leaves the handler attached, so the next save would write twice.
+        // Any handler left by a dialog dismissed without writing is dropped before adding, so
+        // each save writes once.
+        fsDialog.OnFileOpenedWrite -= DoSaveData;
         fsDialog.OnFileOpenedWrite += DoSaveData;
         fsDialog.DialogAccessType = FileSystemDialog.AccessType.SAVE;
         fsDialog.PrePopulateDialog();
@@ -276,6 +277,7 @@ public class VSLManager : MonoBehaviour
     public void LoadAllData()
     {
         fsDialog.gameObject.SetActive(true);
+        fsDialog.OnFileOpenedRead -= DoLoadData;
         fsDialog.OnFileOpenedRead += DoLoadData;
         fsDialog.DialogAccessType = FileSystemDialog.AccessType.OPEN;
         fsDialog.PrePopulateDialog();
@@ -633,7 +635,7 @@ public class VSLManager : MonoBehaviour
             else
             {
                 // ok, it's the string
-                field2Label.text = act.getStringParam();
+                field2Data.text = act.getStringParam();
                 field2Data.interactable = true;  // for parameter one of type string, maybe
             }
 
@@ -779,9 +781,9 @@ public class VSLManager : MonoBehaviour
         ActionObj act = selectedObj.GetComponent<ActionObj>();
         if (act != null)
         {
-            // The mode is inferred from the fields. If fields 3 and 4 are empty, field 2 is sent
-            // as a single string argument, even when it holds a number.
-            if (field3Data.text == string.Empty && field4Data.text == string.Empty)
+            // The mode is inferred from the fields. If fields 3 and 4 are empty or disabled, field 2
+            // is sent as a single string argument, even when it holds a number.
+            if ((field3Data.text == string.Empty || !field3Data.interactable) && (field4Data.text == string.Empty || !field4Data.interactable))
             {
                 // assume string parameter
                 string[] fillArgs = new string[1];
@@ -792,20 +794,20 @@ public class VSLManager : MonoBehaviour
             {
                 // we have three float params to collect
                 int howMany = 0;
-                if (field2Data.text != string.Empty)
+                if (field2Data.text != string.Empty && field2Data.interactable)
                 {
                     howMany++;
                 }
-                if (field3Data.text != string.Empty)
+                if (field3Data.text != string.Empty && field3Data.interactable)
                 {
                     howMany++;
                 }
-                if (field4Data.text != string.Empty)
+                if (field4Data.text != string.Empty && field4Data.interactable)
                 {
                     howMany++;
                 }
 
-                // Argument count is the number of non-empty fields, but values are taken in field
+                // Argument count is the number of non-empty, enabled fields, but values are taken in field
                 // order. If field 2 is empty and fields 3 and 4 are filled, howMany is 2 and the
                 // args become field 2 (empty) and field 3, so field 4 is lost.
                 string[] fillArgs = new string[howMany];

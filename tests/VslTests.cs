@@ -55,6 +55,8 @@ public class VslTests
 		using (var app = new App(vsl: true))
 		{
 			app.Do(Chain);
+			// The first pose opened again and saved keeps its two values; its third field is disabled.
+			app.Do("tap vslMng/ActionObj(Clone)1", "tap SaveFields");
 			app.Do("tap StartButton", "wait 0.5");
 			Assert.Equal(Run.Take(2), Sent());
 			Assert.Contains("DebugText  \"done\n\"", app.Do("wait 4.5", "show DebugText"));
