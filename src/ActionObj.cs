@@ -84,7 +84,7 @@ public class ActionObj : MonoBehaviour
                 param[i - 2] = split[i];
             }
             setActionData(split[1], param);
-            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[split.Length - 2]), (float)Convert.ToDecimal(split[split.Length - 1]), this.gameObject.transform.position.z);
+            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[split.Length - 2], System.Globalization.CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[split.Length - 1], System.Globalization.CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
         }
     }
 

@@ -36,7 +36,7 @@ public class StartPoint : MonoBehaviour
         // Position fields are optional; both x and y must be present before the block is moved.
         if (preString.Length > 3)
         {
-            gameObject.transform.position = new Vector3((float)Convert.ToDecimal(preString[2]), (float)Convert.ToDecimal(preString[3]), gameObject.transform.position.z);
+            gameObject.transform.position = new Vector3((float)Convert.ToDecimal(preString[2], System.Globalization.CultureInfo.InvariantCulture), (float)Convert.ToDecimal(preString[3], System.Globalization.CultureInfo.InvariantCulture), gameObject.transform.position.z);
         }
     }
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// A block in a singly linked stack: prevObj/nextObj chain blocks top to bottom, and calls like
@@ -417,7 +418,7 @@ public class VSLObject : MonoBehaviour {
 		}
 		// This comma suffix is appended even when no known component matched, giving a line that
 		// starts with a comma.
-		dataIn += "," + gameObject.transform.position.x + "," + gameObject.transform.position.y;
+		dataIn += "," + gameObject.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + gameObject.transform.position.y.ToString(CultureInfo.InvariantCulture);
 		// A loop's (or an if's) inner chain follows on the lines between "{" and "}".
 		LoopObj inner = GetComponent<LoopObj>();
 		if (inner != null && inner.isObjectAttached()) {
@@ -724,6 +725,7 @@ public class VSLObject : MonoBehaviour {
 		// Splices the stack so the blocks below close the gap; with no previous block the next one
 		// becomes a new head.
 		if (prevObj != null) {
+			prevObj.setNextObj (null);
 			prevObj.AttachNextObj (nextObj);
 		} else if (nextObj != null) {
 			nextObj.AttachPrevObj (null);

@@ -31,7 +31,7 @@ public class WaitObj : MonoBehaviour
     /// </summary>
     public string Save()
     {
-        string s = this.GetType().Name + "," + waitTime.ToString();
+        string s = this.GetType().Name + "," + waitTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
         return s;
     }
 
@@ -41,12 +41,12 @@ public class WaitObj : MonoBehaviour
 
         if (this.GetType().Name == split[0])
         {
-            setWaitTime((float)Convert.ToDecimal(split[1]));
+            setWaitTime((float)Convert.ToDecimal(split[1], System.Globalization.CultureInfo.InvariantCulture));
         }
 
         if (split.Length > 3)
         {
-            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[2]), (float)Convert.ToDecimal(split[3]), this.gameObject.transform.position.z);
+            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[2], System.Globalization.CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[3], System.Globalization.CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
         }
     }
 
