@@ -93,7 +93,9 @@ public abstract class WindowTweener : MonoBehaviour {
 	private void ResetAndPlay(UITweener tweener){
 		tweener.enabled = true;
 		tweener.ResetToBeginning();
-		playingTweens.Add(tweener);
+		if(!playingTweens.Contains(tweener)){
+			playingTweens.Add(tweener);
+		}
 		isTweening = true;
 	}
 
