@@ -331,14 +331,12 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
                 }
 
                 // m_currentIndex is 0 only when play starts fresh. It resumes from the paused node
-                // unless that node is an else node, part of a combo, or an orphan; a non-null
-                // pause node that fails those checks is not replaced by the start node.
+                // unless that node is an else node, part of a combo, or an orphan; otherwise it
+                // starts from the node connected to the start object.
                 if (m_currentIndex == 0) {
                     // starting node of behavior
-                    if (m_pauseNode != null && !m_pauseNode.isElse && !m_pauseNode.isPartOfCombo) {
-                        if (!m_pauseNode.isOrphan) {
-                            m_currentNode = m_pauseNode;
-                        }
+                    if (m_pauseNode != null && !m_pauseNode.isElse && !m_pauseNode.isPartOfCombo && !m_pauseNode.isOrphan) {
+                        m_currentNode = m_pauseNode;
                     }else {
                         m_currentNode = m_startGameObject.GetComponent<checkConection>().objectConnected;
                     }
@@ -3288,6 +3286,9 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
             case "TimeOfDay":
                 newItem = CreateTimeOfDayEditor.Factory();
                 break;
+        }
+        if (newItem == null) {
+            return null;
         }
         DragMe dm = newItem.GetComponent<DragMe>();
         if (dm != null) {
