@@ -103,12 +103,14 @@ public class checkConection : MonoBehaviour {
 	{
 		m_nodesConnected.Add(bn);
 		cp.outArrow.SetConnectedNode(startIndex, bn, index );
+		if(!m_arrowLines.Contains(cp.outArrow)) m_arrowLines.Add(cp.outArrow);
 	}
 	
 	public void AddConnectionNode(ConnectionPoint cp, BehaviorNode bn, int startIndex, int endIndex, List<Vector3> path)
 	{
 		m_nodesConnected.Add(bn);
 		cp.outArrow.SetConnectedNode(startIndex, bn, endIndex, path );
+		if(!m_arrowLines.Contains(cp.outArrow)) m_arrowLines.Add(cp.outArrow);
 	}
 	
 	
@@ -209,6 +211,7 @@ public class checkConection : MonoBehaviour {
 		}
 
 		ah.RemoveConnectedNode ();
+		m_arrowLines.Remove(ah);
 
 	}
 	
