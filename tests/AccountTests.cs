@@ -1,4 +1,4 @@
-// Accounts from the account window (J2), with the server stand-in started by each test: register, log
+// Accounts from the account window, with the server stand-in started by each test: register, log
 // in, log in again after a restart, log out; then the errors the windows answer with.
 using System.Collections.Generic;
 using System.Net.Http;
@@ -24,7 +24,7 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void J2_RegisterLogInAgainAfterARestartAndLogOut()
+	public void RegisterLogInAgainAfterARestartAndLogOut()
 	{
 		using (var server = new Services(0))
 		using (var app = new App(server.url))

@@ -1,4 +1,4 @@
-// Recording and playing an animation with a voice clip (J7) and its files (J8), as a user would, then
+// Recording and playing an animation with a voice clip and its files, as a user would, then
 // the rules they rest on: a name in use asks first, an empty name cannot be saved, another robot
 // type's animation is refused.
 using System;
@@ -75,7 +75,7 @@ public class AnimationTests
 	}
 
 	[Fact]
-	public void J7_RecordedFramesPlayInOrderAndTimeWithTheWholeVoiceClip()
+	public void RecordedFramesPlayInOrderAndTimeWithTheWholeVoiceClip()
 	{
 		using (var app = new App())
 		{
@@ -93,7 +93,7 @@ public class AnimationTests
 	}
 
 	[Fact]
-	public void J8_SavedAnimationLoadsBackAfterARestartAndDeleteRemovesItsFiles()
+	public void SavedAnimationLoadsBackAfterARestartAndDeleteRemovesItsFiles()
 	{
 		using (var app = new App())
 		{

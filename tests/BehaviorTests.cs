@@ -1,5 +1,5 @@
-// The behaviour builder from the start: build a behaviour (J10), play it on the robot (J11) and save,
-// load, start anew and delete it (J12), driven as a user would, then the rules the builder enforces
+// The behaviour builder from the start: build a behaviour, play it on the robot and save,
+// load, start anew and delete it, driven as a user would, then the rules the builder enforces
 // and the branches playing takes.
 using System.IO;
 using LitJson;
@@ -43,7 +43,7 @@ public class BehaviorTests
 	}
 
 	[Fact]
-	public void J11_PlaysLightsThenWaitsForTheBrainButtonThenMovesTheServo()
+	public void PlaysLightsThenWaitsForTheBrainButtonThenMovesTheServo()
 	{
 		using (var app = OpenBuilder())
 		{
@@ -156,7 +156,7 @@ public class BehaviorTests
 	}
 
 	[Fact]
-	public void J10_BuildsABehaviourOfEditedNodesCombinedJoinedWithAnElseAndDeletes()
+	public void BuildsABehaviourOfEditedNodesCombinedJoinedWithAnElseAndDeletes()
 	{
 		using (var app = OpenBuilder())
 		{
@@ -229,7 +229,7 @@ public class BehaviorTests
 	}
 
 	[Fact]
-	public void J12_SavesLoadsStartsAnewAndDeletesABehaviour()
+	public void SavesLoadsStartsAnewAndDeletesABehaviour()
 	{
 		using (var app = OpenBuilder())
 		{

@@ -1,4 +1,4 @@
-// The help page and the help overlays (J15) as a user meets them, then the rules they rest on: the
+// The help page and the help overlays as a user meets them, then the rules they rest on: the
 // links and FAQ with no robot, a damaged help file.
 using System.IO;
 using Xunit;
@@ -12,7 +12,7 @@ public class HelpTests
 	}
 
 	[Fact]
-	public void J15_ASectionsHelpShowsTheFirstTimeOnlyAlsoAfterARestart()
+	public void ASectionsHelpShowsTheFirstTimeOnlyAlsoAfterARestart()
 	{
 		using (var app = new App())
 		{

@@ -1,4 +1,4 @@
-// Practice without a robot (J5) and driving the robot live from the animation page (J6), as a user
+// Practice without a robot and driving the robot live from the animation page, as a user
 // would, then the rules they rest on: the slider's range, the brain's lights, the 3D robot's solver.
 using System.Linq;
 using UnityEngine;
@@ -22,7 +22,7 @@ public class LiveControlTests
 	}
 
 	[Fact]
-	public void J5_PracticeRobotsOpenTheBuilderPagesOnTheirModules()
+	public void PracticeRobotsOpenTheBuilderPagesOnTheirModules()
 	{
 		using (var app = new App())
 		{
@@ -48,7 +48,7 @@ public class LiveControlTests
 	}
 
 	[Fact]
-	public void J6_SlidersWheelsAndLightsReachTheRobot()
+	public void SlidersWheelsAndLightsReachTheRobot()
 	{
 		using (var app = Animate())
 		{

@@ -1,4 +1,4 @@
-// Motion capture (J9) as a user records and plays poses on the robot, then the countdown's way out.
+// Motion capture as a user records and plays poses on the robot, then the countdown's way out.
 using System.Linq;
 using Xunit;
 
@@ -20,7 +20,7 @@ public class MocapTests
 	}
 
 	[Fact]
-	public void J9_PosesRecordedAfterTheCountdownPlayBackInOrder()
+	public void PosesRecordedAfterTheCountdownPlayBackInOrder()
 	{
 		using (var app = Mocap())
 		{

@@ -1,5 +1,5 @@
-// The robot link from the start: scan, connect and disconnect (J3), the motions and presets stored on
-// the robot (J14) and the debug console (J18), driven as a user would, then the rules they rest on.
+// The robot link from the start: scan, connect and disconnect, the motions and presets stored on
+// the robot and the debug console, driven as a user would, then the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,7 +12,7 @@ public class RobotTests
 	}
 
 	[Fact]
-	public void J3_ScanConnectShowsTheRobotThenDisconnect()
+	public void ScanConnectShowsTheRobotThenDisconnect()
 	{
 		using (var app = new App())
 		{
@@ -33,10 +33,10 @@ public class RobotTests
 		}
 	}
 
-	// J3: back from another page the scan page answers again, and a second robot's modules are checked
+	// Back from another page the scan page answers again, and a second robot's modules are checked
 	// though the firmware was checked with the first.
 	[Fact]
-	public void J3_AfterAPageChangeDisconnectAndTheNextRobotsModulesAreChecked()
+	public void AfterAPageChangeDisconnectAndTheNextRobotsModulesAreChecked()
 	{
 		using (var app = new App())
 		{
@@ -51,9 +51,9 @@ public class RobotTests
 		}
 	}
 
-	// J4: the update server's decision for the robot shows its dialog; offline the kept decision does.
+	// The update server's decision for the robot shows its dialog; offline the kept decision does.
 	[Fact]
-	public void J4_TheServersDecisionShowsItsDialogAndIsKeptForOffline()
+	public void TheServersDecisionShowsItsDialogAndIsKeptForOffline()
 	{
 		using (var server = new Services(0))
 		using (var app = new App(server.url))
@@ -67,7 +67,7 @@ public class RobotTests
 	}
 
 	[Fact]
-	public void J14_StoredMotionsAndPresetsListPlayRecordRenameDelete()
+	public void StoredMotionsAndPresetsListPlayRecordRenameDelete()
 	{
 		using (var app = new App())
 		{
@@ -96,7 +96,7 @@ public class RobotTests
 	}
 
 	[Fact]
-	public void J18_DebugConsoleSendsATypedCommandAndShowsTheAnswer()
+	public void DebugConsoleSendsATypedCommandAndShowsTheAnswer()
 	{
 		using (var app = new App())
 		{

@@ -4,7 +4,7 @@ using Xunit;
 
 public class StartTests
 {
-	// J1: the start builds the scene, the splash video ends into the account window, quit ends it.
+	// The start builds the scene, the splash video ends into the account window, quit ends it.
 	[Fact]
 	public void StartShowsTheAccountWindowAfterTheSplashAndQuits()
 	{

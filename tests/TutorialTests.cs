@@ -1,4 +1,4 @@
-// The first-run tutorial (J16) from the start on a new data folder, then the ways out of it it rests on:
+// The first-run tutorial from the start on a new data folder, then the ways out of it it rests on:
 // skipping, going on without a robot.
 using System.IO;
 using UnityEngine;
@@ -32,7 +32,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void J16_FirstRunTutorialWalksThroughConnectingAnimatingAndSavingThenNotAgain()
+	public void FirstRunTutorialWalksThroughConnectingAnimatingAndSavingThenNotAgain()
 	{
 		using (var app = new App(firstRun: true))
 		{

@@ -1,4 +1,4 @@
-// Voice commands from the start (J13): a word recorded in a voice trigger's editor is saved as a .vc
+// Voice commands from the start: a word recorded in a voice trigger's editor is saved as a .vc
 // file and loaded back after a restart, and in a played behaviour it fires its trigger, a sound
 // recorded for a sound node plays and the output after it reaches the robot; another word leaves the
 // trigger waiting. The words are two synthesized sounds: a low vowel and a high whistle.
@@ -61,7 +61,7 @@ public class VoiceTests
 	}
 
 	[Fact]
-	public void J13_ARecordedWordIsSavedLoadedAfterARestartAndFiresItsTriggerThenTheSoundAndTheServo()
+	public void ARecordedWordIsSavedLoadedAfterARestartAndFiresItsTriggerThenTheSoundAndTheServo()
 	{
 		using (var app = new App())
 		{

@@ -1,4 +1,4 @@
-// The block editor (VSL), a scene of its own (J17): a chain built, run, stopped and saved, then after a
+// The block editor (VSL), a scene of its own: a chain built, run, stopped and saved, then after a
 // restart loaded, renamed, run and deleted, as a user would; then the branches a run rests on.
 using System.Collections.Generic;
 using System.IO;
@@ -50,7 +50,7 @@ public class VslTests
 	static readonly string[] Run = { Pose, PoseTime, Drive, Halt, Drive, Halt, Drive, Halt, "set servo positions: servo 1 -> 128, servo 2 -> 128" };
 
 	[Fact]
-	public void J17_ChainRunsStopsSavesAndAfterARestartLoadsRenamesRunsDeletes()
+	public void ChainRunsStopsSavesAndAfterARestartLoadsRenamesRunsDeletes()
 	{
 		using (var app = new App(vsl: true))
 		{
