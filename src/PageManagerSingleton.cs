@@ -335,8 +335,8 @@ public class PageManagerSingleton : MonoBehaviour
         behaviorPage.Active = false;
         splashPage.Active = true;
         // Needs an object named HelpersController with a Canvas, or Awake throws.
-        Canvas helpersChrLst = GameObject.Find("HelpersController").GetComponent<Canvas>();
-        helpersChrLst.enabled = false;
+        Canvas helpersCanvas = GameObject.Find("HelpersController").GetComponent<Canvas>();
+        helpersCanvas.enabled = false;
 
         pelrolixConnectedEvent.AddListener(OnPelrolixConnected);
     }

@@ -40,7 +40,7 @@ public class SubRoutine : MonoBehaviour
 
 	bool m_meccabrainOn = false;
 	bool m_eyeLightOn = false;
-	bool m_ledm_servoOn = false;
+	bool m_ledServoOn = false;
 
 	bool m_servoOn = false;
 	bool m_motorsOn = false;
@@ -386,7 +386,7 @@ public class SubRoutine : MonoBehaviour
 		CancelInvoke("TimerState");
 	}
 
-	void m_counterstate()
+	void CounterState()
 	{
 		if (!m_behavior_is_running)
 		{
@@ -406,7 +406,7 @@ public class SubRoutine : MonoBehaviour
 				if(counter.GetComponent<checkConection>().elseConnected != null)				
 				{
 					m_checkNodeOne = null;
-					CancelInvoke("m_counterstate");
+					CancelInvoke("CounterState");
 					m_elseTriggered = true;
 					SkipToNext();
 				}
@@ -416,7 +416,7 @@ public class SubRoutine : MonoBehaviour
 			{
 				m_checkNodeOne = null;
 				counter.isCounting = false;
-				CancelInvoke("m_counterstate");
+				CancelInvoke("CounterState");
 				SkipToNext();
 			}
 		}
@@ -559,7 +559,7 @@ public class SubRoutine : MonoBehaviour
 		}
 	}
 
-	void stopAllm_counters()
+	void stopAllCounters()
 	{
 		m_resetCounters = false;
 		for (int i = 0; i < m_counters.Count; i++)
@@ -568,7 +568,7 @@ public class SubRoutine : MonoBehaviour
 			m_counters[i].CounterReset();
 		}
 		m_counters.Clear();
-		CancelInvoke("m_counterstate");
+		CancelInvoke("CounterState");
 	}
 
 	void eyeLightState()
@@ -597,7 +597,7 @@ public class SubRoutine : MonoBehaviour
 		{
 			stopThePlayback();
 		}
-		else if (m_ledm_servoOn)
+		else if (m_ledServoOn)
 		{
 			EndCheckByType(0, BehaviorNodeTypes.BehaviorNodeType.ServoLED);
 			stopServoLeds();
@@ -607,7 +607,7 @@ public class SubRoutine : MonoBehaviour
 
 	void stopServoLeds()
 	{
-		m_ledm_servoOn = false;
+		m_ledServoOn = false;
 		CancelInvoke("LedServoState");
 	}
 
@@ -1365,7 +1365,7 @@ public class SubRoutine : MonoBehaviour
 		}
 		else if (m_resetCounters)
 		{
-			stopAllm_counters();
+			stopAllCounters();
 		}
 	}
 
@@ -1814,9 +1814,9 @@ public class SubRoutine : MonoBehaviour
 		}
 
 		counter.isCounting = true;
-		if (!IsInvoking("m_counterstate"))
+		if (!IsInvoking("CounterState"))
 		{
-			InvokeRepeating("m_counterstate", 1f, 1f);
+			InvokeRepeating("CounterState", 1f, 1f);
 		}
 	}
 
@@ -1842,7 +1842,7 @@ public class SubRoutine : MonoBehaviour
 
 	void RunServoLED(BehaviorNode node)
 	{
-		m_ledm_servoOn = true;
+		m_ledServoOn = true;
 		m_bb.humanoidMode.LightsModeToggle(true);
 		CreateLedServo ledServo = node.GetComponent<CreateLedServo>();
 
@@ -2055,15 +2055,15 @@ public class SubRoutine : MonoBehaviour
         buildArea.AddObjectByGridPos(nodeRect, node.gridX, node.gridY);
 		checkConection checkNode = aBehaviorNode.GetComponent<checkConection>();
 		if ( node.GetComponent<TriggerMeccaBrain>() != null ) {
-			TriggerMeccaBrain zenteVelde = node.GetComponent<TriggerMeccaBrain>();
+			TriggerMeccaBrain brainTrigger = node.GetComponent<TriggerMeccaBrain>();
 			AddArrowToNode(checkNode, Color.green, 4);
 			AddArrowToNode(checkNode, Color.blue, 5);
 			AddArrowToNode(checkNode, Color.yellow, 6);
 			AddArrowToNode(checkNode, Color.red, 7);
-			checkNode.EnableArrow(4, zenteVelde.GreenBtn);
-			checkNode.EnableArrow(5, zenteVelde.BlueBtn);
-			checkNode.EnableArrow(6, zenteVelde.YellowBtn);
-			checkNode.EnableArrow(7, zenteVelde.RedBtn);
+			checkNode.EnableArrow(4, brainTrigger.GreenBtn);
+			checkNode.EnableArrow(5, brainTrigger.BlueBtn);
+			checkNode.EnableArrow(6, brainTrigger.YellowBtn);
+			checkNode.EnableArrow(7, brainTrigger.RedBtn);
 		}
 		else {
 			AddArrowToNode(checkNode, Color.black);

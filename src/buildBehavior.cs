@@ -95,7 +95,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
     private bool m_meccabrainOn;
     private bool m_eyeLightOn;
-    private bool m_ledm_servoOn;
+    private bool m_ledServoOn;
     private bool m_servoOn;
     private bool m_motorsOn;
     private int m_servoCounter;
@@ -597,7 +597,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         CancelInvoke("TimerState");
     }
 
-    void m_counterstate() {
+    void CounterState() {
         if (!m_behavior_is_running) {
             stopThePlayback();
         }else if (CheckIsType(1, BehaviorNodeTypes.BehaviorNodeType.Counter)) {
@@ -608,14 +608,14 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
                 oneCounter.CurrentCounter--;
                 if (oneCounter.GetComponent<checkConection>().elseConnected != null) {
                     m_checkNodeOne = null;
-                    CancelInvoke("m_counterstate");
+                    CancelInvoke("CounterState");
                     m_elseTriggered = true;
                     SkipToNext();
                 }
             }else {
                 m_checkNodeOne = null;
                 oneCounter.isCounting = false;
-                CancelInvoke("m_counterstate");
+                CancelInvoke("CounterState");
                 SkipToNext();
             }
         }
@@ -807,14 +807,14 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 	    BluetoothLE.instance.motorOutputSpeed = 255;
     }
 
-    void stopAllm_counters() {
+    void stopAllCounters() {
         m_resetCounters = false;
         for (int i = 0; i < m_counters.Count; i++) {
             m_counters[i].IsCounting = false;
             m_counters[i].CounterReset();
         }
         m_counters.Clear();
-        CancelInvoke("m_counterstate");
+        CancelInvoke("CounterState");
     }
 
     void eyeLightState() {
@@ -835,7 +835,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
     void LedServoState() {
         if (!m_behavior_is_running) {
             stopThePlayback();
-        } else if (m_ledm_servoOn) {
+        } else if (m_ledServoOn) {
             EndCheckByType(0, BehaviorNodeTypes.BehaviorNodeType.ServoLED);
             stopServoLeds();
             SkipToNext();
@@ -843,7 +843,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
     }
 
     void stopServoLeds() {
-        m_ledm_servoOn = false;
+        m_ledServoOn = false;
         CancelInvoke("LedServoState");
     }
 
@@ -1595,7 +1595,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
             }
         } else {
             if (m_resetCounters) {
-                stopAllm_counters();
+                stopAllCounters();
             }
             if (Input.GetMouseButtonDown(0)) {
                 
@@ -2012,8 +2012,8 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
             m_resetCounters = true;
         }
         cc.isCounting = true;
-        if (!IsInvoking("m_counterstate")) {
-            InvokeRepeating("m_counterstate", 1f, 1f);
+        if (!IsInvoking("CounterState")) {
+            InvokeRepeating("CounterState", 1f, 1f);
         }
     }
 
@@ -2035,7 +2035,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
     }
 
     void RunServoLED(BehaviorNode node) {
-        m_ledm_servoOn = true;
+        m_ledServoOn = true;
         humanoidMode.LightsModeToggle(true);
 
         CreateLedServo cls = node.GetComponent<CreateLedServo>();
