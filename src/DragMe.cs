@@ -230,9 +230,9 @@ public class DragMe : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHa
 			if (canAddToBehaviour==true && currentObj.currentType==OBJ_TYPE.MASTER && buildBehavior.instance.canInsertOnArrow)
 			{			
 				Vector3 size = new Vector2(m_DraggingIcon.transform.localScale.x + 0.5f, m_DraggingIcon.transform.localScale.y + 0.5f);
-				bool couldNotCreate = buildBehavior.instance.NodeCreateFromDrop(currentTag,size,currentObj.transform.position);
-				// The return value is true on failure, so this branch runs on success.
-				if(!couldNotCreate)
+				bool created = buildBehavior.instance.NodeCreateFromDrop(currentTag,size,currentObj.transform.position);
+				// The return value is true once the node is created, so this branch runs when none was.
+				if(!created)
 				{
 					Destroy(m_DraggingIcon.GetComponent<IgnoreRaycast>());	
 					
