@@ -107,15 +107,15 @@ public class CreateTimerEditor : BehaviorNode
     /// </summary>
     private void setValusShowTimer(int seconds)
     {
-        int mm = (int)(seconds / 60);
-        int mm_01 = (int)(mm / 10);
-        int mm_02 = (int)(mm % 10);
+        int mm = seconds / 60;
+        int mm_01 = mm / 10;
+        int mm_02 = mm % 10;
         this.mm_01 = mm_01.ToString();
         this.mm_02 = mm_02.ToString();
 
         seconds = seconds % 60;
-        int ss_01 = (int)(seconds / 10);
-        int ss_02 = (int)(seconds % 10);
+        int ss_01 = seconds / 10;
+        int ss_02 = seconds % 10;
         this.ss_01 = ss_01.ToString();
         this.ss_02 = ss_02.ToString();
 

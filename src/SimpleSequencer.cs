@@ -109,12 +109,12 @@ public class SimpleSequencer : MonoBehaviour
             float max = sequenceDataAsset.Sequence.Count; 
             // The slider runs from 0 to Sequence.Count, and SkipTo subtracts one, so choosing 0
             // gives an index of -1.
-            debugSlider = (int)Mathf.RoundToInt(GUI.HorizontalSlider(new Rect(100, 95, 100, 20), debugSlider, 0, max));
+            debugSlider = Mathf.RoundToInt(GUI.HorizontalSlider(new Rect(100, 95, 100, 20), debugSlider, 0, max));
             GUI.Label(new Rect(70, 90, 20, 20), debugSlider.ToString(), debugStyle);
             if (GUI.Button(new Rect(10,90,60,20), "Skip To"))
             {
                 // SkipTo takes a 1-based frame number, matching startFrame.
-                SkipTo((int)debugSlider);
+                SkipTo(debugSlider);
             }
         }
     }

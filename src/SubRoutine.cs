@@ -1836,7 +1836,7 @@ public class SubRoutine : MonoBehaviour
 
 		if (!IsInvoking("eyeLightState"))
 		{
-			InvokeRepeating("eyeLightState", (float)duration, m_crInterval);
+			InvokeRepeating("eyeLightState", duration, m_crInterval);
 		}
 	}
 

@@ -157,7 +157,7 @@ public class TimelineGraph : Selectable {
 
                 // X is scaled by the full 600 frames, not by how many are filled, so frame 300
                 // always lands halfway across.
-                float prc = (float) frame / (float) totalFrames;
+                float prc = (float) frame / totalFrames;
 
                 var p = new Vector2(prc, value);
                 Vector3 p1 = Rect.NormalizedToPoint(corners, p);
@@ -224,7 +224,7 @@ public class TimelineGraph : Selectable {
 
             // X is relative to the whole clip, so the waveform spans the full width whatever its
             // length.
-            float prc = (float) i / (float) samples.Length;
+            float prc = (float) i / samples.Length;
 
             var p = new Vector2(prc, normalizedValue);
             Vector3 p1 = Rect.NormalizedToPoint(corners, p);

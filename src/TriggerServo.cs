@@ -160,14 +160,14 @@ public class TriggerServo : BehaviorNode {
     public override void JsonImport(JsonData aJsonData)
     {
         base.JsonImport(aJsonData);
-        servoAddress = JsonDataUtil.ComponentAddressFromJson((JsonData)aJsonData[kBuildBehaviorNodeServoAddress]);
+        servoAddress = JsonDataUtil.ComponentAddressFromJson(aJsonData[kBuildBehaviorNodeServoAddress]);
         JsonData servoCompairisons = aJsonData[kBuildBehaviorNodeServoList];
         // Replaces any comparisons already present, so the node holds exactly the saved ones.
         inputs = new List<global::ServoComparison>(servoCompairisons.Count);
 
         for (var i = 0; i < servoCompairisons.Count; i++)
         {
-            JsonData combo = (JsonData)servoCompairisons[i];
+            JsonData combo = servoCompairisons[i];
             // Angle must be a JSON integer for the int cast to succeed.
             InputAdd(ServoOperation((string)combo[kBuildBehaviorNodeServoOp]), (int)combo[kBuildBehaviorNodeServoAngle]);
         }

@@ -2030,7 +2030,7 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
         timeLine.SC.setColor( 1, cls.wheelImageColor, duration);
         if (!IsInvoking("eyeLightState")) {
-            InvokeRepeating("eyeLightState", (float)duration, m_crInterval);
+            InvokeRepeating("eyeLightState", duration, m_crInterval);
         }
     }
 
