@@ -97,14 +97,14 @@ public class RecordAudioButton : MonoBehaviour, IPointerDownHandler, IPointerUpH
         if (TutorialManager.ACTIVE) TutorialManager.instance.ProgressToNext(name);
         // maxFreq * 60 samples, one minute, matching the clip length; at 44100 Hz that is
         // 2,646,000.
-        var clip = new float[maxFreq * 600 / 10];//Creates array the size of the clip
+        var clip = new float[maxFreq * TimelineManager.MAX_FRAMES / TimelineManager.FRAMES_PER_SECOND];//Creates array the size of the clip
         if (timeline.goAudioSource.clip != null)
         {
             timeline.goAudioSource.clip.GetData(clip, 0);
 
             // A timeline frame is a tenth of a second, so frame 25 at 44100 Hz starts at sample
             // 110250.
-            var startindex = startFrame * maxFreq / 10;
+            var startindex = startFrame * maxFreq / TimelineManager.FRAMES_PER_SECOND;
             var delta = endTime - startTime;
             // Sample count from the press duration, e.g. 2.5 s at 44100 Hz gives 110250.
             var lastindex = (int)((float)delta.TotalMilliseconds / 1000 * maxFreq);
@@ -114,7 +114,7 @@ public class RecordAudioButton : MonoBehaviour, IPointerDownHandler, IPointerUpH
                 lastindex += (TimelineManager.samples.Length - (startindex + lastindex));
             }
             Array.Copy(clip, 0, TimelineManager.samples, startindex, lastindex);
-            timeline.timelineGraph.DrawSound(TimelineManager.samples, 44100);
+            timeline.timelineGraph.DrawSound(TimelineManager.samples, TimelineManager.FREQUENCY);
         }
         timeline.Audio = true;
         timeline.timelineTick.RemoveListener(Tick);

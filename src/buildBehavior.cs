@@ -930,8 +930,8 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
                 tempFrame = currentFrame + offset;
                 // The timeline has 600 frames, so frame numbers past the end wrap to the start.
                 // Example: 598 + 4 becomes frame 2.
-                if (tempFrame >= 600) {
-                    tempFrame -= 600;
+                if (tempFrame >= TimelineManager.MAX_FRAMES) {
+                    tempFrame -= TimelineManager.MAX_FRAMES;
                 }
                 timeLine.InsertFrameEvent(sfel, tempFrame, module, slot);
             }
@@ -948,8 +948,8 @@ public class buildBehavior : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
                 ServoFrameEvent sfer = new ServoFrameEvent();
                 sfer.angle = currentAngle;
                 tempFrame = currentFrame + offset;
-                if (tempFrame >= 600) {
-                    tempFrame -= 600;
+                if (tempFrame >= TimelineManager.MAX_FRAMES) {
+                    tempFrame -= TimelineManager.MAX_FRAMES;
                 }
                 timeLine.InsertFrameEvent(sfer, tempFrame, module, slot);
             }
