@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -84,7 +85,7 @@ public class ActionObj : MonoBehaviour
                 param[i - 2] = split[i];
             }
             setActionData(split[1], param);
-            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[split.Length - 2], System.Globalization.CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[split.Length - 1], System.Globalization.CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
+            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[split.Length - 2], CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[split.Length - 1], CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
         }
     }
 

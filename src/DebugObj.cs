@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -41,7 +42,7 @@ public class DebugObj : MonoBehaviour
         // Position fields are optional; fields 2 and 3 hold x and y.
         if (split.Length > 3)
         {
-            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[2], System.Globalization.CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[3], System.Globalization.CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
+            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[2], CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[3], CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
         }
     }
 

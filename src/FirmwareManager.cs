@@ -148,14 +148,14 @@ public class FirmwareManager : MonoBehaviour {
 			{
 				JsonData jsonData = JsonMapper.ToObject(www.text);
 
-	            JsonData software = jsonData["soft"];
-	            JsonData firmware = jsonData["firm"];
+				JsonData software = jsonData["soft"];
+				JsonData firmware = jsonData["firm"];
 
-	            appStatus = (int)software["message"];
-	            appUpdate = (bool)software["update"];
+				appStatus = (int)software["message"];
+				appUpdate = (bool)software["update"];
 
-	            firmStatus = (int)firmware["message"];
-	            firmUpdate = (bool)firmware["update"];
+				firmStatus = (int)firmware["message"];
+				firmUpdate = (bool)firmware["update"];
 			}
 			catch (Exception e)
 			{

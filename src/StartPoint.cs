@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 public class StartPoint : MonoBehaviour
 {
@@ -36,7 +37,7 @@ public class StartPoint : MonoBehaviour
         // Position fields are optional; both x and y must be present before the block is moved.
         if (preString.Length > 3)
         {
-            gameObject.transform.position = new Vector3((float)Convert.ToDecimal(preString[2], System.Globalization.CultureInfo.InvariantCulture), (float)Convert.ToDecimal(preString[3], System.Globalization.CultureInfo.InvariantCulture), gameObject.transform.position.z);
+            gameObject.transform.position = new Vector3((float)Convert.ToDecimal(preString[2], CultureInfo.InvariantCulture), (float)Convert.ToDecimal(preString[3], CultureInfo.InvariantCulture), gameObject.transform.position.z);
         }
     }
 

@@ -369,8 +369,8 @@ public class TimelineManager : MonoBehaviour
 			// Uses status bytes 1 and 3 as the major and minor parts, e.g. 2 and 5 give "2.5".
 			firmware = SC.BLE.status[1] + "." + SC.BLE.status[3];
 		}
-		// Both are parsed with the invariant culture, so the "." separator is read the same way on every
-		// device locale.
+		// Both are parsed with the invariant culture, so the "." separator is read the same way on
+		// every device locale.
 		data.firmwareNum = System.Convert.ToSingle(firmware, System.Globalization.CultureInfo.InvariantCulture);
 		data.versionNum = System.Convert.ToSingle(CurrentBundleVersion.version, System.Globalization.CultureInfo.InvariantCulture);
 

@@ -807,9 +807,9 @@ public class VSLManager : MonoBehaviour
                     howMany++;
                 }
 
-                // Argument count is the number of non-empty, enabled fields, but values are taken in field
-                // order. If field 2 is empty and fields 3 and 4 are filled, howMany is 2 and the
-                // args become field 2 (empty) and field 3, so field 4 is lost.
+                // Argument count is the number of non-empty, enabled fields, but values are taken in
+                // field order. If field 2 is empty and fields 3 and 4 are filled, howMany is 2 and
+                // the args become field 2 (empty) and field 3, so field 4 is lost.
                 string[] fillArgs = new string[howMany];
                 if (howMany > 0) fillArgs[0] = field2Data.text;
                 if (howMany > 1) fillArgs[1] = field3Data.text;

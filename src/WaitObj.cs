@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Collections;
 using UnityEngine.UI;
 
@@ -31,7 +32,7 @@ public class WaitObj : MonoBehaviour
     /// </summary>
     public string Save()
     {
-        string s = this.GetType().Name + "," + waitTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string s = this.GetType().Name + "," + waitTime.ToString(CultureInfo.InvariantCulture);
         return s;
     }
 
@@ -41,12 +42,12 @@ public class WaitObj : MonoBehaviour
 
         if (this.GetType().Name == split[0])
         {
-            setWaitTime((float)Convert.ToDecimal(split[1], System.Globalization.CultureInfo.InvariantCulture));
+            setWaitTime((float)Convert.ToDecimal(split[1], CultureInfo.InvariantCulture));
         }
 
         if (split.Length > 3)
         {
-            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[2], System.Globalization.CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[3], System.Globalization.CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
+            this.gameObject.transform.position = new Vector3((float)Convert.ToDecimal(split[2], CultureInfo.InvariantCulture), (float)Convert.ToDecimal(split[3], CultureInfo.InvariantCulture), this.gameObject.transform.position.z);
         }
     }
 
