@@ -56,11 +56,13 @@ public class ActionObj : MonoBehaviour
     }
 
     /// <summary>
-    /// Format is type, name, then each parameter, e.g. "ActionObj,setMove,1,2,3".
+    /// Format is type, name, then each parameter, e.g. "ActionObj,setMove,1,2,3"; a setSound block
+    /// has its sound name in their place.
     /// </summary>
     public string Save()
     {
         string s = this.GetType().Name + "," + getActionName();
+        if (parameters == null) return s + "," + stringParam;
         for (int i = 0; i < parameters.Length; i++)
         {
             s = s + "," + parameters[i];

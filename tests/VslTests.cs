@@ -126,7 +126,8 @@ public class VslTests
 		}
 	}
 
-	// The else block runs its inner chain when the if before it fails; a sound block is sent.
+	// The else block runs its inner chain when the if before it fails; a sound block is sent, and is
+	// saved and loaded back with its sound.
 	[Fact]
 	public void AnIfThatFailsTakesItsElse()
 	{
@@ -137,6 +138,9 @@ public class VslTests
 				.Concat(Block("ActionObj", "ElseObj(Clone)2/Inside", "setSound", "beep", "", "")).ToArray());
 			Assert.DoesNotContain("then", app.Do("tap StartButton", "wait 0.5", "show DebugText"));
 			Assert.Equal(new[] { "play sound 'beep'" }, Sent());
+			Assert.Contains("FileList  list [sound]", app.Do("tap SaveFile", "type FileName sound", "wait 1", "tap LoadFile", "show FileList"));
+			app.Do("type FileList sound", "wait 1", "tap StartButton", "wait 0.5");
+			Assert.Equal(new[] { "play sound 'beep'", "play sound 'beep'" }, Sent());
 		}
 	}
 
