@@ -347,9 +347,6 @@ public class FileHelper : MonoBehaviour
         System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
     }
 
-    /// <summary>
-    /// As with sound files, the existence check uses savePath while the delete uses the given name.
-    /// </summary>
     public void DeleteVC(string fileName)
     {
         if (System.IO.Path.GetExtension(fileName) != ".vc")
@@ -358,7 +355,7 @@ public class FileHelper : MonoBehaviour
         }
         if (VCFileExists(fileName))
         {
-            File.Delete(fileName);
+            File.Delete(Path.Combine(savePath, fileName));
         }
     }
 

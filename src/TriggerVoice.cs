@@ -108,9 +108,8 @@ public class TriggerVoice : BehaviorNode {
 			SetUpAudioOnLoad( details.Wave.Length );
 			if( details.Label.Contains( "VCommand" ) )
 			{
-				// The auto-named file is deleted once read and the label is renumbered to this
-				// session's counter, so the next save writes a new file.
-				FileHelper.instance.DeleteVC( details.Label );
+				// The label is renumbered to this session's counter, so the next save writes a new
+				// file; the file read stays, as the saved behaviour still names it.
 				details.Label = "VCommand" + VoiceEditor.COMMANDCOUNT;
 				VoiceEditor.COMMANDCOUNT++;
 			}

@@ -110,6 +110,12 @@ public class VoiceTests
 			Assert.False(Moved(start));
 			Assert.Contains("[voice] heard VCommand", app.Do("mic " + Vowel(app), "wait 2"));
 			Assert.True(Moved(start), string.Join("\n", SimulatedRobot.Received));
+
+			// Saved, the behaviour loads back twice with the word and its trigger still fires.
+			app.Do("tap FileMenuButton", "tap SaveBehavior", "type FileName word", "tap SaveFile", "wait 1");
+			for (int load = 0; load < 2; load++)
+				app.Do("tap FileMenuButton", "tap LoadBehavior", "wait 1", "tap FileButton(Clone)", "tap EditBehavior", "wait 1");
+			Assert.Contains("[voice] heard VCommand", app.Do("tap PlayBehaviorButton", "wait 1", "mic " + Vowel(app), "wait 2"));
 		}
 	}
 }
