@@ -777,13 +777,17 @@ public class TimelineManager : MonoBehaviour
 						ServoFrameEvent servoFrameEvent = (ServoFrameEvent)frameEvent;
 						if( servoFrameEvent.color == null )
 						{
-							// Blank servo fields are filled in on the stored event itself, so the
-							// keyframe data is changed by scrubbing.
 							servoFrameEvent.prevColor = SeekColor( i, moduleIdx, compIdx );
 						}
 						if (servoFrameEvent.angle == null)
 						{
-							servoFrameEvent.angle = SeekAngle( i, moduleIdx, compIdx );
+							// The angle of the frames before goes on a copy that is fired, so the
+							// stored event keeps no angle of its own.
+							ServoFrameEvent filled = new ServoFrameEvent();
+							filled.angle = SeekAngle( i, moduleIdx, compIdx );
+							filled.color = servoFrameEvent.color;
+							filled.prevColor = servoFrameEvent.prevColor;
+							frameEvent = filled;
 						}
 					}
 

@@ -122,6 +122,22 @@ public class AnimationTests
 		}
 	}
 
+	// A light set in the 3D mode on a later frame keeps no angle of its own: after scrubbing past it,
+	// the angle changed on a frame before it is the one the robot gets there.
+	[Fact]
+	public void ALightOnALaterFrameFollowsTheAngleOfTheFramesBeforeIt()
+	{
+		using (var app = new App())
+		{
+			Sliders(app);
+			app.Do("slide TimelineSlider 5", "slide ServoAngle#1 45", "tap CurrentMode", "wait 1", "tap Mode1", "wait 1", "tap CurrentMode", "wait 1",
+				"tap LightsMode", "wait 1", "slide TimelineSlider 10", "tap ServoLight6", "tap PickerOK", "wait 1", "slide TimelineSlider 12", "wait 1",
+				"tap CurrentMode", "wait 1", "tap SlidersMode", "wait 2", "slide TimelineSlider 5", "slide ServoAngle#1 -30",
+				"slide TimelineSlider 15", "slide ServoAngle#1 0", "wait 1");
+			Assert.Contains("[robot] set servo positions: servo 6 -> 163", app.Do("slide TimelineSlider 12", "wait 1"));
+		}
+	}
+
 	[Fact]
 	public void LeavingUnsavedChangesAsksFirstCancelStaysAndOKGoes()
 	{
