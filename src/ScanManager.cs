@@ -637,8 +637,8 @@ public class ScanManager : PanelWrapper
 
 		System.Diagnostics.StackTrace trace = new System.Diagnostics.StackTrace();
 
-		UpdateConnectInfo();
 		connectButton.pelrolix.AddModuleDescriptors(BLE.config);
+		UpdateConnectInfo();
 	}
 
 	// shown when we don't have the appropriate deactivation codes setup.
