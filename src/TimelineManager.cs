@@ -784,8 +784,8 @@ public class TimelineManager : MonoBehaviour
 							// The angle of the frames before goes on a copy that is fired, so the
 							// stored event keeps no angle of its own.
 							ServoFrameEvent filled = new ServoFrameEvent();
+							filled.Update( servoFrameEvent );
 							filled.angle = SeekAngle( i, moduleIdx, compIdx );
-							filled.color = servoFrameEvent.color;
 							filled.prevColor = servoFrameEvent.prevColor;
 							frameEvent = filled;
 						}
